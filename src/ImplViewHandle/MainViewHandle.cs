@@ -205,11 +205,6 @@ namespace Main.ImplViewHandle
         private HelperTipPage helperTipPage;
 
         /// <summary>
-        /// 录入系统实体
-        /// </summary>
-        public global::Helper.LocalAppHelper.LocalAppHelper localAppHelper;
-
-        /// <summary>
         /// 系统功能具体类
         /// </summary>
         public SystemViewHandle systemViewHandle;
