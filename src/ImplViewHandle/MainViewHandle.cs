@@ -1340,7 +1340,7 @@ namespace Main.ImplViewHandle
             // then the message is written into the trailing placeholder rows by type. A Pc message
             // stops the auto-hide timer and clears isPlayBack, so the panel stays until
             // TTSCallBack re-arms the timer; PcTip only switches the show area, and other types do
-            // nothing.
+            // nothing. When asked, the message is then stored for the history page.
             ShowWindow(WindowType.Chat);
             EmptyPreChat();
             switch (chatType)
@@ -1359,6 +1359,10 @@ namespace Main.ImplViewHandle
                     break;
                 default:
                     break;
+            }
+            if (isSaveChatMessage)
+            {
+                SaveChatMessage(message, chatType, chatShowType);
             }
         }
 
@@ -4253,8 +4257,9 @@ namespace Main.ImplViewHandle
         /// <returns></returns>
         private string ConversionTemperature(string lowestTemperature, string highestTemperature)
         {
-            // Builds the spoken range from the low and high integers; a negative low is said as 零下
-            // (below zero) with its absolute value, so a low of -5 and a high of 3 give 零下5°~ 3°.
+            // Builds the spoken range from the low and high integers; a negative low or high is said
+            // as 零下 (below zero) with its absolute value, so -5 and 3 give 零下5°~ 3°, and -5 and
+            // -1 give 零下5°~ 零下1°.
             // Text that isn't an integer makes int.Parse throw.
             string temperature = string.Empty;
             int lowTem = int.Parse(lowestTemperature);
@@ -4270,7 +4275,7 @@ namespace Main.ImplViewHandle
 
             if (highTem < 0)
             {
-                temperature = temperature + (highTem * -1).ToString() + "°";
+                temperature = temperature + "零下" + (highTem * -1).ToString() + "°";
             }
             else
             {
