@@ -3026,6 +3026,10 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void HidenHistory()
         {
+            if (history != null)
+            {
+                history.Hide();
+            }
         }
 
         /// <summary>
@@ -3033,6 +3037,19 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void HidenOrShowHistory()
         {
+            // 显示时隐藏，隐藏时有最近输入才显示
+            if (history == null)
+            {
+                return;
+            }
+            if (history.IsVisible)
+            {
+                history.Hide();
+            }
+            else if (historist != null && historist.Count > 0)
+            {
+                ChangeHistoryViewLocation();
+            }
         }
 
         /// <summary>
@@ -4534,6 +4551,29 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SendTxt()
         {
+            // 输入的文字和WM_COPYDATA一样作为下一次识别的内容交给引擎，再按一次麦克风
+            string text = GetSendTxt();
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            if (history == null)
+            {
+                history = new ShowHistoryPage();
+                history.ShowActivated = false;
+                historist = new List<string>();
+            }
+            // 最近输入最新的在前，最多5条
+            historist.Remove(text);
+            historist.Insert(0, text);
+            if (historist.Count > 5)
+            {
+                historist.RemoveAt(5);
+            }
+            EmptySendTxt();
+            HidenHistory();
+            engineView.InitPressureTestState(text);
+            ClickMicro();
         }
         /// <summary>
         /// 获取文字
@@ -4541,13 +4581,19 @@ namespace Main.ImplViewHandle
         /// <returns></returns>
         public string GetSendTxt()
         {
-            return null;
+            // 输入框属于UI线程，其他线程同步读取
+            if (!Const.Patcher.CheckAccess())
+            {
+                return (string) Const.Patcher.Invoke(new Func<string>(GetSendTxt));
+            }
+            return mainView.txtContent.Text.Trim();
         }
         /// <summary>
         /// 清空文字
         /// </summary>
         public void EmptySendTxt()
         {
+            Const.Patcher.BeginInvoke(new Action(() => { mainView.txtContent.Text = string.Empty; }));
         }
         /// <summary>
         /// 设置发送按钮样式 正查询（序号100），可以点搜索
@@ -4564,6 +4610,7 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SetSendBtnStyleUI(bool flag)
         {
+            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.Content = flag ? "发送" : "查询中"; }));
         }
 
         /// <summary>
@@ -4587,6 +4634,7 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SetTextSendUI(bool flag)
         {
+            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.IsEnabled = flag; }));
         }
 
         /// <summary>
@@ -4594,6 +4642,11 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void BindListBox(string content)
         {
+            Const.Patcher.BeginInvoke(new Action(() =>
+            {
+                mainView.txtContent.Text = content;
+                mainView.txtContent.CaretIndex = mainView.txtContent.Text.Length;
+            }));
         }
 
         /// <summary>
@@ -4806,6 +4859,15 @@ namespace Main.ImplViewHandle
         /// <param name="list"></param>
         private void KeyDownContent(int index, List<string> list)
         {
+            // 选中的行用蓝色背景标出，其文字填入输入框
+            if (list == null || index < 0 || index >= list.Count || index >= 5)
+            {
+                return;
+            }
+            mainView.txtContent.Text = list[index];
+            mainView.txtContent.CaretIndex = mainView.txtContent.Text.Length;
+            DockPanel[] rows = { history.FirstDockPanel, history.SecondDockPanel, history.ThirdDockPanel, history.FourthDockPanel, history.FifthDockPanel };
+            rows[index].Background = brush;
         }
 
         #region
