@@ -57,7 +57,7 @@ namespace Main.ImplViewHandle
         public int GetWMPHandle()
         {
             // Matches the top-level window by class name and exact title; no match gives 0.
-            int result =WinApiWrapper.FindWindow("WMPlayerApp", "Windows Media Player");
+            int result =(int)WinApiWrapper.FindWindow("WMPlayerApp", "Windows Media Player");
             return result;
         }
         /// <summary>
