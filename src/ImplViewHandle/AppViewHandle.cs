@@ -29,7 +29,7 @@ using System.Security.Cryptography;
 
 namespace Main.ImplViewHandle
 {
-    public class AppViewHandle
+    public class AppViewHandle : Com.Milefen.ViewHandle.IAppView
     {
         public string TAG = "AppViewHandle";
         private static object _lock = new object();

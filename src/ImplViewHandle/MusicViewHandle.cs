@@ -28,7 +28,7 @@ namespace Main.ImplViewHandle
     /// <summary>
     /// 音乐对象操作类
     /// </summary>
-    public class MusicViewHandle
+    public class MusicViewHandle : IMusicView
     {
         //音乐搜索接口
         IDiyRingService iDiyRingService = DiyRingService.GetInstance();

@@ -18,7 +18,7 @@ using System.Windows.Media.Imaging;
 
 namespace Main.ImplViewHandle
 {
-    public class RemindViewHandle
+    public class RemindViewHandle : IRemindView
     {
         /// <summary>
         /// 全局标引，控制提醒显示的位置top

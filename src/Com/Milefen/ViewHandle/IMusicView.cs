@@ -1,0 +1,10 @@
+namespace Com.Milefen.ViewHandle
+{
+    /// <summary>
+    /// 音乐视图接口（MusicViewHandle 实现）
+    /// </summary>
+    public interface IMusicView
+    {
+        void PlayCurrentDiyRingByVoice();
+    }
+}
