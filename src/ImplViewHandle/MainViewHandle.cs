@@ -1610,6 +1610,7 @@ namespace Main.ImplViewHandle
         public void HideShowArea()
         {
             HideWeiBoShowArea();
+            chatpage.videoHost.Visibility = Visibility.Collapsed;
         }
 
         private void HideWeiBoShowArea()
@@ -2901,6 +2902,12 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ShowVideoPage()
         {
+            // The video page sits in the chat panel's show area, like the microblog and photo pages.
+            Const.Patcher.BeginInvoke(new Action(delegate
+            {
+                chatpage.videoHost.Visibility = Visibility.Visible;
+                ShowWindow(WindowType.Chat);
+            }));
         }
 
         /// <summary>

@@ -252,15 +252,23 @@ namespace Main.ImplViewHandle
 
         #region 图片页面控制
 
+        /// <summary>
+        /// 在聊天面板的显示区域中显示图片页
+        /// </summary>
         public void ShowPhotoPage()
         {
+            Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Visible;
+            MainViewHandle.GetInstance().ShowWindow(WindowType.Chat);
         }
 
         public void ClosePhotoPage()
         {
-            // Only the flag is cleared. Later loads read this flag to decide whether to reload.
+            // Later loads read this flag to decide whether to reload.
             PhotoView.isShowingPics = false;
-
+            Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
+            {
+                Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Collapsed;
+            }));
         }
         #endregion
 

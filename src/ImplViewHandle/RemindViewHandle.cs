@@ -250,7 +250,7 @@ namespace Main.ImplViewHandle
                 {
                     content = content.Substring(0, substringIndex);
                 }
-                remindInfo.ID = Guid.NewGuid().ToString();
+                remindInfo.ID = Guid.NewGuid().ToString("N");
                 remindInfo.Time = xmlReminderModel.DateTime;
                 remindInfo.Content = content;
                 // This format is what the creation-order sort in ShowReminderPage relies on.

@@ -296,7 +296,7 @@ namespace Main.ImplViewHandle
                         if (isClose)
                         {
                             SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
-                            MainView.GetInstance();
+                            HiddenSetWindow();
                         }
                     }
                 }));
@@ -321,12 +321,25 @@ namespace Main.ImplViewHandle
         }
         #endregion
 
+        /// <summary>
+        /// 隐藏设置窗口（SetPutPage 的宿主）
+        /// </summary>
         public void HiddenSetWindow()
         {
+            Const.Patcher.BeginInvoke(new Action(() => SetPutWindow.GetInstance().Hide()));
         }
 
+        /// <summary>
+        /// 显示设置窗口（SetPutPage 的宿主）
+        /// </summary>
         public void ShowSetWindow()
         {
+            Const.Patcher.BeginInvoke(new Action(() =>
+            {
+                SetPutWindow setPutWindow = SetPutWindow.GetInstance();
+                setPutWindow.Show();
+                setPutWindow.Activate();
+            }));
         }
 
         #region 本地设置
@@ -480,7 +493,7 @@ namespace Main.ImplViewHandle
                                            if (IsClose)
                                            {
                                                SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
-                                               MainView.GetInstance();
+                                               HiddenSetWindow();
                                            }
                                        }
                                        // An emptied account box gets the grey placeholder back,
@@ -933,7 +946,7 @@ namespace Main.ImplViewHandle
                         if (isClose)
                         {
                             SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
-                            MainView.GetInstance();
+                            HiddenSetWindow();
 
                         }
                     }
@@ -1019,7 +1032,7 @@ namespace Main.ImplViewHandle
                         if (isClose)
                         {
                             SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
-                            MainView.GetInstance();
+                            HiddenSetWindow();
                         }
                     }
 
@@ -1047,7 +1060,7 @@ namespace Main.ImplViewHandle
                                        {
                                            SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
                                            SetPageTabStyle(SetPageTabType.LocalSet);
-                                           MainView.GetInstance();
+                                           HiddenSetWindow();
                                        }
                                    }
                                }
@@ -1067,6 +1080,7 @@ namespace Main.ImplViewHandle
                     {
                         // Each opening starts a fresh pass: the result flag is reset and the list
                         // of tabs to save is emptied.
+                        this.ShowSetWindow();
                         this.SetController.SetSaveResultFlag(true);
                         this.SetPutPage.SaveFlagList = new List<SetPageTabType>();
                         this.ShowSetPage(SetPageTabType.LocalSet);
@@ -1202,7 +1216,7 @@ namespace Main.ImplViewHandle
                         // the tab ShowSetPage opens with.
                         this.SetPutPage.setSaveResult.Visibility = System.Windows.Visibility.Collapsed;
                         SetPageTabStyle(SetPageTabType.LocalSet);
-                        MainView.GetInstance();
+                        HiddenSetWindow();
                     }
                 ));
         }

@@ -14,6 +14,7 @@ namespace Main.View.Helper
         MainViewHandle mainViewHandle;
         public HelperTipPage()
         {
+            helperHost.Content = HelperPage.GetInstance();
             InitializeComponent();
             mainViewHandle = MainViewHandle.GetInstance();
         }

@@ -57,7 +57,7 @@ namespace Main.View.Histroy
         /// <param name="e"></param>
         private void closeHistoryImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            MainView mView = MainView.GetInstance();
+            HistoryWindow.GetInstance().Hide();
             canvas_Calendar.Visibility = System.Windows.Visibility.Hidden;
             // Removing the calendar makes the next open build a fresh one set to today.
             if (this.canvas_Calendar.Children.Count != 0)

@@ -898,7 +898,7 @@ namespace Main.View.Setput
             {
                 //添加
                 remindInfo = new RemindInfo();
-                remindInfo.ID = Guid.NewGuid().ToString();
+                remindInfo.ID = Guid.NewGuid().ToString("N");
                 remindInfo.Time = time;
                 remindInfo.Content = content;
                 remindInfo.InsertCreateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");

@@ -130,7 +130,7 @@ namespace Main.View.Setput
 
         private void Image_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            MainView.GetInstance();
+            SetView.GetInstance().HiddenSetWindow();
             // The close icon and Cancel share these steps: collapse the bottom bar holding the
             // save result and the OK, Cancel and Apply buttons, then set the flag OK sets to close
             // the panel.
@@ -159,7 +159,7 @@ namespace Main.View.Setput
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            MainView.GetInstance();
+            SetView.GetInstance().HiddenSetWindow();
             setput_Calendar.Visibility = Visibility.Collapsed;
             MainViewHandle.ISShowOrHiden = true;
         }
