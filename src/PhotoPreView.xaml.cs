@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using Com.Milefen.Common.Const;
+using Com.Milefen.Common;
 using Main.ImplViewHandle;
 using Main.View.Photos;
 using System;
@@ -79,7 +79,7 @@ namespace Main
         {
             // Elapsed runs off the UI thread, so the work is posted to the dispatcher. It reads
             // current when it runs, not when it was scheduled.
-            Patcher.MainControl.BeginInvoke(new Action(() =>
+            Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ClearImageSource();
                 BitmapSource ImageFileName = BingImage(bitmapImage[current]);
@@ -370,7 +370,7 @@ namespace Main
             string ImageExtension = Path.GetExtension(path);
             // For animated files the loading indicator stays up until the real load replaces this
             // frame.
-            if (!ImageExtension.ToLower().Contains(ConstTypeAndValue.ImageExtensionPath))
+            if (!ImageExtension.ToLower().Contains(Const.ImageExtensionPath))
             {
                 ImageLodingGIF.Visibility = System.Windows.Visibility.Collapsed;
             }
@@ -416,7 +416,7 @@ namespace Main
                     // extension are cached. A 200 KB or 7 MB file is always loaded on demand.
                     // ContainsKey keeps Add from throwing on a repeat.
                     if (bytes.Length < ImageMaxLength&& bytes.Length > ImageMinLength
-                        && !ImageExtension.ToLower().Contains(ConstTypeAndValue.ImageExtensionPath)
+                        && !ImageExtension.ToLower().Contains(Const.ImageExtensionPath)
                         && !images.ContainsKey(bitmapImage[i]))
                     {
                         CacheImage(i);
@@ -449,7 +449,7 @@ namespace Main
         public void CallBack(BitmapSource ImageFileName)
         {
             // Posted to the dispatcher so this can be called from any thread.
-            Patcher.MainControl.BeginInvoke(new Action(() =>
+            Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ShowImagePreView(ImageFileName);
             }));
@@ -536,7 +536,7 @@ namespace Main
         }
         private BitmapSource LoadImageSource(string path,string ImageExtension)
         {
-            if (ImageExtension.ToLower().Contains(ConstTypeAndValue.ImageExtensionPath))
+            if (ImageExtension.ToLower().Contains(Const.ImageExtensionPath))
             {
                 isGifImage = true;
                 return GetGifImageSource(path);

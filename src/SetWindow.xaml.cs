@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Com.Milefen.ViewHandle;
 using Com.Milefen.Main.ImplViewHandle;
 using Com.Milefen.Common;
-using Com.Milefen.Helper;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;

@@ -1,7 +1,4 @@
 using Com.Milefen.Common;
-using Com.Milefen.Common.Const;
-using Com.Milefen.Common.CustomControl;
-using Com.Milefen.Common.Logger;
 using Com.Milefen.Common.Model;
 using Com.Milefen.Service.Impl;
 using Com.Milefen.Service.Interface;
@@ -12,11 +9,9 @@ using System.Windows.Threading;
 using System.Timers;
 using Main.View.Sys;
 using Main.View.Video;
-using Main.View.Home;
 using System.Windows;
 using System.Windows.Forms;
 using Main.ImplViewHandle;
-using Com.Milefen.ViewHandle.ControlViewHandle;
 
 
 namespace Main.ImplViewHandle

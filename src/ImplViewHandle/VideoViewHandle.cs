@@ -1,5 +1,4 @@
 using Com.Milefen.Common;
-using Com.Milefen.Common.Const;
 using Com.Milefen.Common.Model;
 using Com.Milefen.ViewHandle;
 using System;
@@ -12,7 +11,6 @@ using Main.View.Video;
 using System.Windows;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Com.Milefen.Common.Logger;
 using System.IO;
 
 namespace Main.ImplViewHandle

@@ -116,6 +116,19 @@ namespace Main.VoiceAssistantShareService {
         }
     }
     
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://tempuri.org/", ConfigurationName="VoiceAssistantShareService.SharePictureSoap")]
+    public interface SharePictureSoap {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetShareNetworkPath", ReplyAction="*")]
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        Main.VoiceAssistantShareService.GetShareNetworkPathResponse GetShareNetworkPath(Main.VoiceAssistantShareService.GetShareNetworkPathRequest request);
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public interface SharePictureSoapChannel : Main.VoiceAssistantShareService.SharePictureSoap, System.ServiceModel.IClientChannel {
+    }
+    
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Com.Milefen.Common.Interface;
 using Com.Milefen.Common.Model;
 using Com.Milefen.Main.ImplViewHandle;
-using Com.Milefen.Main.ViewHandle;
 using Com.Milefen.Service;
 using Com.Milefen.Service.Impl;
 using Com.Milefen.Service.Interface;
-using Com.Milefen.Service.IServiceProvider;
-using Com.Milefen.Service.Model;
 using Com.Milefen.Common;
 using Helper.MediaPlayerHelper;
 using Main.View.Video;
-using Main.View.Select;
 
 namespace Main.ImplViewHandle.MediaViewHandle
 {

@@ -1,5 +1,4 @@
 using Com.Milefen.Common;
-using Com.Milefen.Common.Util.Logs;
 using Com.Milefen.Main;
 using Main.ImplViewHandle;
 using System;

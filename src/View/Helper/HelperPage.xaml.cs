@@ -1,4 +1,3 @@
-using Main.Source;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

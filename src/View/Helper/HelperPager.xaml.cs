@@ -5,8 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using Main.ImplViewHandle;
-using Wizard;
-using Com.Milefen.UACA.UI.Controls;
 using System.Windows.Threading;
 
 namespace Main.View.Helper

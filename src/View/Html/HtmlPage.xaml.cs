@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Main.ImplViewHandle;
 using Com.Milefen.Common;
 using Main.View.PM.webbrowser;
-using Com.Milefen.Common.Const;
 
 namespace Main.View.Html
 {

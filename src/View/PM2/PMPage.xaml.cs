@@ -1,5 +1,4 @@
 using Com.Milefen.Common;
-using Com.Milefen.Common.Const;
 using Main.ImplViewHandle;
 using System;
 using System.Windows;

@@ -12,7 +12,6 @@ using Com.Milefen.Main;
 using Main.VoiceAssistantShareService;
 using System.Windows.Media.Animation;
 using Main.ImplViewHandle;
-using Main.SpeakEngine;
 using Main.UserControls;
 
 namespace Main.View.Photos

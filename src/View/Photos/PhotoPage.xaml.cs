@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using Com.Milefen.Common;
 using Main.ImplViewHandle;
 using Com.Milefen.Main;
-using Com.Milefen.Common.Entity;
 using Microsoft.VisualBasic.FileIO;
 
 namespace Main.View.Photos

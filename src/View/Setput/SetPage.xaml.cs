@@ -495,7 +495,7 @@ namespace Main.View.Setput
 
             // Playing and idle states are cleared through different calls before the new folder's
             // list is loaded.
-            if (MusicViewHandle.isPlayMusic)
+            if (Main.ImplViewHandle.MusicViewHandle.isPlayMusic)
             {
                 musicViewHandle.DeleteOtherById();
             }

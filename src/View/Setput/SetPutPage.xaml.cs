@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
 using Com.Milefen.Common;
-using Com.Milefen.ClientMessageEngine;
 using Com.Milefen.Main.ImplViewHandle;
 using Com.Milefen.ViewHandle;
 using Main.ImplViewHandle;

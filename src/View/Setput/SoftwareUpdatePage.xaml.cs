@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Com.Milefen.Common;
-using Com.Milefen.SpeechCloud.MSC;
 
 namespace Main.View.Setput
 {

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Com.Milefen.SpeechCloud.MSC;
 using Com.Milefen.Common;
 using Com.Milefen.Main.ImplViewHandle;
-using Com.Milefen.ClientMessageEngine;
 using Com.Milefen.ViewHandle;
 using Main.ImplViewHandle;
 

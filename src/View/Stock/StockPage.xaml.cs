@@ -5,9 +5,7 @@ using System.Windows.Input;
 using Main.ImplViewHandle;
 using Com.Milefen.Common;
 using System.Windows.Media.Animation;
-using Com.Milefen.Common.Widget;
 using System.Timers;
-using Com.Milefen.Common.Log;
 
 namespace Main.View.Stock
 {

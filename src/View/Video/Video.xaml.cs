@@ -6,7 +6,6 @@ using Com.Milefen.Common;
 using Com.Milefen.Common.Model;
 using Main.ImplViewHandle;
 using WMPLib;
-using Com.Milefen.ViewHandle.Model;
 namespace Main.View.Video
 {
     /// <summary>

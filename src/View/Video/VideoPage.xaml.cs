@@ -10,7 +10,6 @@ namespace Main.View.Video
     using Main.View.Music;
     using Main.ImplViewHandle;
     using Com.Milefen.Common.Model;
-    using Com.Milefen.Common.Const;
 
     /**
      * @class VideoPage

@@ -6,7 +6,6 @@ namespace Main.View.Video
     using System.Threading;
     using System.Windows.Controls;
     using System.Windows.Navigation;
-    using Com.Milefen.Common.Const;
     using Main.ImplViewHandle;
     using mshtml;
     using Microsoft.Win32;

@@ -4,17 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Timers;
 using Com.Milefen.Common;
-using Com.Milefen.Common.Const;
-using Com.Milefen.Common.Transition;
 using Main.ImplViewHandle;
-using Main.Helper;
-using Com.Milefen.Common.Chat;
-using Com.Milefen.Common.Log;
-using Com.Milefen.Common.GestureTask;
 using System.Windows.Controls.Primitives;
 using Main.View.Weibo;
 using Com.Milefen.Main.ImplViewHandle;
-using Com.Milefen.Common.Handle;
 
 namespace Main.View.Weibo
 {

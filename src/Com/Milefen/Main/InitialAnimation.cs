@@ -12,10 +12,8 @@ using Main.ImplViewHandle;
 using System.Management;
 using System.Security.Principal;
 using Microsoft.Win32;
-using Main.ImplView;
 using Action = System.Action;
 using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Com.Milefen.Common.Model;
 
 

@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using Com.Milefen.Common;
-using Com.Milefen.Common.Const;
 using Com.Milefen.Common.Model;
 using Com.Milefen.IController;
 using Com.Milefen.IEngineHelper;
@@ -16,7 +15,6 @@ using Com.Milefen.ViewHandle;
 using Main;
 using Main.ImplViewHandle;
 using Main.View.Guide;
-using MyControl;
 using System.Windows;
 using System.Windows.Forms;
 using Main.View.PM2;
@@ -939,7 +937,7 @@ namespace Com.Milefen.Main.ImplViewHandle
                         }
                         else
                         {
-                            AlertMessageBox box = new AlertMessageBox("版本更新", "", "目前已经是最新版本", "", "确定");
+                            AlertMessageBox box = new AlertMessageBox("版本更新", "", "目前已经是最新版本", "", "确定", null);
                             box.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                             box.btnYes.Click += (s, e) => { box.Close(); };
                             box.Show();
