@@ -10,6 +10,7 @@ namespace Main.View.Video
     using Main.View.Music;
     using Main.ImplViewHandle;
     using Com.Milefen.Common.Model;
+    using static Com.Milefen.Common.Const;
 
     /**
      * @class VideoPage

@@ -113,6 +113,21 @@ namespace Com.Milefen.Common
         /// 版本更新：更新程序路径
         /// </summary>
         public static readonly string ReminderUpdatePath = ConfigurationManager.AppSettings["ReminderUpdatePath"];
+
+        /// <summary>
+        /// 微博服务地址
+        /// </summary>
+        public static readonly string WeiBoUrl = ConfigurationManager.AppSettings["WeiBoUrl"];
+
+        /// <summary>
+        /// 应用商店列表地址
+        /// </summary>
+        public static readonly string AppStoreListUrl = ConfigurationManager.AppSettings["AppStoreListUrl"];
+
+        /// <summary>
+        /// 彩铃服务地址
+        /// </summary>
+        public static readonly string DiyRingUrl = ConfigurationManager.AppSettings["DiyRingUrl"];
         #endregion
     }
 }

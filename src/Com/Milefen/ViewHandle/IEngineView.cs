@@ -21,6 +21,7 @@ namespace Com.Milefen.ViewHandle
         void InitPressureTestState(string filePath);
         void RecCallBack(ResultMessage<bool, object> result, Focus focus);
         void StopChatPlay();
+        void SetSearchText(bool flag);
         void PlayTip(string message, ChatType chatType, bool isPlay, ChatShowType chatShowType, bool isSaveChatMessage, bool isShowArea);
         void PlayTip(string message, ChatType chatType, bool isPlay, TipInfoType tipInfoType, ChatShowType chatShowType, bool isSaveChatMessage, bool isShowArea, params object[] paramArgs);
         void OpenUrl(string url);
