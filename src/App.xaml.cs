@@ -18,6 +18,7 @@ using Main.ImplViewHandle;
 using Main.ImplViewHandle.MediaViewHandle;
 using Main.View.Tray;
 using Main.View.Weibo;
+using SpeechEngine;
 
 namespace Main
 {
@@ -76,15 +77,17 @@ namespace Main
             WeiBoView weiBoView = WeiBoView.GetInstance();
             PhotoView photoView = PhotoView.GetInstance();
 
-            // 5. 控制器，交给各自的视图
-            JoinControllers(mainViewHandle, engineView, setView, weiBoView, photoView);
+            // 5. 媒体服务和控制器，控制器交给各自的视图
+            MediaMusicService musicService = new MediaMusicService();
+            MediaVideoService videoService = new MediaVideoService();
+            JoinControllers(mainViewHandle, engineView, setView, weiBoView, photoView, musicService, videoService);
 
             // 6. 视图初始化：SetView.Init必须在SetSetController之后
             weiBoView.Init();
             photoView.Init();
             setView.Init();
             WeiBoPage.GetInstance().InitWeiBoTimer();
-            InitMedia();
+            InitMedia(musicService, videoService);
             // 提醒监视线程在上面排队的页面查找之后启动
             Const.Patcher.BeginInvoke(new Action(StartRemindWatcher));
 
@@ -99,14 +102,18 @@ namespace Main
         /// <summary>
         /// 创建控制器并交给视图
         /// </summary>
-        private void JoinControllers(MainViewHandle mainViewHandle, EngineView engineView, SetView setView, WeiBoView weiBoView, PhotoView photoView)
+        private void JoinControllers(MainViewHandle mainViewHandle, EngineView engineView, SetView setView, WeiBoView weiBoView, PhotoView photoView,
+            MediaMusicService musicService, MediaVideoService videoService)
         {
-            EngineController engineController = new EngineController(engineView, mainViewHandle);
-            MainController mainController = new MainController(mainViewHandle, engineView);
+            PhotoController photoController = new PhotoController(photoView);
+            WeiBoController weiBoController = new WeiBoController(weiBoView, engineView);
+            // 语音引擎替身读取它的数据文件；发音人等在EngineView.EngineInit中于后台线程设定
+            EngineController engineController = new EngineController(new Engine(), engineView, mainViewHandle,
+                musicService, videoService, MusicViewHandle.GetInstance(), photoController, weiBoView,
+                RemindViewHandle.GetInstance(), SystemViewHandle.GetInstance(), AppViewHandle.GetInstance());
+            MainController mainController = new MainController(mainViewHandle, engineController);
             AppController appController = new AppController();
             SetController setController = new SetController(setView, engineView);
-            WeiBoController weiBoController = new WeiBoController(weiBoView, engineView);
-            PhotoController photoController = new PhotoController(photoView);
 
             mainViewHandle.SetMainController(mainController);
             engineView.SetEngineController(engineController);
@@ -118,17 +125,13 @@ namespace Main
         }
 
         /// <summary>
-        /// 按保存的音乐、视频目录建立媒体列表（未设置时用系统的音乐、视频目录），在后台线程扫描
+        /// 按保存的音乐、视频目录建立媒体列表，在后台线程扫描
         /// </summary>
-        private void InitMedia()
+        private void InitMedia(MediaMusicService musicService, MediaVideoService videoService)
         {
             UserInfo userInfo = new UserInfoManager().Select();
-            string musicPath = userInfo != null && !string.IsNullOrEmpty(userInfo.MusicPath)
-                ? userInfo.MusicPath : Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
-            string videoPath = userInfo != null && !string.IsNullOrEmpty(userInfo.VideoPath)
-                ? userInfo.VideoPath : Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
-            MediaMusicService musicService = new MediaMusicService();
-            MediaVideoService videoService = new MediaVideoService();
+            string musicPath = userInfo.MusicPath;
+            string videoPath = userInfo.VideoPath;
             ThreadPool.QueueUserWorkItem(state =>
             {
                 try

@@ -98,6 +98,7 @@ namespace Main
                 int id = wParam.ToInt32();
                 if (id == HOTKEY_REC)
                 {
+                    EngineView.GetInstance().SetSearchText(false);
                     MainViewHandle.GetInstance().HotKey_OnHotKey();
                     handled = true;
                 }
@@ -225,6 +226,8 @@ namespace Main
         private void micGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             e.Handled = true;
+            // 语音命令，不是输入框的文字
+            EngineView.GetInstance().SetSearchText(false);
             MainViewHandle.GetInstance().ClickMicro();
         }
 

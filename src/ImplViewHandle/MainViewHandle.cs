@@ -4579,6 +4579,8 @@ namespace Main.ImplViewHandle
             }
             EmptySendTxt();
             HidenHistory();
+            // 文字输入即"搜索"状态（微博等据此提示输入而不是说话）
+            engineView.SetSearchText(true);
             engineView.InitPressureTestState(text);
             ClickMicro();
         }
@@ -4617,7 +4619,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SetSendBtnStyleUI(bool flag)
         {
-            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.Content = flag ? "发送" : "查询中"; }));
+            // true：正在查询；false：可以点发送
+            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.Content = flag ? "查询中" : "发送"; }));
         }
 
         /// <summary>
@@ -4641,7 +4644,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SetTextSendUI(bool flag)
         {
-            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.IsEnabled = flag; }));
+            // true：正在发布文字，按钮置灰不可点；false：可以发送
+            Const.Patcher.BeginInvoke(new Action(() => { mainView.btnSend.IsEnabled = !flag; }));
         }
 
         /// <summary>
