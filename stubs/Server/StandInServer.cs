@@ -30,7 +30,8 @@
  *   GET  /ring/account   session                -> phoneNo
  *        status/open/set/account answer 4 未登录 without a valid session.
  *   GET  /ring/audio/{id}.wav     the ring's preview (a short tone).
- *   GET  /update/list             the version list the update stand-in reads.
+ *   GET  /update/list             the version list the update stand-in reads: lines "appId version"
+ *                                 ("VoiceAssistant 1.0.0.0", the version the program is built with).
  */
 using System;
 using System.Collections.Concurrent;
@@ -66,8 +67,8 @@ namespace StandIn.Server
         private readonly ConcurrentDictionary<string, string[]> ringAccounts = new ConcurrentDictionary<string, string[]>();
         private readonly Random random = new Random();
 
-        /// <summary>更新替身读取的版本列表</summary>
-        public string UpdateList = "";
+        /// <summary>更新替身读取的版本列表：每行“应用号 版本号”，发布的版本与程序的版本相同</summary>
+        public string UpdateList = "VoiceAssistant 1.0.0.0\n";
 
         /// <summary>彩铃库: id, 歌名, 歌手, 类型, 运营商(移动|联通|电信)</summary>
         private static readonly string[][] rings =
