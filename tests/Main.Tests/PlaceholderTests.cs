@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace Main.Tests
+{
+    public class PlaceholderTests
+    {
+        [Fact]
+        public void Builds() { }
+    }
+}
