@@ -4569,6 +4569,13 @@ namespace Main.ImplViewHandle
                 history = new ShowHistoryPage();
                 history.ShowActivated = false;
                 historist = new List<string>();
+                // 点击一行与方向键选中相同：文字填入输入框
+                DockPanel[] rows = { history.FirstDockPanel, history.SecondDockPanel, history.ThirdDockPanel, history.FourthDockPanel, history.FifthDockPanel };
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    int index = i;
+                    rows[i].MouseLeftButtonDown += (s, e) => KeyDownEvent(index);
+                }
             }
             // 最近输入最新的在前，最多5条
             historist.Remove(text);
