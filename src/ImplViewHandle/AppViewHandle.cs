@@ -502,6 +502,12 @@ namespace Main.ImplViewHandle
         //打开应用列表
         public void OpenAppList(AppStoreInfo appStoreModel)
         {
+            // 语音命令在后台线程调用：界面操作回到UI线程
+            if (!Const.Patcher.CheckAccess())
+            {
+                Const.Patcher.BeginInvoke((Action)(() => OpenAppList(appStoreModel)));
+                return;
+            }
             int index = 0;
             try
             {
