@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Com.Milefen.Common;
+using Com.Milefen.Common.Model;
+using Com.Milefen.IController;
+using Com.Milefen.IEngineHelper;
+using Com.Milefen.ParamConfigHelper.BLL;
+using Com.Milefen.ParamConfigHelper.DAL;
+using Com.Milefen.ParamConfigHelper.Model;
+using Com.Milefen.Service.Interface;
+using Com.Milefen.ViewHandle;
+using Main.ImplController;
+using Microsoft.Data.Sqlite;
+using SpeechEngine;
+using Xunit;
+
+namespace Main.Tests
+{
+    /// <summary>
+    /// 假视图：任何接口的调用都记下来（方法名和参数），返回值由Answer给出
+    /// </summary>
+    public class FakeView : DispatchProxy
+    {
+        public List<KeyValuePair<string, object[]>> Calls;
+        public Func<string, object[], object> Answer;
+
+        public static T Create<T>(List<KeyValuePair<string, object[]>> calls, Func<string, object[], object> answer = null)
+        {
+            T proxy = Create<T, FakeView>();
+            FakeView fake = (FakeView)(object)proxy;
+            fake.Calls = calls;
+            fake.Answer = answer;
+            return proxy;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            lock (Calls)
+            {
+                Calls.Add(new KeyValuePair<string, object[]>(method.Name, args));
+            }
+            object result = Answer == null ? null : Answer(method.Name, args);
+            if (result == null && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+            {
+                result = Activator.CreateInstance(method.ReturnType);
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// 引擎控制器：语音引擎替身、临时目录中的真实数据库，视图为记录调用的假实现
+    /// </summary>
+    [Collection("DataStore")]
+    public class EngineControllerTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
+        private readonly List<KeyValuePair<string, object[]>> calls = new List<KeyValuePair<string, object[]>>();
+        private readonly EngineController controller;
+        private readonly MainController mainController;
+        private readonly Dictionary<string, object> answers = new Dictionary<string, object>();
+
+        public EngineControllerTests()
+        {
+            SqliteHelper.DbPath = Path.Combine(dir, "test.db");
+            CommonUtils.pm25City = string.Empty;
+            Func<string, object[], object> answer = (name, args) =>
+            {
+                // 与EngineView一样：识别结果经显示动画后交回控制器执行
+                if (name == "RecResultCallBackByView")
+                {
+                    controller.RecCallBack((ResultMessage<bool, object>)args[0], (Focus)args[1]);
+                }
+                object value;
+                return answers.TryGetValue(name, out value) ? value : null;
+            };
+            controller = new EngineController(new Engine(), FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
+                FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMusicView>(calls, answer),
+                FakeView.Create<IPhotoController>(calls, answer), FakeView.Create<IWeiBoView>(calls, answer), FakeView.Create<IRemindView>(calls, answer),
+                FakeView.Create<ISystemView>(calls, answer), FakeView.Create<IAppView>(calls, answer)) { VadDelay = 0 };
+            mainController = new MainController(FakeView.Create<IMainView>(calls, answer), controller);
+        }
+
+        public void Dispose()
+        {
+            SqliteConnection.ClearAllPools();
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// 与WM_COPYDATA和输入框一样：交文字，再按麦克风
+        /// </summary>
+        private void Say(string text)
+        {
+            calls.Clear();
+            controller.InitPressureTestState(text);
+            controller.SetSmsOver(true);
+            controller.InitState();
+            controller.StartRecognize(SeceneType.MSPSITE_CONTACT);
+        }
+
+        private object[] Call(string name)
+        {
+            return calls.Last(c => c.Key == name).Value;
+        }
+
+        private List<string> Names()
+        {
+            return calls.Select(c => c.Key).ToList();
+        }
+
+        private List<string> Replies()
+        {
+            return calls.Where(c => c.Key == "ChatMessage" && (ChatType)c.Value[1] == ChatType.Pc).Select(c => (string)c.Value[0]).ToList();
+        }
+
+        #region 识别的状态规则
+        [Fact]
+        public void Command_CallsBackInOrderAndEndsIdle()
+        {
+            Say("你好");
+            List<string> names = Names();
+            Assert.True(names.IndexOf("StartRecCallBack") < names.IndexOf("EndRecCallBack"));
+            Assert.True(names.IndexOf("EndRecCallBack") < names.IndexOf("RecResultCallBackByView"));
+            Assert.Equal(Focus.Default, Call("RecResultCallBackByView")[1]);
+            Assert.Equal(new object[] { "你好", ChatType.Txt, ChatShowType.DefaultView, true, false }, calls.First(c => c.Key == "ChatMessage").Value);
+            Assert.Equal(new[] { "你好，有什么可以帮你的吗？" }, Replies());
+            Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
+        }
+
+        [Fact]
+        public void NoText_GivesNoSpeechTipAndIdle()
+        {
+            calls.Clear();
+            controller.StartRecognize(SeceneType.MSPSITE_CONTACT);
+            Assert.Equal(SpeechState.Recording, controller.GetSpeechState());
+            Assert.Equal(new[] { "StartRecCallBack" }, Names());
+
+            controller.EndRecognize();
+            Assert.Equal("EndRecCallBack", Names()[1]);
+            Assert.Equal(new[] { SpeechTip.tip_no_speech_input }, Replies());
+            Assert.Equal("RecErrorInitState", Names().Last());
+            Assert.DoesNotContain("RecResultCallBackByView", Names());
+            Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
+        }
+
+        [Fact]
+        public void Stop_CancelsTheTextAndCallsBack()
+        {
+            calls.Clear();
+            controller.StartRecognize(SeceneType.MSPSITE_CONTACT);
+            controller.StopRecognize();
+            Assert.Equal("StopRecognizeCallBack", Names().Last());
+            Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
+        }
+        #endregion
+
+        #region 提示
+        [Fact]
+        public void PlayTip_ShowsSpeaksAndSavesWhenAsked()
+        {
+            calls.Clear();
+            controller.PlayTip("图片已打开", ChatType.VOICE_ANSWER, false, ChatShowType.MINI, true, true);
+            Assert.Equal(new object[] { "图片已打开", ChatType.Pc, ChatShowType.MINI, true, false }, Call("ChatMessage"));
+            Assert.DoesNotContain("HiddenDialogWindow", Names());
+
+            calls.Clear();
+            controller.PlayTip("请说微博内容", ChatType.CT_TEXT, true, ChatShowType.ONLY_RESULT, false, false);
+            Assert.Equal(new[] { "HiddenDialogWindow" }, Names());
+
+            // 提醒按设置的次数播报
+            new RemindConfigManager().Update(new ReminderConfig { isBroadcast = true, broadcastTimes = "2" });
+            calls.Clear();
+            controller.PlayTip("开会", ChatType.Reminder, true, TipInfoType.HideIntellect_RemindText, ChatShowType.WithBenBen, true, true);
+            Assert.Equal(2, Names().Count(n => n == "HiddenDialogWindow"));
+            Assert.Equal(ChatType.Pc, Call("ChatMessage")[1]);
+        }
+        #endregion
+
+        #region 每个命令到它的视图
+        [Fact]
+        public void Weather_GivesTheCityForecastAndKeepsIt()
+        {
+            Say("北京明天天气怎么样");
+            XMLWeatherModel model = (XMLWeatherModel)Call("SetWeatherPageNew")[0];
+            Assert.Equal("北京", model.City);
+            Assert.Equal(DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), model.Date);
+            Assert.Equal(new[] { "晴", "-5", "3" }, new[] { model.ForecastList[0].Image, model.ForecastList[0].LowestTemperature, model.ForecastList[0].HighestTemperature });
+            Assert.Equal(Focus.Weather, Call("RecResultCallBackByView")[1]);
+            Assert.Same(model, mainController.GetXMLWeatherModel());
+            Assert.Equal(new[] { "北京", "中度污染", "156" }, mainController.GetPmParams());
+        }
+
+        [Fact]
+        public void AirQuality_ShowsPm25AndKeepsIt()
+        {
+            Say("上海空气质量怎么样");
+            Assert.Equal(new object[] { "上海", "良", "78" }, Call("ShowPM25"));
+            Assert.Equal(new[] { "上海", "良", "78" }, mainController.GetPmParams());
+        }
+
+        [Fact]
+        public void Stock_ShowsTheComputedQuote()
+        {
+            Say("招商银行的股价");
+            StockInFo stock = (StockInFo)Call("ShowStock")[0];
+            Assert.Equal(new[] { "招商银行", "34.85", "-0.75", "-2.11", "35.60" },
+                new[] { stock.StockName, stock.StockNowPrice, stock.StockChangeValue, stock.StockChangeRange, stock.StockYesterdayPrice });
+        }
+
+        [Fact]
+        public void Media_PlaysTheNamedSongOrVideoAndControlsIt()
+        {
+            SongInfo song = new SongInfo { Title = "稻香" };
+            answers["GetMediaInfo"] = song;
+            answers["PlaySong"] = new ResultMessage<bool, string>(false, "正在为您播放稻香");
+            Say("播放稻香");
+            Assert.Equal("稻香", ((SongInfo)calls.First(c => c.Key == "GetMediaInfo").Value[0]).Title);
+            Assert.Equal(MediaType.Music, Call("GetMediaInfo")[1]);
+            Assert.Same(song, Call("PlaySong")[0]);
+            Assert.Empty(Replies());
+
+            answers["Next"] = new ResultMessage<bool, string>(true, "下一首");
+            Say("下一首");
+            Assert.Equal(new[] { "下一首" }, Replies());
+
+            Say("播放视频功夫");
+            Assert.Equal(new object[] { "功夫", MediaType.Video }, new[] { ((SongInfo)Call("GetMediaInfo")[0]).Title, Call("GetMediaInfo")[1] });
+
+            answers["GetMediaInfo"] = null;
+            Say("播放小城故事");
+            Assert.DoesNotContain("PlaySong", Names());
+            Assert.Equal(new[] { "没有找到小城故事" }, Replies());
+        }
+
+        [Fact]
+        public void RingTonePhotosAndSystem_ReachTheirViews()
+        {
+            Say("把这首歌设置为彩铃");
+            Assert.Contains("PlayCurrentDiyRingByVoice", Names());
+            Say("看旅游的照片");
+            Assert.Equal(new object[] { "旅游" }, Call("LoadPhotos"));
+            Say("关机");
+            Assert.Contains("ShutDown", Names());
+            Say("注销");
+            Assert.Contains("LogOff", Names());
+            Say("重启电脑");
+            Assert.Contains("Reboot", Names());
+        }
+
+        [Fact]
+        public void WeiBo_DictationGoesIntoTheBoxThenPublishes()
+        {
+            Say("发微博");
+            Assert.Contains("ShowPublish", Names());
+
+            // 发布框打开后（MainViewHandle.ShowWeiBoPublish）开始听写，文字交来后按麦克风结束
+            calls.Clear();
+            mainController.AutoStartSms();
+            Assert.Equal(new[] { "StartSmsCallBack", "StartRecCallBack" }, Names());
+            Assert.False(controller.GetSmsOver());
+            controller.InitPressureTestState("今天天气真好");
+            controller.EndRecognize();
+            Assert.Equal(new object[] { "今天天气真好", false }, Call("AppendPublishContent"));
+            Assert.Equal("RecErrorResultCallBack", Names().Last());
+            Assert.True(controller.GetSmsOver());
+
+            mainController.AutoStartSms();
+            controller.InitPressureTestState("发送");
+            controller.EndRecognize();
+            Assert.Contains("PublishWeiBo", Names());
+            Assert.Single(calls, c => c.Key == "AppendPublishContent");
+        }
+
+        [Fact]
+        public void Reminder_CreatesOrShowsADay()
+        {
+            Say("明天下午三点半提醒我开会");
+            XMLReminderModel model = (XMLReminderModel)Call("ReminderOperate")[0];
+            string tomorrow = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
+            Assert.Equal(new[] { "开会", tomorrow + " 15:30", tomorrow, "15:30" }, new[] { model.Content, model.DateTime, model.Date, model.Time });
+            Assert.Equal(true, Call("ReminderOperate")[1]);
+
+            Say("查看明天的提醒");
+            Assert.Equal(tomorrow, ((XMLReminderModel)Call("ReminderOperate")[0]).Date);
+            Assert.Equal(false, Call("ReminderOperate")[1]);
+        }
+
+        [Fact]
+        public void App_FoundIsDownloadedFromTheList()
+        {
+            AppStoreInfo app = new AppStoreInfo { name = "QQ", appState = AppState.UnInStall };
+            answers["GetCurrentApp"] = app;
+            Say("打开QQ");
+            Assert.Equal(new object[] { "QQ" }, Call("GetCurrentApp"));
+            Assert.Same(app, Call("OpenAppList")[0]);
+        }
+
+        [Fact]
+        public void WebSearchAndLink_OpenThePage()
+        {
+            Say("搜索天安门");
+            object[] html = Call("ShowHtml");
+            Assert.Contains(Uri.EscapeDataString("天安门"), (string)html[0]);
+            Assert.Equal("天安门", html[1]);
+            Say("打开www.example.com");
+            Assert.Equal(new object[] { "http://www.example.com" }, Call("OpenUrl"));
+        }
+
+        [Fact]
+        public void MessagesAndHelp_ShowTheirPanels()
+        {
+            Say("北京天气");
+            Say("我的消息");
+            List<MessageInfo> messages = (List<MessageInfo>)Call("LoadMessageUI")[0];
+            Assert.Equal(new[] { "Weather", "PM25" }, messages.Select(m => m.Type).OrderByDescending(t => t));
+            Say("帮助");
+            Assert.Equal(WindowType.HelperTip, Call("ShowWindow")[0]);
+        }
+
+        [Fact]
+        public void MainController_CloseModeFromTheStore()
+        {
+            UserInfo user = new UserInfoManager().Select();
+            user.CloseMode = 1;
+            new UserInfoManager().Update(user);
+            Assert.Equal(1, mainController.GetCloseModel());
+        }
+        #endregion
+    }
+}
