@@ -138,6 +138,7 @@ namespace Main.VoiceAssistantShareService {
         public SharePictureSoapClient() {
         }
         
+#if NETFRAMEWORK
         /// <remarks/>
         public SharePictureSoapClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
@@ -152,6 +153,7 @@ namespace Main.VoiceAssistantShareService {
         public SharePictureSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(endpointConfigurationName, remoteAddress) {
         }
+#endif
         
         /// <remarks/>
         public SharePictureSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
