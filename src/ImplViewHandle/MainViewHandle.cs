@@ -1776,7 +1776,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ShowMusicImg()
         {
-            Const.Patcher.BeginInvoke(new Action(delegate { }));
+            // MusicPage 在音乐窗体的 musicPageHost 里
+            Const.Patcher.BeginInvoke(new Action(delegate { MusicViewHandle.GetInstance().ShowMusicWindow(); }));
         }
 
         public void ShowVideoImage()
@@ -2555,7 +2556,7 @@ namespace Main.ImplViewHandle
             try
             {
                 sonInfo = new MediaViewHandle.MediaMusicService().GetBaseSongList();
-                songInfoList = sonInfo;
+                songInfoList = new List<SongInfo>(sonInfo);
                 Random rand = new Random();
                 int songcount = 0;
                 if (sonInfo.Count <= 5)
@@ -2595,7 +2596,7 @@ namespace Main.ImplViewHandle
                 {
                     return;
                 }
-                count = randMedia.Next(count - 1);
+                count = randMedia.Next(count);
                 SongInfo songInfo = new SongInfo();
                 songInfo = songList[count];
                 songName.Add(songInfo);
@@ -2819,6 +2820,7 @@ namespace Main.ImplViewHandle
                         grid.Children.Add(lineImg);
                         ListBoxItem musicListItem = new ListBoxItem();
                         musicListItem.Tag = songInfo.ToString();
+                        musicListItem.ContextMenu = music.Resources["TextMenu"] as ContextMenu;
                         musicListItem.Content = grid;
                         musicPage.musicListBox.Items.Add(musicListItem);
                     }

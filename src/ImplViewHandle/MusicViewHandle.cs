@@ -646,6 +646,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ShowMusicWindow()
         {
+            // 关闭时移除了试听媒体控件，再次显示前补回
+            CreateMediaElement();
             musicWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     // SetMusicPlayList adds rows and starts playback only while this is true.
@@ -663,6 +665,18 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void HiddenMusicWindowByTimer()
         {
+            // 在界面线程上重建两个计时器：首个记下鼠标位置，第二个每秒比较，鼠标静止 10 秒即最小化
+            StopTimerByHiddenMusic();
+            firstTimerByHiddenMusic = new DispatcherTimer();
+            firstTimerByHiddenMusic.Interval = TimeSpan.FromMilliseconds(500);
+            firstTimerByHiddenMusic.Tick += new EventHandler(firstTimerByHiddenMusic_Tick);
+            secondTimerByHiddenMusic = new DispatcherTimer();
+            secondTimerByHiddenMusic.Interval = TimeSpan.FromSeconds(1);
+            secondTimerByHiddenMusic.Tick += new EventHandler(secondTimerByHiddenMusic_Tick);
+            startByHiddenMusic = DateTime.Now;
+            ff = true;
+            firstTimerByHiddenMusic.Start();
+            secondTimerByHiddenMusic.Start();
         }
         private void firstTimerByHiddenMusic_Tick(object sender, EventArgs e)
         {

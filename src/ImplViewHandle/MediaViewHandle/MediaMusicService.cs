@@ -433,6 +433,14 @@ namespace Main.ImplViewHandle.MediaViewHandle
             return Helper.MediaPlayerHelper.BasePlayer.songInfoList;
         }
 
+        /// <summary>
+        /// 按歌名或歌手搜索曲库
+        /// </summary>
+        public List<SongInfo> RecommenedMusic(string keyword)
+        {
+            return GetBaseSongList().FindAll(s => (s.Title ?? "").Contains(keyword) || (s.Artist ?? "").Contains(keyword));
+        }
+
         public SongInfo GetMediaInfo(SongInfo songInfo, MediaType mediaType)
         {
             Helper.MediaPlayerHelper.BasePlayer basePlayer = new Helper.MediaPlayerHelper.BasePlayer();

@@ -25,44 +25,12 @@ namespace Main.View.Music
     /// <summary>
     /// Music.xaml 的交互逻辑
     /// </summary>
-    public partial class Music : BaseChildWindow
+    public partial class Music
     {
-        private static Music instance = null;
-        private static object _lock = new object();
-
         public MediaMusicService mediaMusicService;
 
-        /// <summary>
-        /// Double-checked locking as in MainViewHandle.GetInstance; the first caller creates the
-        /// window, and a WPF window belongs to the thread that creates it.
-        /// </summary>
-        public static Music GetInstance()
-        {
-            if (instance == null)
-            {
-                lock (_lock)
-                {
-                    if (instance == null)
-                    {
-                        instance = new Music();
-                    }
-                }
-            }
-            return instance;
-        }
-
-
-        /// <summary>
-        /// 构造函数
-        /// </summary>
-        private Music()
-            : base()
-        {
-            InitializeComponent();
-            Title = "Music";
-            // One service instance serves every search made from this window.
-            mediaMusicService = new MediaMusicService();
-        }
+        //语音音乐页单例，构造函数里放入 musicPageHost
+        private MusicPage musicPage = MusicPage.GetInstance();
 
         protected override void OnRequestBringIntoView(RequestBringIntoViewEventArgs e)
         {
@@ -80,9 +48,8 @@ namespace Main.View.Music
         private void listItemDelete_Click(object sender, RoutedEventArgs e)
         {
             List<string> idList = new List<string>();
-            // The menu's Parent is taken as the list item, and its Tag is passed on as the ID to
-            // delete.
-            idList.Add(((ListBoxItem)((MenuItem)sender).Parent).Tag.ToString());
+            // The menu's PlacementTarget is the list item; its Tag is Title|Artist|SongPath|ID.
+            idList.Add(((ListBoxItem)((ContextMenu)((MenuItem)sender).Parent).PlacementTarget).Tag.ToString().Split('|')[3]);
             MainViewHandle.GetInstance().DeleteSongInfo(idList);
         }
 
@@ -114,17 +81,17 @@ namespace Main.View.Music
         private void menuItemPlay_Click(object sender, RoutedEventArgs e)
         {
             Log.Error("musicPage | menuItemPlay_Click | Enter");
-            // The Tag is split on the pipe character; after the saved playlist is reloaded and its
-            // images attached, the song at MainViewHandle.songNum is played and the page marked
-            // open.
-            string[] sourceInformation = ((ListBoxItem)((MenuItem)sender).Parent).Tag.ToString().Split('|');
+            // The Tag is split on the pipe character; after the saved playlist is reloaded, the
+            // song with the Tag's ID becomes songNum, its images are attached, and it is played
+            // and the page marked open.
+            string[] sourceInformation = ((ListBoxItem)((ContextMenu)((MenuItem)sender).Parent).PlacementTarget).Tag.ToString().Split('|');
             string songtag = sourceInformation[2];
-            int.TryParse(sourceInformation[3], out MainViewHandle.songNum);
             MainViewHandle.songInfoList = new MusicInfoManager().SelectList();
+            MainViewHandle.songNum = MainViewHandle.songInfoList.FindIndex(s => s.ID.ToString() == sourceInformation[3]);
             MainViewHandle.songInfoList = MainViewHandle.GetInstance().GetSongImg(MainViewHandle.songInfoList);
 
             musicPage.PlayMusic(MainViewHandle.songInfoList[MainViewHandle.songNum], true);
-            musicPage.ISOpen = true;
+            MainViewHandle.ISMusicOpen = true;
             Log.Error("musicPage | menuItemPlay_Click | End");
         }
 
@@ -151,7 +118,7 @@ namespace Main.View.Music
                 if (songInfoList != null)
                 {
                     MainViewHandle.ISShowMusic = true;
-                    musicPage.songListBox.Items.Clear();
+                    musicPage.musicListBox.Items.Clear();
                     int length = songInfoList.Count;
                     for (int i = 0; i < length; i++)
                     {
@@ -172,12 +139,12 @@ namespace Main.View.Music
                             }
 
                         }
-                        musicPage.songListBox.Items.Add(itemList);
+                        musicPage.musicListBox.Items.Add(itemList);
                     }
                 }
                 else
                 {
-                    musicPage.songListBox.Items.Clear();
+                    musicPage.musicListBox.Items.Clear();
                 }
             }
         }

@@ -20,7 +20,7 @@ namespace Main.View.Music
     /// <summary>
     /// Music.xaml 的交互逻辑
     /// </summary>
-    public partial class Music : System.Windows.Window
+    public partial class Music : BaseChildWindow
     {
         #region 成员变量
         private MusicViewHandle musicViewHandle;
@@ -54,6 +54,9 @@ namespace Main.View.Music
             InitializeComponent();
             musicViewHandle = MusicViewHandle.GetInstance();
             mainViewHandle = MainViewHandle.GetInstance();
+            // One service instance serves every search made from this window.
+            mediaMusicService = new Main.ImplViewHandle.MediaViewHandle.MediaMusicService();
+            musicPageHost.Content = musicPage;
             //加载取消按钮的测试函数
             btnSetPersonCailingCancel.AddHandler(Button.MouseLeftButtonDownEvent, new MouseButtonEventHandler(cancelButton_MouseLeftButtonDown), true);
             btnSurePersonCailingCancel.AddHandler(Button.MouseLeftButtonDownEvent, new MouseButtonEventHandler(cancelButton_MouseLeftButtonDown), true);
@@ -756,9 +759,9 @@ namespace Main.View.Music
             musicViewHandle.HiddenMusicWindow();
             //移除试听媒体
             MediaElement element = musicPlayGrid.Children[0] as MediaElement;
-            // After this removal, musicPlayGrid.Children[0] is the controls StackPanel. Every
-            // later "Children[0] as MediaElement" lookup then gets null, so opening, seeking and
-            // clearing the source all skip their work. Window_Closing does not remove the element.
+            // After this removal, musicPlayGrid.Children[0] is the controls StackPanel until
+            // MusicViewHandle.ShowMusicWindow puts a new element back with CreateMediaElement.
+            // Window_Closing does not remove the element.
             if (element != null)
             {
                 musicPlayGrid.Children.Remove(element);

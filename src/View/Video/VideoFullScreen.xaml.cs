@@ -378,6 +378,7 @@ namespace Main.View.Video
             VideoPage vp = VideoPage.GetInstance();
             Topmost = false;
             Hide();
+            MainViewHandle.ISOpenFullScreen = false;
             // The page takes over the mute state. When muted, it is copied only if the slider is
             // not at zero, so after the end-of-video reset the page keeps its own state.
             if (!IsMuted)

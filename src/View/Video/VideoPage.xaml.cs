@@ -256,7 +256,19 @@ namespace Main.View.Video
          */
         public void PlayVideo(SongInfo songInfo)
         {
-            
+            // 两个播放器同一来源，进度计时器换新后启动
+            videoInfo = songInfo;
+            videoElement.Source = new Uri(songInfo.SongPath, UriKind.RelativeOrAbsolute);
+            videoFullScreen.fullScreenMediaElement.Source = videoElement.Source;
+            dispatcherTimer.Stop();
+            SetDispatcherTimer();
+            dispatcherTimer.Start();
+            videoFullScreen.dispatcherFullScreenTimer.Stop();
+            videoFullScreen.SetFullScreenDispatcherTimer();
+            videoFullScreen.dispatcherFullScreenTimer.Start();
+            MainViewHandle.VideoISOpen = true;
+            mainViewHandle.SetVideoInfo(songInfo);
+            VideoPlay();
         }   
 
         /*
