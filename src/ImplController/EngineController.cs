@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Com.Milefen.Common;
 using Com.Milefen.Common.Model;
 using Com.Milefen.IController;
@@ -46,11 +45,8 @@ namespace Main.ImplController
         private bool isWeiBoSms;
         private bool isSearchText;
         private XMLWeatherModel xmlWeatherModel;
-
-        /// <summary>
-        /// 有文字交给引擎时，录音开始后多久判定说话结束（毫秒，0为立即）
-        /// </summary>
-        public int VadDelay { get; set; }
+        /// <summary>播报的序号：被新的播报或停止取代的播报不再回调</summary>
+        private int speakId;
         #endregion
 
         #region 构造
@@ -75,7 +71,6 @@ namespace Main.ImplController
             this.remindView = remindView;
             this.systemView = systemView;
             this.appView = appView;
-            VadDelay = 500;
         }
         #endregion
 
@@ -87,6 +82,11 @@ namespace Main.ImplController
         {
             engine.Params["voice_name"] = speakerName;
             Log.Info(TAG + " | InitEngine | " + speakerName);
+            EngineConfig engineConfig = new EngineConfigManager().Select();
+            if (engineConfig != null && engineConfig.IsWake)
+            {
+                StartWakeListen();
+            }
         }
 
         /// <summary>
@@ -95,19 +95,44 @@ namespace Main.ImplController
         public void StartRecognize(SeceneType seceneType)
         {
             Log.Info(TAG + " | StartRecognize | " + seceneType);
-            BeginSession();
+            StopChatPlay();
+            SetState(SpeechState.Recording);
             engineView.StartRecCallBack();
-            EndWhenSpoken();
+            engine.SessionBegin(OnSpeechEnded);
         }
 
         /// <summary>
-        /// 结束录音并识别：先EndRecCallBack，再RecResultCallBackByView或RecErrorInitState
+        /// 结束录音并识别：先EndRecCallBack，再RecResultCallBackByView或RecErrorInitState；
+        /// 已不在录音（引擎已判定说完）时只让麦克风可点
         /// </summary>
         public void EndRecognize()
+        {
+            if (!End())
+            {
+                engineView.RecErrorResultCallBack();
+            }
+        }
+
+        /// <summary>
+        /// 引擎检测到说完话（交来的文字）：结束录音
+        /// </summary>
+        private void OnSpeechEnded()
+        {
+            End();
+        }
+
+        /// <summary>
+        /// 结束录音并交出结果，不在录音时返回false
+        /// </summary>
+        private bool End()
         {
             bool isDictation;
             lock (stateLock)
             {
+                if (speechState != SpeechState.Recording)
+                {
+                    return false;
+                }
                 speechState = SpeechState.Recognizing;
                 isDictation = !smsOver;
                 smsOver = true;
@@ -118,18 +143,20 @@ namespace Main.ImplController
             if (isDictation)
             {
                 EndDictation(text);
-                return;
             }
-            if (string.IsNullOrEmpty(text))
+            else if (string.IsNullOrEmpty(text))
             {
                 SetState(SpeechState.Idle);
                 PlayTip(SpeechTip.tip_no_speech_input, ChatType.Pc, true, ChatShowType.DefaultView, false, true);
                 engineView.RecErrorInitState();
-                return;
             }
-            SemanticResult result = engine.Understand(text);
-            SetState(SpeechState.Idle);
-            engineView.RecResultCallBackByView(new ResultMessage<bool, object>(true, result), GetFocus(result));
+            else
+            {
+                SemanticResult result = engine.Understand(text);
+                SetState(SpeechState.Idle);
+                engineView.RecResultCallBackByView(new ResultMessage<bool, object>(true, result), GetFocus(result));
+            }
+            return true;
         }
 
         /// <summary>
@@ -151,14 +178,15 @@ namespace Main.ImplController
         /// </summary>
         public void StartSMS()
         {
-            BeginSession();
+            StopChatPlay();
             lock (stateLock)
             {
                 smsOver = false;
+                speechState = SpeechState.Recording;
             }
             engineView.StartSmsCallBack();
             engineView.StartRecCallBack();
-            EndWhenSpoken();
+            engine.SessionBegin(OnSpeechEnded);
         }
 
         /// <summary>
@@ -202,37 +230,6 @@ namespace Main.ImplController
         public void InitPressureTestState(string path)
         {
             engine.SetAudioText(path);
-        }
-
-        private void BeginSession()
-        {
-            engine.StopSpeak();
-            engine.SessionBegin();
-            SetState(SpeechState.Recording);
-        }
-
-        /// <summary>
-        /// 有交来的文字时，相当于说完话：结束录音
-        /// </summary>
-        private void EndWhenSpoken()
-        {
-            if (!engine.HasAudio)
-            {
-                return;
-            }
-            if (VadDelay <= 0)
-            {
-                EndRecognize();
-                return;
-            }
-            new Thread(() =>
-            {
-                Thread.Sleep(VadDelay);
-                if (GetSpeechState() == SpeechState.Recording)
-                {
-                    EndRecognize();
-                }
-            }) { IsBackground = true }.Start();
         }
 
         /// <summary>
@@ -613,7 +610,7 @@ namespace Main.ImplController
 
         #region 合成与提示
         /// <summary>
-        /// 播报：状态PlayText，播完回到Idle并通知视图隐藏对话
+        /// 播报：状态PlayText，播完回到Idle（或唤醒）并通知视图隐藏对话
         /// </summary>
         public void Speak(string message)
         {
@@ -621,16 +618,24 @@ namespace Main.ImplController
             {
                 return;
             }
-            SetState(SpeechState.PlayText);
-            engine.Speak(message);
+            int id;
             lock (stateLock)
             {
-                if (speechState == SpeechState.PlayText)
+                speechState = SpeechState.PlayText;
+                id = ++speakId;
+            }
+            engine.Speak(message, () =>
+            {
+                lock (stateLock)
                 {
+                    if (id != speakId || speechState != SpeechState.PlayText)
+                    {
+                        return;
+                    }
                     speechState = engine.IsWakeListening ? SpeechState.Wake : SpeechState.Idle;
                 }
-            }
-            engineView.HiddenDialogWindow();
+                engineView.HiddenDialogWindow();
+            });
         }
 
         public void StopChatPlay()

@@ -2,11 +2,12 @@
 // 原生的云端语音引擎在此无法获得，本程序集代替它，让项目自己的EngineController照常驱动：
 // 识别的“音频”是交给它的文本（WM_COPYDATA文本或主窗口输入框的文字），没有文本即为没有说话；
 // 语义理解用关键词规则找出命令和槽位，天气、空气质量、股票的数据从旁边的speechdata.txt按城市或股票名查出；
-// 语音合成不发声；唤醒监听只是一个标志。
+// 语音合成不发声，只用与文字长度相当的时间模拟播报；唤醒监听只是一个标志。
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace SpeechEngine
 {
@@ -28,6 +29,11 @@ namespace SpeechEngine
         /// <summary>是否在监听唤醒词</summary>
         public bool IsWakeListening { get; private set; }
 
+        /// <summary>
+        /// 模拟的时间（毫秒）：有文字时录音开始后多久判定说完话；播报另加每字100毫秒。为0时回调立即在调用线程执行
+        /// </summary>
+        public int Delay { get; set; }
+
         /// <summary>上一次的媒体类命令（music或video），“暂停”“继续”这类短命令沿用它</summary>
         public string LastMediaService { get; set; }
 
@@ -42,6 +48,7 @@ namespace SpeechEngine
             Params["city"] = Data.DefaultCity;
             Params["voice_name"] = "xiaoyan";
             LastMediaService = "music";
+            Delay = 300;
         }
 
         /// <summary>
@@ -52,16 +59,21 @@ namespace SpeechEngine
             lock (sync) { pendingText = text; }
         }
 
-        /// <summary>是否有等待识别的文本（有则会话可立即结束，相当于检测到说话结束）</summary>
-        public bool HasAudio
+        /// <summary>
+        /// 开始一次识别会话；有待识别的文本时，相当于说完了话，随后回调speechEnded
+        /// </summary>
+        public void SessionBegin(Action speechEnded)
         {
-            get { lock (sync) { return !string.IsNullOrEmpty(pendingText); } }
-        }
-
-        /// <summary>开始一次识别会话</summary>
-        public void SessionBegin()
-        {
-            lock (sync) { inSession = true; }
+            bool hasText;
+            lock (sync)
+            {
+                inSession = true;
+                hasText = !string.IsNullOrEmpty(pendingText);
+            }
+            if (hasText)
+            {
+                Later(Delay, speechEnded);
+            }
         }
 
         /// <summary>
@@ -101,9 +113,10 @@ namespace SpeechEngine
             return result;
         }
 
-        /// <summary>语音合成：替身不发声，立即播完</summary>
-        public void Speak(string text)
+        /// <summary>语音合成：替身不发声，模拟的播报时间过后回调done</summary>
+        public void Speak(string text, Action done)
         {
+            Later(Delay <= 0 ? 0 : Delay + 100 * text.Length, done);
         }
 
         /// <summary>停止合成</summary>
@@ -121,6 +134,20 @@ namespace SpeechEngine
         public void StopWake()
         {
             IsWakeListening = false;
+        }
+
+        private static void Later(int milliseconds, Action action)
+        {
+            if (milliseconds <= 0)
+            {
+                action();
+                return;
+            }
+            new Thread(() =>
+            {
+                Thread.Sleep(milliseconds);
+                action();
+            }) { IsBackground = true }.Start();
         }
     }
 }

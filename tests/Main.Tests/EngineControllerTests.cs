@@ -77,10 +77,10 @@ namespace Main.Tests
                 object value;
                 return answers.TryGetValue(name, out value) ? value : null;
             };
-            controller = new EngineController(new Engine(), FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
+            controller = new EngineController(new Engine { Delay = 0 }, FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
                 FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMusicView>(calls, answer),
                 FakeView.Create<IPhotoController>(calls, answer), FakeView.Create<IWeiBoView>(calls, answer), FakeView.Create<IRemindView>(calls, answer),
-                FakeView.Create<ISystemView>(calls, answer), FakeView.Create<IAppView>(calls, answer)) { VadDelay = 0 };
+                FakeView.Create<ISystemView>(calls, answer), FakeView.Create<IAppView>(calls, answer));
             mainController = new MainController(FakeView.Create<IMainView>(calls, answer), controller);
         }
 
@@ -158,6 +158,9 @@ namespace Main.Tests
             controller.StopRecognize();
             Assert.Equal("StopRecognizeCallBack", Names().Last());
             Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
+            // 已不在录音时结束识别也让麦克风可点
+            controller.EndRecognize();
+            Assert.Equal("RecErrorResultCallBack", Names().Last());
         }
         #endregion
 
