@@ -1,5 +1,5 @@
 /*
- * 替身服务器 (stand-in): one small program on 127.0.0.1 standing in for the web services the
+ * 替身服务器 (stand-in): one small program (Kestrel) on 127.0.0.1 standing in for the web services the
  * program calls and that cannot be reached here: feedback, picture share, microblog, app
  * catalogue, ring-back tone (彩铃) and the update version list. Everything is kept in memory.
  * Start: dotnet run --project stubs/Server [-- PORT]   (PORT: first argument, else the
@@ -44,15 +44,20 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Xml.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 
 namespace StandIn.Server
 {
     public class StandInServer : IDisposable
     {
         public const int DefaultPort = 8765;
-        private readonly HttpListener listener = new HttpListener();
+        private WebApplication app;
         public int Port { get; private set; }
 
         /// <summary>收到的反馈请求</summary>
@@ -116,35 +121,28 @@ namespace StandIn.Server
                 }
                 server.appFiles[app[0] + ".png"] = icon;
             }
-            server.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            server.listener.Start();
-            new Thread(server.Loop) { IsBackground = true }.Start();
+            WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+            builder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
+            builder.Logging.ClearProviders();
+            server.app = builder.Build();
+            server.app.Run(server.Handle);
+            server.app.StartAsync().Wait();
             return server;
         }
 
         public void Dispose()
         {
-            listener.Close();
+            app.StopAsync().Wait();
         }
 
-        private void Loop()
+        private async Task Handle(HttpContext ctx)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); } catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Handle(ctx));
-            }
-        }
-
-        private void Handle(HttpListenerContext ctx)
-        {
-            HttpListenerRequest req = ctx.Request;
-            string path = req.Url.AbsolutePath;
-            string host = "http://" + req.Url.Authority + "/";
-            string body = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
-            NameValueCollection p = HttpUtility.ParseQueryString(req.Url.Query);
-            if (req.HasEntityBody && (req.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
+            HttpRequest req = ctx.Request;
+            string path = req.Path.Value;
+            string host = "http://" + req.Host.Value + "/";
+            string body = await new StreamReader(req.Body, Encoding.UTF8).ReadToEndAsync();
+            NameValueCollection p = HttpUtility.ParseQueryString(req.QueryString.Value ?? "");
+            if ((req.ContentType ?? "").StartsWith("application/x-www-form-urlencoded"))
             {
                 p.Add(HttpUtility.ParseQueryString(body));
             }
@@ -161,9 +159,8 @@ namespace StandIn.Server
             byte[] bytes = answer as byte[] ?? Encoding.UTF8.GetBytes(answer == null ? "not found" : answer.ToString());
             ctx.Response.StatusCode = answer == null ? 404 : 200;
             ctx.Response.ContentType = type;
-            ctx.Response.ContentLength64 = bytes.Length;
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
+            ctx.Response.ContentLength = bytes.Length;
+            await ctx.Response.Body.WriteAsync(bytes, 0, bytes.Length);
         }
 
         private object Route(string path, NameValueCollection p, string body, string host, ref string type)
