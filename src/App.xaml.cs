@@ -106,14 +106,15 @@ namespace Main
             MediaMusicService musicService, MediaVideoService videoService)
         {
             PhotoController photoController = new PhotoController(photoView);
-            WeiBoController weiBoController = new WeiBoController(weiBoView, engineView);
             // 语音引擎替身读取它的数据文件；发音人等在EngineView.EngineInit中于后台线程设定
             EngineController engineController = new EngineController(new Engine(), engineView, mainViewHandle,
                 musicService, videoService, MusicViewHandle.GetInstance(), photoController, weiBoView,
                 RemindViewHandle.GetInstance(), SystemViewHandle.GetInstance(), AppViewHandle.GetInstance());
             MainController mainController = new MainController(mainViewHandle, engineController);
+            WeiBoController weiBoController = new WeiBoController(weiBoView, engineView, mainController);
             AppController appController = new AppController();
-            SetController setController = new SetController(setView, engineView);
+            SetController setController = new SetController(setView, engineView, photoController, MusicViewHandle.GetInstance(),
+                musicService, videoService, new BrowserService());
 
             mainViewHandle.SetMainController(mainController);
             engineView.SetEngineController(engineController);

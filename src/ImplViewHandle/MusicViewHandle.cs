@@ -894,6 +894,22 @@ namespace Main.ImplViewHandle
         }
 
         /// <summary>
+        /// 音乐目录改变后重新加载列表（同设置页SetMusicDataUI：播放中保留当前歌曲）
+        /// </summary>
+        public void ReLoadMusicList(string path)
+        {
+            if (isPlayMusic)
+            {
+                DeleteOtherById();
+            }
+            else
+            {
+                ClearMusicListAndUI();
+            }
+            SetMusicPlayList(path);
+        }
+
+        /// <summary>
         /// 清空列表和ui
         /// </summary>
         public void ClearMusicListAndUI()

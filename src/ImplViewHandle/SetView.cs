@@ -1352,7 +1352,9 @@ namespace Main.ImplViewHandle
 
         public void ShowSetPutPage()
         {
-
+            // 显示设置窗口和底部的确定、取消、应用栏（取消时被折叠）
+            ShowSetWindow();
+            Const.Patcher.BeginInvoke(new Action(() => SetPutPage.setput_Calendar.Visibility = System.Windows.Visibility.Visible));
         }
         #endregion
 

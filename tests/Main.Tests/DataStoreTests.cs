@@ -42,7 +42,7 @@ namespace Main.Tests
             Assert.False(File.Exists(SqliteHelper.DbPath));
             Assert.Equal("", new UserInfoManager().Select().PushDateFlag);
             List<string> tables = SqliteHelper.Query("SELECT name FROM sqlite_master WHERE type = 'table'", r => r.GetString(0));
-            Assert.Equal(9, tables.Count);
+            Assert.Equal(10, tables.Count);
             Assert.Equal("F5", new EngineConfigManager().Select().StartRec);
             Assert.True(new RemindConfigManager().Select().isBroadcast);
         }

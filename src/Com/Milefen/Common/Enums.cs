@@ -158,7 +158,6 @@ namespace Com.Milefen.Common
         MINI,
         COMMON_DIALOG,
         ONLY_RESULT,
-        CHECK_SUCCESS,
         Lianmeng,
         PublishWeibo,
         PublishCancelWeibo,
@@ -177,7 +176,8 @@ namespace Com.Milefen.Common
         TaoBaoCommondity,
         WEIBO_PUBLISH_SUCCESS = PublishSuccessWeibo,
         WEIBO_PUBLISH_FAIL = PublishFailWeibo,
-        WEIBO_PUBLISH_CANCEL = PublishCancelWeibo
+        WEIBO_PUBLISH_CANCEL = PublishCancelWeibo,
+        CHECK_SUCCESS = PublishSaveWeibo
     }
 
     /// <summary>
@@ -207,7 +207,8 @@ namespace Com.Milefen.Common
     public enum PageType
     {
         LoginPage,
-        LoginFailPage
+        LoginFailPage,
+        PublishPage
     }
 
     /// <summary>

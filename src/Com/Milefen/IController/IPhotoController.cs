@@ -6,5 +6,6 @@ namespace Com.Milefen.IController
     public interface IPhotoController
     {
         void LoadPhotos(string subFolderName);
+        void ReLoadPhotosBySetChange(string newFolderName);
     }
 }

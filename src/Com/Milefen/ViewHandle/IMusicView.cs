@@ -6,5 +6,6 @@ namespace Com.Milefen.ViewHandle
     public interface IMusicView
     {
         void PlayCurrentDiyRingByVoice();
+        void ReLoadMusicList(string path);
     }
 }

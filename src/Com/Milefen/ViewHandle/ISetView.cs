@@ -25,6 +25,7 @@ namespace Com.Milefen.ViewHandle
 
         #region 控制器回调
         void ShowSetPageUI(SetPageTabType setPageTabType);
+        void ShowSetPutPage();
         void CloseSetWindow();
         void HiddenSaveResultTimer(ResultMessage<bool, string> resultMessage);
         string GetSpeakUserName();

@@ -30,6 +30,7 @@ namespace Com.Milefen.ParamConfigHelper.DAL
             "CREATE TABLE IF NOT EXISTS MessageInfo(Type TEXT, Content TEXT, Time TEXT);" +
             "CREATE TABLE IF NOT EXISTS AppStoreInfo(appId TEXT PRIMARY KEY, id TEXT, name TEXT, type TEXT, md5 TEXT, downLoadPath TEXT, iconPath TEXT, regitem TEXT, reg32 TEXT, reg64 TEXT, " +
             "executePathServer TEXT, uninstallPathServer TEXT, installPath TEXT, executePath TEXT, uninstallPath TEXT, size INTEGER, beginLen INTEGER, appState INTEGER);" +
+            "CREATE TABLE IF NOT EXISTS AppSet(Name TEXT PRIMARY KEY, Value TEXT);" +
             "INSERT OR IGNORE INTO UserInfo VALUES(1, @p0, '', '', '', '', 0, 0);" +
             "INSERT OR IGNORE INTO EngineConfig VALUES(1, 1, 0, 0, '3', '你好，小睿', 'F5', 'F3');" +
             "INSERT OR IGNORE INTO ReminderConfig VALUES(1, 1, '1');";
