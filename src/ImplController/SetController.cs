@@ -6,6 +6,7 @@ using System.Threading;
 using Com.Milefen.Common;
 using Com.Milefen.Common.Model;
 using Com.Milefen.IController;
+using Com.Milefen.IEngineHelper;
 using Com.Milefen.ParamConfigHelper.BLL;
 using Com.Milefen.ParamConfigHelper.DAL;
 using Com.Milefen.ParamConfigHelper.Model;
@@ -131,7 +132,7 @@ namespace Main.ImplController
                 setView.SetSpeakUserName(engineConfig.PronunciationPerson);
                 if (isWake != engineConfig.IsWake)
                 {
-                    engineView.SetWakeState(engineConfig.IsWake);
+                    ChangeWake(engineConfig.IsWake);
                 }
                 resultMessage = Saved();
             }
@@ -471,7 +472,22 @@ namespace Main.ImplController
             EngineConfig engineConfig = engineConfigManager.Select();
             engineConfig.IsWake = isWakeUp;
             engineConfigManager.Update(engineConfig);
-            engineView.SetWakeState(isWakeUp);
+            ChangeWake(isWakeUp);
+        }
+
+        /// <summary>
+        /// 唤醒开关改变：打开时引擎空闲则开始唤醒监听，关闭时停止
+        /// </summary>
+        private void ChangeWake(bool isWake)
+        {
+            if (!isWake)
+            {
+                engineView.SetWakeState(false);
+            }
+            else if (engineView.GetSpeechState() == SpeechState.Idle)
+            {
+                engineView.StartWakeListen();
+            }
         }
 
         public void SaveWakeUpByHotKey(string hotKey)

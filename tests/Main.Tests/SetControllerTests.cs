@@ -111,7 +111,7 @@ namespace Main.Tests
             setController.SaveVoiceSetInfo(true);
             Assert.True(Result(setView.Of("SetVoiceSetUIAfterSave")[0][0]).Result);
             Assert.Equal("7", setView.Last("SetSpeakUserName"));
-            Assert.True((bool)engineView.Last("SetWakeState"));
+            Assert.Single(engineView.Of("StartWakeListen"));
 
             // 没有选中发音人时列表只有两项：发音人不变，第二项是唤醒
             setView.Returns["GetVoiceSetPageInfo"] = new List<string> { "true", "false" };
@@ -119,7 +119,7 @@ namespace Main.Tests
             setController.ShowVoiceSet();
             EngineConfig shown = (EngineConfig)setView.Last("SetVoiceSetPageUI");
             Assert.True(shown.IsTip && !shown.IsWake && shown.PronunciationPerson == "7");
-            Assert.Equal(2, engineView.Of("SetWakeState").Count);
+            Assert.False((bool)engineView.Last("SetWakeState"));
 
             // 设置页给出的是显示名，保存的是键
             setController.SaveVoiceSet("佳佳", false);
@@ -171,7 +171,7 @@ namespace Main.Tests
             setController.SaveWakeUpByIsWake(true);
             EngineConfig stored = (EngineConfig)setController.SelectEntity(TableType.engineConfig);
             Assert.True(stored.StartRec == "Ctrl+F1" && stored.StartWake == "芝麻开门" && stored.IsWake);
-            Assert.True((bool)engineView.Last("SetWakeState"));
+            Assert.Single(engineView.Of("StartWakeListen"));
         }
 
         [Fact]

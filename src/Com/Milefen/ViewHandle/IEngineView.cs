@@ -17,6 +17,7 @@ namespace Com.Milefen.ViewHandle
         void SetSmsOver(bool isOver);
         SpeechState GetSpeechState();
         void SetWakeState(bool wakeOn);
+        void StartWakeListen();
         void InitState();
         void InitPressureTestState(string filePath);
         void RecCallBack(ResultMessage<bool, object> result, Focus focus);
