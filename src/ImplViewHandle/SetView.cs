@@ -903,12 +903,12 @@ namespace Main.ImplViewHandle
         {
             EngineConfig engineConfig = new EngineConfig();
 
-            // Each combo box must have a selected item, since SelectedValue.ToString() throws on
-            // null. Empty values leave the matching property at its default, and the returned
-            // object carries only the start settings.
-            string activeSentence = startSetPage.cmbActiveSentence.SelectedValue.ToString();
-            string activeKey = startSetPage.cmbActiveKey.SelectedValue.ToString();
-            string smsKey = startSetPage.cmbSMSKey.SelectedValue.ToString();
+            // Text also holds a stored value that the lists lack (the slide-in page saves
+            // "你好，小睿" and F5). Empty values leave the matching property at its default, and the
+            // returned object carries only the start settings.
+            string activeSentence = startSetPage.cmbActiveSentence.Text;
+            string activeKey = startSetPage.cmbActiveKey.Text;
+            string smsKey = startSetPage.cmbSMSKey.Text;
             bool isWakeNewMode = false;
             if (startSetPage.rbtHide.IsChecked == true)
             {
