@@ -49,13 +49,13 @@ namespace Main.View.Chat
         /// </summary>
         private ChatPage()
         {
+            InitializeComponent();
             // 显示区域：微博、图片、视频页面由 MainViewHandle 和 PhotoView 在聊天面板中显示或隐藏
             weiboHost.Content = Main.View.Weibo.WeiBoPage.GetInstance();
             photoHost.Content = Main.View.Photos.PhotoPage.GetInstance();
             photoCartoonHost.Content = Main.View.Photos.PhotoCartoon.GetInstance();
             videoHost.Content = Main.View.Video.VideoPage.GetInstance();
             videoPlayListHost.Content = Main.View.Video.VideoPlayListPage.GetInstance();
-            InitializeComponent();
             mainViewHandle = MainViewHandle.GetInstance();
             mainViewHandle.TopMostAllWindow();
         }
@@ -150,6 +150,7 @@ namespace Main.View.Chat
             mainViewHandle.StopHiddenDialogTimer();
             mainViewHandle.HideWindow(WindowType.VIEW_CHAT, WindowHideType.VIEW_CHAT_WINDOW);
             isMyWindowPress = false;
+        }
         /// <summary>
         /// 打开聊天记录窗口
         /// </summary>
@@ -160,7 +161,6 @@ namespace Main.View.Chat
             Main.View.Histroy.HistoryWindow.GetInstance().ShowHistory();
         }
 
-        }
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             mainViewHandle.StopHiddenDialogTimer();

@@ -13,8 +13,8 @@ namespace Main.View.Helper
         MainViewHandle mainViewHandle;
         public HelperTipPage()
         {
-            helperHost.Content = HelperPage.GetInstance();
             InitializeComponent();
+            helperHost.Content = HelperPage.GetInstance();
             mainViewHandle = MainViewHandle.GetInstance();
         }
 
