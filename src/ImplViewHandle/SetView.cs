@@ -1352,8 +1352,7 @@ namespace Main.ImplViewHandle
 
         public void ShowSetPutPage()
         {
-            // 显示设置窗口和底部的确定、取消、应用栏（取消时被折叠）
-            ShowSetWindow();
+            // 显示底部的确定、取消、应用栏（取消时被折叠）；窗口由ShowSetPage()打开，启动时Init也走到这里
             Const.Patcher.BeginInvoke(new Action(() => SetPutPage.setput_Calendar.Visibility = System.Windows.Visibility.Visible));
         }
         #endregion
@@ -1544,7 +1543,10 @@ namespace Main.ImplViewHandle
                             this.setPage.voicePersonName.Items.Add(Const.DicTextToSpeech[key]);
                         }
                     }
+                    // 面板暂时隐藏，填入保存的发音人时SelectionChanged不当作用户选择去保存（否则静音被改回播报）
+                    this.setPage.voiceAreaSet.Visibility = System.Windows.Visibility.Hidden;
                     this.setPage.voicePersonName.Text = Const.DicTextToSpeech[voiceModel.PronunciationPerson];
+                    this.setPage.voiceAreaSet.Visibility = System.Windows.Visibility.Visible;
                     break;
                 case "resourceArea":
                     UserInfo userInfo = (UserInfo)this.SetController.SelectEntity(TableType.userInfo);
