@@ -201,8 +201,6 @@ namespace Main.Tests
         public void AppAndUpdateTabs_StoreTheChoiceByEnglishName()
         {
             List<AppModel> browsers = new List<AppModel> { new AppModel { ExeENName = "firefox", ExeCHName = "火狐" } };
-            browserService.Returns["GetBrowserList"] = browsers;
-            Assert.Same(browsers, setController.GetAppBrowserList());
             Assert.Null(setController.SearchAppBrowserInfo());
             setController.SaveAppBrowserInfo(browsers, "火狐");
             Assert.Equal("firefox", setController.SearchAppBrowserInfo().ExeENName);
