@@ -29,8 +29,9 @@ namespace Com.Milefen.Main.ImplViewHandle
                     {
                         global::Main.MainView.GetInstance().ShowGuide();
                     }
+                    // mainView在构造时排队的查找中才赋值，所以也在UI线程上调用
+                    OpenIVWCallBack();
                 }));
-                OpenIVWCallBack();
                 Log.Info(TAG + " | EngineInit | End");
             });
             recThread.IsBackground = true;
