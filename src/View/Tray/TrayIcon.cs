@@ -44,7 +44,7 @@ namespace Main.View.Tray
             menu.Items.Add("关于", null, (s, e) => { About.GetInstance().Show(); About.GetInstance().Activate(); });
             menu.Items.Add("检查更新", null, (s, e) => new Thread(() => EngineView.GetInstance().CheckUpdater()) { IsBackground = true }.Start());
             menu.Items.Add(new ToolStripSeparator());
-            menu.Items.Add("退出", null, (s, e) => MainViewHandle.GetInstance().ExitApp());
+            menu.Items.Add("退出", null, (s, e) => MainViewHandle.GetInstance().ExitPcApp());
 
             notifyIcon = new NotifyIcon();
             notifyIcon.Icon = Icon.ExtractAssociatedIcon(System.Reflection.Assembly.GetEntryAssembly().Location);
