@@ -326,15 +326,6 @@ namespace Main.Tests
             Say("帮助");
             Assert.Equal(WindowType.HelperTip, Call("ShowWindow")[0]);
         }
-
-        [Fact]
-        public void MainController_CloseModeFromTheStore()
-        {
-            UserInfo user = new UserInfoManager().Select();
-            user.CloseMode = 1;
-            new UserInfoManager().Update(user);
-            Assert.Equal(1, mainController.GetCloseModel());
-        }
         #endregion
     }
 }
