@@ -118,13 +118,15 @@ namespace Main.View.Music
                 if (songInfoList != null)
                 {
                     MainViewHandle.ISShowMusic = true;
+                    // 结果成为当前播放列表，点击一行按路径在其中找到并播放
+                    MainViewHandle.songInfoList = songInfoList;
                     musicPage.musicListBox.Items.Clear();
                     int length = songInfoList.Count;
                     for (int i = 0; i < length; i++)
                     {
                         var itemList = new ListBoxItem();
                         itemList.Height = 24;
-                        itemList.Tag = "Default";
+                        itemList.Tag = songInfoList[i].Title + "|" + songInfoList[i].Artist + "|" + songInfoList[i].SongPath + "|" + songInfoList[i].ID;
                         itemList.Content = songInfoList[i].Title + "——" + songInfoList[i].Artist;
                         if (songInfoList[i].AlbumPicThumb != null)
                         {
