@@ -149,6 +149,8 @@ namespace Main.ImplViewHandle.MediaViewHandle
                     // Resets songNum to 0 before the new song starts.
                     MainViewHandle.songNum = 0;
                     musicPage.PlayMusic(songInfo, false);
+                    // 语音播放时显示放着 MusicPage 的音乐窗体（同视频 VideoPlay 显示视频页）
+                    mainViewHandle.ShowMusicImg();
                 }));
             }
             catch (Exception e)
