@@ -648,6 +648,12 @@ namespace Main.ImplViewHandle
         {
             // 关闭时移除了试听媒体控件，再次显示前补回
             CreateMediaElement();
+            // 重新启动后本地列表为空：从数据库补回保存的歌曲和列表行
+            if (localSongList.Count == 0)
+            {
+                localSongList = musicInfoManager.SelectList();
+                localSongList.ForEach(song => LoadMusicList(song, true, true, false));
+            }
             musicWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     // SetMusicPlayList adds rows and starts playback only while this is true.

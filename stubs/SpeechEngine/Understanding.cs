@@ -179,9 +179,9 @@ namespace SpeechEngine
             else
             {
                 r.Operation = "PLAY";
-                string name = Strip(t, "我想听", "我要听", "我想看", "我要看", "来一首", "放一首", "播放", "听", "看",
+                string name = Strip(t, "打开", "我想听", "我要听", "我想看", "我要看", "来一首", "放一首", "播放", "听", "看",
                     "的歌曲", "的歌", "的视频", "的电影", "歌曲", "音乐", "视频", "电影", "一首", "首歌", "一部");
-                if (name.Length > 0)
+                if (name.Length > 0 && name != "歌")
                 {
                     r.Slots["name"] = name;
                 }
