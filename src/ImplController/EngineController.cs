@@ -793,7 +793,13 @@ namespace Main.ImplController
         {
             if (string.IsNullOrEmpty(CommonUtils.pm25City))
             {
-                return null;
+                // 重新启动后内存中没有：与天气一样重新查询
+                SemanticResult sr = engine.Understand("空气质量");
+                if (sr.Air == null)
+                {
+                    return null;
+                }
+                return new List<string> { sr.Air.City, sr.Air.Quality, sr.Air.Aqi.ToString() };
             }
             return new List<string> { CommonUtils.pm25City, CommonUtils.pm25Quality, CommonUtils.pm25Aqi };
         }
