@@ -20,12 +20,17 @@ using Xunit;
 namespace Main.Tests
 {
     /// <summary>
-    /// 视图的替身：记下每次调用，返回Returns中按方法名给定的值
+    /// 视图的替身（FakeView，各自记录）：记下每次调用，返回Returns中按方法名给定的值
     /// </summary>
-    public class Recorder<T> : DispatchProxy where T : class
+    public class Recorder<T> : FakeView where T : class
     {
-        public readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
         public readonly Dictionary<string, object> Returns = new Dictionary<string, object>();
+
+        public Recorder()
+        {
+            Calls = new List<KeyValuePair<string, object[]>>();
+            Answer = (name, args) => { object value; return Returns.TryGetValue(name, out value) ? value : null; };
+        }
 
         public static Recorder<T> Create()
         {
@@ -35,20 +40,6 @@ namespace Main.Tests
         public T Object
         {
             get { return (T)(object)this; }
-        }
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            lock (Calls)
-            {
-                Calls.Add(new KeyValuePair<string, object[]>(method.Name, args));
-            }
-            object value;
-            if (Returns.TryGetValue(method.Name, out value))
-            {
-                return value;
-            }
-            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
         }
 
         public List<object[]> Of(string name)
