@@ -16,14 +16,14 @@ namespace Com.Milefen.Main
         /// </summary>
         public AlertMessageBox(string windowTitle, string title, string msg, string imagePath, string btnYes, string btnNo)
         {
-            // A null imagePath leaves the icon empty, and null button text collapses that button.
+            // A null or empty imagePath leaves the icon empty, and null button text collapses that button.
             // imagePath is read as a relative URI.
             InitializeComponent();
             this.Title = windowTitle;
             this.lblTitle.Text = title;
             this.lblMsg.Text = msg;
 
-            if (imagePath != null)
+            if (!string.IsNullOrEmpty(imagePath))
             {
                 this.imgTitle.Source = new BitmapImage(new Uri(imagePath, UriKind.Relative));
             }
