@@ -363,12 +363,13 @@ namespace Main {
         }
 
         /// <summary>
-        /// This runs on a worker thread, so every UI change goes through Patcher.Invoke. The result
+        /// This runs on a worker thread, so every UI change goes through this window's Dispatcher (the
+        /// window has its own thread, see MainViewHandle.OpenSuggestWindow). The result
         /// page and its waiting state are shown before the request is built.
         /// </summary>
         private void PostSuggestData(object argsListObj) {
             try {
-                Com.Milefen.Common.Const.Patcher.Invoke(new Action(() => {
+                this.Dispatcher.Invoke(new Action(() => {
                     ResetPage(3, false);
                     ShowSubmitResult("waiting");
                 }));
@@ -377,7 +378,7 @@ namespace Main {
                 GetSubmitInfo(argsListObj, out fileInfo, out paramStrBuilder);
                 ConnectServer(fileInfo, paramStrBuilder);
             } catch (Exception) {
-                Com.Milefen.Common.Const.Patcher.Invoke(new Action(() => {
+                this.Dispatcher.Invoke(new Action(() => {
                     ShowSubmitResult("fail");
                 }));
             }
@@ -402,7 +403,7 @@ namespace Main {
                 // A redirect changes ResponseUri, so a redirected 200 is still shown as a failure.
                 // Only a direct OK from SuggestSubmitUrl counts as success.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK && response.ResponseUri.ToString() == Com.Milefen.Common.Const.SuggestSubmitUrl) {
-                    Com.Milefen.Common.Const.Patcher.Invoke(new Action(() => {
+                    this.Dispatcher.Invoke(new Action(() => {
                         ShowSubmitResult("success");
                         // submitResult is cleared by ResetPage(3) before the request starts. It
                         // becomes true only here, which lets the close paths skip the discard
@@ -410,7 +411,7 @@ namespace Main {
                         submitResult = true;
                     }));
                 } else {
-                    Com.Milefen.Common.Const.Patcher.Invoke(new Action(() => {
+                    this.Dispatcher.Invoke(new Action(() => {
                         ShowSubmitResult("fail");
                     }));
                 }

@@ -2039,9 +2039,13 @@ namespace Main.ImplViewHandle
                 Dispatcher.Run();
                 return;
             }
-            if (suggestWindow.WindowState == WindowState.Minimized)
-                suggestWindow.WindowState = WindowState.Normal;
-            suggestWindow.Activate();
+            // The open window belongs to the thread that created it.
+            suggestWindow.Dispatcher.Invoke(new Action(() =>
+            {
+                if (suggestWindow.WindowState == WindowState.Minimized)
+                    suggestWindow.WindowState = WindowState.Normal;
+                suggestWindow.Activate();
+            }));
             Dispatcher.Run();
         }
 
@@ -5458,7 +5462,7 @@ namespace Main.ImplViewHandle
         {
             // When a non-chat, non-main panel opens, fades out and drops from windowList the
             // stacked entries of other types among music, system, weather, app, message, web,
-            // helper tip, exit and PM2.5; the chat panel stays. Hiding music also shows the small
+            // helper tip, exit, PM2.5 and stock; the chat panel stays. Hiding music also shows the small
             // music button, and hiding the system page stops its timer.
             for (int i = 0; i < windowList.Count; i++)
             {
@@ -5488,7 +5492,7 @@ namespace Main.ImplViewHandle
                     else if (win.windowType == WindowType.App || win.windowType == WindowType.Message ||
                         win.windowType == WindowType.WebBrowse
                         || win.windowType == WindowType.HelperTip || win.windowType == WindowType.Exit ||
-                        win.windowType == WindowType.PM2_5)
+                        win.windowType == WindowType.PM2_5 || win.windowType == WindowType.Stock)
                     {
                         ShowOrHideByAnimation(win.windowType, false);
                         windowList.Remove(win);
