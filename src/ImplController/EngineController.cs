@@ -401,6 +401,7 @@ namespace Main.ImplController
             if (sr.Air != null)
             {
                 KeepAir(sr.Air);
+                mainView.ShowPMByWeather();
             }
             WeatherDay today = sr.Forecast[0];
             SaveMessage("Weather", string.Format("{0}今天{1}，{2}°~{3}°，{4}", model.City, today.Condition, today.Low, today.High, today.Wind));

@@ -198,6 +198,7 @@ namespace Main.Tests
             Assert.Equal(Focus.Weather, Call("RecResultCallBackByView")[1]);
             Assert.Same(model, mainController.GetXMLWeatherModel());
             Assert.Equal(new[] { "北京", "中度污染", "156" }, mainController.GetPmParams());
+            Assert.Contains("ShowPMByWeather", Names());
         }
 
         [Fact]

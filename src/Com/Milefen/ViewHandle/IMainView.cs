@@ -37,6 +37,7 @@ namespace Com.Milefen.ViewHandle
         void BindListBox(string content);
         void LoadMessageUI(List<MessageInfo> messageInfos);
         void SetWeatherPageNew(XMLWeatherModel xmlWeatherModel);
+        void ShowPMByWeather();
         void ShowStock(StockInFo StockInFo);
         List<SongInfo> RandomShowSongList(string path);
         void ShowMusicControlList(List<SongInfo> songList);
