@@ -302,6 +302,11 @@ namespace Main.ImplController
             }
             Log.Info(TAG + " | RecCallBack | " + sr.Service + " " + sr.Operation);
             engineView.ChatMessage(sr.Text, ChatType.Txt, ChatShowType.DefaultView, true, false);
+            // 首次引导：第1步的命令结果到来进入第2步（音乐窗口显示时倒计时），第4步的进入第5步（关闭音乐窗口时显示开始体验）
+            if (CommonUtils.isFristOpen && (CommonUtils.stepCount == 1 || CommonUtils.stepCount == 4))
+            {
+                CommonUtils.stepCount++;
+            }
             if (sr.Service != "weibo")
             {
                 isWeiBoSms = false;
