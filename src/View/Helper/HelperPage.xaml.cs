@@ -46,10 +46,11 @@ namespace Main.View.Helper
         }
 
         /// <summary>
-        /// Static, so the page state is shared by the class rather than by the instance. It stays
-        /// null until a page switch sets it.
+        /// Static, so the page state is shared by the class rather than by the instance. It starts
+        /// on the first page, which the XAML shows, so a panel click finds its row before any page
+        /// switch.
         /// </summary>
-        public static String currentHelpPage = null;
+        public static String currentHelpPage = "FirstPage";
         private Canvas preRightCanvas = null;
         private Canvas preLeftCanvas = null;
         private UIElementCollection canvasHelps = null;
