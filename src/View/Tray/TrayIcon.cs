@@ -9,7 +9,7 @@ using Main.ImplViewHandle;
 namespace Main.View.Tray
 {
     /// <summary>
-    /// 托盘图标：显示/隐藏、设置、提醒与快捷设置（侧边设置页）、意见反馈、关于、检查更新、退出
+    /// 托盘图标：显示/隐藏、设置、提醒与快捷设置（侧边设置页）、应用（侧边应用列表）、意见反馈、关于、检查更新、退出
     /// </summary>
     public class TrayIcon : IDisposable
     {
@@ -40,6 +40,7 @@ namespace Main.View.Tray
             menu.Items.Add("显示/隐藏", null, (s, e) => MainViewHandle.GetInstance().HiddenMainWindow());
             menu.Items.Add("设置", null, (s, e) => SetView.GetInstance().ShowSetPage());
             menu.Items.Add("提醒与快捷设置", null, (s, e) => MainViewHandle.GetInstance().ShowLeftPage(WindowType.Set));
+            menu.Items.Add("应用", null, (s, e) => MainViewHandle.GetInstance().ShowLeftPage(WindowType.App));
             menu.Items.Add("意见反馈", null, (s, e) => OpenSuggestWindow());
             menu.Items.Add("关于", null, (s, e) => { About.GetInstance().Show(); About.GetInstance().Activate(); });
             menu.Items.Add("检查更新", null, (s, e) => new Thread(() => EngineView.GetInstance().CheckUpdater()) { IsBackground = true }.Start());
