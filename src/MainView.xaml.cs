@@ -74,8 +74,8 @@ namespace Main
         {
             InitializeComponent();
             bottomMircHeight = Height;
-            // 初始位置：工作区右下角
-            Left = SystemParameters.WorkArea.Width - Width - 40;
+            // 初始位置：工作区右下角，右边留出最近输入弹出框（宽200，左边在主窗口中点右32处）
+            Left = SystemParameters.WorkArea.Width - Width / 2 - 32 - 200 - 40;
             Top = SystemParameters.WorkArea.Height - Height - 40;
         }
         #endregion
