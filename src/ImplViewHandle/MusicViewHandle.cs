@@ -653,6 +653,10 @@ namespace Main.ImplViewHandle
             {
                 localSongList = musicInfoManager.SelectList();
                 localSongList.ForEach(song => LoadMusicList(song, true, true, false));
+                // 同添加歌曲：当前歌曲为第一行（列表为空时为空）；头部和列表同点击本地列表
+                currentPlayLocalSong = localSongList.FirstOrDefault();
+                SetMusicHeaderUI();
+                SetShowMusicGrid();
             }
             musicWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -815,16 +819,16 @@ namespace Main.ImplViewHandle
         {
             musicWindow.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // Both fields start as empty SongInfo objects; they are null only after
-                // ClearMusicListAndUI.
-                if (null == currentPlayLocalSong && null == currentPlayWebSong)
+                // 先显示窗体：重新启动后由它补回列表和当前歌曲。列表为空时当前本地歌曲为空
+                // （ClearMusicListAndUI之后，或补回的列表为空）。
+                ShowMusicWindow();
+                if (null == currentPlayLocalSong)
                 {
                     engineView.PlayTip("当前不存在该操作", ChatType.error, true, ChatShowType.While, true, true);
                     return;
                 }
                 SongInfo songInfo = new SongInfo();
                 Image diyRingImg = new Image();
-                ShowMusicWindow();
 
                 switch (musicListType)
                 {

@@ -88,10 +88,10 @@ namespace Com.Milefen.Common
     /// </summary>
     public enum MusicListType
     {
-        Empty,
         Local,
         Web,
         Diy,
+        Empty,
         OPT_RING_LIST,
         LOCAL_LIST = Local,
         WEB_LIST = Web,
