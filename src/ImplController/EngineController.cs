@@ -488,15 +488,30 @@ namespace Main.ImplController
                 List<SongInfo> songs = isMusic
                     ? mainView.RandomShowSongList(new UserInfoManager().Select().MusicPath)
                     : service.GetBaseSongList();
+                // 随机取一首；音乐把它移到列表首位，PlaySong从列表的第一首数起
+                song = songs == null || songs.Count == 0 ? null : songs[new Random().Next(songs.Count)];
                 if (isMusic)
                 {
+                    if (song != null)
+                    {
+                        songs.Remove(song);
+                        songs.Insert(0, song);
+                    }
                     mainView.ShowMusicControlList(songs);
                 }
-                song = songs == null ? null : songs.FirstOrDefault();
             }
             else
             {
                 song = service.GetMediaInfo(new SongInfo { Title = name }, isMusic ? MediaType.Music : MediaType.Video);
+                // 歌名找不到时按歌手找（播放光良的歌）；找到的歌作为播放列表，上一首、下一首在其中
+                if (isMusic && song == null)
+                {
+                    song = service.GetMediaInfo(new SongInfo { Artist = name }, MediaType.Music);
+                }
+                if (isMusic && song != null)
+                {
+                    mainView.ShowMusicControlList(new List<SongInfo> { song });
+                }
             }
             if (song == null)
             {

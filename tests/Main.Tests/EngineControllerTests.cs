@@ -75,7 +75,10 @@ namespace Main.Tests
                     controller.RecCallBack((ResultMessage<bool, object>)args[0], (Focus)args[1]);
                 }
                 object value;
-                return answers.TryGetValue(name, out value) ? value : null;
+                answers.TryGetValue(name, out value);
+                // 按参数作答
+                Func<object[], object> byArgs = value as Func<object[], object>;
+                return byArgs != null ? byArgs(args) : value;
             };
             controller = new EngineController(new Engine { Delay = 0 }, FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
                 FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMusicView>(calls, answer),
@@ -228,6 +231,7 @@ namespace Main.Tests
             Assert.Equal("稻香", ((SongInfo)calls.First(c => c.Key == "GetMediaInfo").Value[0]).Title);
             Assert.Equal(MediaType.Music, Call("GetMediaInfo")[1]);
             Assert.Same(song, Call("PlaySong")[0]);
+            Assert.Equal(new[] { song }, (List<SongInfo>)Call("ShowMusicControlList")[0]);
             Assert.Empty(Replies());
 
             answers["Next"] = new ResultMessage<bool, string>(true, "下一首");
@@ -240,7 +244,33 @@ namespace Main.Tests
             answers["GetMediaInfo"] = null;
             Say("播放小城故事");
             Assert.DoesNotContain("PlaySong", Names());
+            Assert.DoesNotContain("ShowMusicControlList", Names());
             Assert.Equal(new[] { "没有找到小城故事" }, Replies());
+        }
+
+        [Fact]
+        public void Media_SingerAloneIsSearchedAsArtistAndNoNamePlaysAtRandom()
+        {
+            SongInfo song = new SongInfo { Title = "童话", Artist = "光良" };
+            answers["GetMediaInfo"] = (Func<object[], object>)(args => ((SongInfo)args[0]).Artist == "光良" ? song : null);
+            answers["PlaySong"] = new ResultMessage<bool, string>(false, "");
+            Say("播放光良的歌");
+            Assert.Equal("光良", ((SongInfo)calls.First(c => c.Key == "GetMediaInfo").Value[0]).Title);
+            Assert.Same(song, Call("PlaySong")[0]);
+            Assert.Equal(new[] { song }, (List<SongInfo>)Call("ShowMusicControlList")[0]);
+
+            // 打开音乐：列表中随机一首，放在列表首位播放
+            List<SongInfo> songs = Enumerable.Range(0, 20).Select(i => new SongInfo { Title = "歌" + i }).ToList();
+            answers["RandomShowSongList"] = songs;
+            HashSet<SongInfo> played = new HashSet<SongInfo>();
+            for (int i = 0; i < 10; i++)
+            {
+                Say("打开音乐");
+                Assert.Same(songs, Call("ShowMusicControlList")[0]);
+                Assert.Same(songs[0], Call("PlaySong")[0]);
+                played.Add(songs[0]);
+            }
+            Assert.True(played.Count > 1);
         }
 
         [Fact]

@@ -43,8 +43,9 @@ namespace Helper.MediaPlayerHelper
                     string title = dir.GetDetailsOf(item, 21) as string;
                     SongInfo songInfo = NewInfo(file, string.IsNullOrEmpty(title) ? Path.GetFileNameWithoutExtension(file) : title);
                     songInfo.Artist = dir.GetDetailsOf(item, 13) as string;
-                    songInfo.BImgList = GetCovers(file);
+                    // 先加入列表：封面读不出（TagLib不认的文件）时歌曲仍可语音播放，用默认封面
                     list.Add(songInfo);
+                    songInfo.BImgList = GetCovers(file);
                 }
                 catch (Exception ex)
                 {
