@@ -2944,6 +2944,14 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ChangeVideoUI()
         {
+            Const.Patcher.BeginInvoke(new Action(delegate
+            {
+                // ChangeMusicUI的另一半：音乐在放时暂停正在放的视频，两者不同时发声
+                if (VideoISOpen && !VideoPage.VideoISPause && ISMusicOpen && PlayOrSuspend)
+                {
+                    videoPage.VideoPause();
+                }
+            }));
         }
 
         /// <summary>

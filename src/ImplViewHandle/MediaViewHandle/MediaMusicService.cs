@@ -151,6 +151,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
                     musicPage.PlayMusic(songInfo, false);
                     // 语音播放时显示放着 MusicPage 的音乐窗体（同视频 VideoPlay 显示视频页）
                     mainViewHandle.ShowMusicImg();
+                    mainViewHandle.ChangeVideoUI();
                 }));
             }
             catch (Exception e)
@@ -179,6 +180,8 @@ namespace Main.ImplViewHandle.MediaViewHandle
                         // starts from the paused state, whatever the current state.
                         MainViewHandle.PlayOrSuspend = false;
                         MainViewHandle.GetInstance().ChangePlayOrSuspendImage();
+                        // 继续播放的音乐不与正在放的视频同时发声
+                        mainViewHandle.ChangeVideoUI();
                     }                   
                 }));
             }

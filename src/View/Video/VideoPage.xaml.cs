@@ -260,6 +260,9 @@ namespace Main.View.Video
             videoInfo = songInfo;
             videoElement.Source = new Uri(songInfo.SongPath, UriKind.RelativeOrAbsolute);
             videoFullScreen.fullScreenMediaElement.Source = videoElement.Source;
+            // 隐藏的全屏播放器静音，显示时SetPlayInfo再按页面设定（同ExitScreen）
+            videoFullScreen.fullScreenMediaElement.IsMuted = true;
+            VideoFullScreen.IsMuted = true;
             dispatcherTimer.Stop();
             SetDispatcherTimer();
             dispatcherTimer.Start();
