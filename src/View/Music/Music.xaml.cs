@@ -515,18 +515,14 @@ namespace Main.View.Music
         /// </summary>
         public void InitYanZhengMa()
         {
-            // The placeholders are written as real Text. The send-code labels are reset to the
-            // exact strings the click handlers accept, and the countdowns go back to 60 so a
-            // reopened form can request a code at once.
-            personCailingPhone.Text = "请输入手机号";
-            personCailingPhone.Foreground = Brushes.Gray;
-            personCailingyanzhengma.Text = "请输入验证码";
-            personCailingyanzhengma.Foreground = Brushes.Gray;
+            // The boxes are emptied, so they show their hints (Mask in Music.xaml) until typed
+            // into. The send-code labels are reset to the exact strings the click handlers accept,
+            // and the countdowns go back to 60 so a reopened form can request a code at once.
+            personCailingPhone.Text = "";
+            personCailingyanzhengma.Text = "";
 
-            companyCailingPhone.Text = "请输入手机号";
-            companyCailingPhone.Foreground = Brushes.Gray;
-            companyCailingyanzhengma.Text = "请输入验证码";
-            companyCailingyanzhengma.Foreground = Brushes.Gray;
+            companyCailingPhone.Text = "";
+            companyCailingyanzhengma.Text = "";
 
             companyYanzhenmaTextBlock.Text = "发送验证码";
             companyYanzhenmaTextBlock.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#5FABE6"));
