@@ -589,6 +589,11 @@ namespace Main.ImplViewHandle
         /// </summary>
         private double chatViewMinHeight = 210;
 
+        /// <summary>
+        /// 显示区域（图片页）显示期间聊天面板增加的高度，还原时还原到chatViewMinHeight加上它
+        /// </summary>
+        private double chatShowAreaHeight = 0;
+
         #endregion
 
         private delegate void SimpleZFDelegate();
@@ -5681,8 +5686,9 @@ namespace Main.ImplViewHandle
             // Maximising grows the chat panel by the free space above the highest stacked window
             // (its top, or the chat top when chat is alone) and moves every window up by that
             // amount, so a top panel at 120 over a 210 chat makes the chat 330 and puts the top
-            // panel at 0. Restoring sets 210 (grid 190) and moves every window by 210 minus the
-            // old height, -120 for 330, so they move down 120.
+            // panel at 0. Restoring sets 210 (grid 190), plus chatShowAreaHeight while the photo
+            // page shows, and moves every window by 210 minus the old height, -120 for 330, so
+            // they move down 120.
             double blankHeight = 0;
             WindowInfo chatWin = windowList.FirstOrDefault(a => a.windowType == WindowType.Chat);
             if (chatWin == null)
@@ -5716,9 +5722,9 @@ namespace Main.ImplViewHandle
             }
             else
             {
-                blankHeight = chatViewMinHeight - chatWin.height;
-                chatpage.Height = chatViewMinHeight;
-                chatpage.ShowChartGrid.Height = 190;
+                blankHeight = chatViewMinHeight + chatShowAreaHeight - chatWin.height;
+                chatpage.Height = chatViewMinHeight + chatShowAreaHeight;
+                chatpage.ShowChartGrid.Height = 190 + chatShowAreaHeight;
                 chatWin.height = chatpage.Height;
             }
             Window thisWindow;
@@ -5729,6 +5735,28 @@ namespace Main.ImplViewHandle
                 winModel.top = thisWindow.Top;
             }
             TopMostAllWindow();
+        }
+
+        /// <summary>
+        /// 显示区域需要更多高度（图片页）时聊天面板增高addHeight，为0时还原：面板已显示时与其上的窗口
+        /// 一起移动（增高后拉回屏幕内），未显示时由ShowWindow按新高度放置
+        /// </summary>
+        public void ChangeChatShowAreaHeight(double addHeight)
+        {
+            chatShowAreaHeight = addHeight;
+            chatpage.maxChat.ToolTip = "最大化";
+            chatpage.maxChat.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Chat/MaxButton.png", UriKind.RelativeOrAbsolute));
+            if (windowList.Any(a => a.windowType == WindowType.Chat))
+            {
+                maxorminChat(false);
+                if (addHeight > 0)
+                {
+                    CheckLocation();
+                }
+                return;
+            }
+            chatpage.Height = chatViewMinHeight + addHeight;
+            chatpage.ShowChartGrid.Height = 190 + addHeight;
         }
 
         /// <summary>

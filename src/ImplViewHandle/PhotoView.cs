@@ -258,6 +258,8 @@ namespace Main.ImplViewHandle
         public void ShowPhotoPage()
         {
             Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Visible;
+            // 聊天面板增高，放下大图（300）及其预览、分享按钮和缩略图页（4行及页码约410），对话区让出约90
+            MainViewHandle.GetInstance().ChangeChatShowAreaHeight(620);
             MainViewHandle.GetInstance().ShowWindow(WindowType.Chat);
         }
 
@@ -267,7 +269,14 @@ namespace Main.ImplViewHandle
             PhotoView.isShowingPics = false;
             Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
             {
+                // 显示中的图片页关闭时聊天面板还原；缩略图清空，下次打开时从空列表填入
+                if (Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility == System.Windows.Visibility.Visible)
+                {
+                    MainViewHandle.GetInstance().ChangeChatShowAreaHeight(0);
+                }
                 Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Collapsed;
+                photoPage.Lbx_Pictures.Items.Clear();
+                photoPage.Lbx_Pictures2.Items.Clear();
             }));
         }
         #endregion

@@ -148,6 +148,8 @@ namespace Main.View.Chat
         private void closeChat_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             mainViewHandle.StopHiddenDialogTimer();
+            // 关闭聊天面板即关闭其中的图片页（面板还原，缩略图清空）
+            PhotoView.GetInstance().ClosePhotoPage();
             mainViewHandle.HideWindow(WindowType.VIEW_CHAT, WindowHideType.VIEW_CHAT_WINDOW);
             isMyWindowPress = false;
         }
@@ -164,6 +166,7 @@ namespace Main.View.Chat
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             mainViewHandle.StopHiddenDialogTimer();
+            PhotoView.GetInstance().ClosePhotoPage();
             mainViewHandle.HideWindow(WindowType.VIEW_CHAT, WindowHideType.VIEW_CHAT_WINDOW);
             isMyWindowPress = false;
             // Cancelling keeps the single instance usable. A closed WPF window cannot be shown
