@@ -1429,6 +1429,12 @@ namespace Main.ImplViewHandle
         {
             // Stops the timer before hiding, so each arming hides the panel once.
             StopHiddenDialogTimer();
+            // A photo or video page in the show area keeps the panel until the user closes it or
+            // another command replaces it.
+            if (chatpage.photoArea.Visibility == Visibility.Visible || chatpage.videoHost.Visibility == Visibility.Visible)
+            {
+                return;
+            }
             HideWindow(WindowType.Chat, WindowHideType.Normal);
         }
 
