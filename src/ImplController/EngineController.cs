@@ -198,6 +198,14 @@ namespace Main.ImplController
             StartSMS();
         }
 
+        /// <summary>
+        /// 微博框关闭（发布或取消）后听写不再写入微博框
+        /// </summary>
+        public void StopWeiBoSms()
+        {
+            isWeiBoSms = false;
+        }
+
         public bool GetSmsOver()
         {
             return smsOver;

@@ -299,6 +299,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void CancelPublish()
         {
+            // 发布框的每个结局（发布按钮或语音发送后的结果、语音取消）都经过这里
+            engineView.StopWeiBoSms();
             Const.Patcher.Invoke((Action)(delegate
             {
                 engineView.ChatMessage(String.Empty, ChatType.WEIBO, ChatShowType.WEIBO_PUBLISH_CANCEL, true, false);

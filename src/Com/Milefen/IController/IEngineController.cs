@@ -14,6 +14,7 @@ namespace Com.Milefen.IController
         void EndRecognize();
         void StopRecognize();
         void StartSMS();
+        void StopWeiBoSms();
         bool GetSmsOver();
         void SetSmsOver(bool isOver);
         SpeechState GetSpeechState();

@@ -361,6 +361,14 @@ namespace Com.Milefen.Main.ImplViewHandle
         {
             EngineController.SetSmsOver(isOver);
         }
+
+        /// <summary>
+        /// 微博框关闭后听写不再写入微博框
+        /// </summary>
+        public void StopWeiBoSms()
+        {
+            EngineController.StopWeiBoSms();
+        }
         #endregion
 
         #region 显示UI部分
