@@ -273,7 +273,8 @@ namespace StandIn.Server
             {
                 return Resp("2", "内容为空");
             }
-            if (content.Length > 140)
+            // 与客户端（CommonUtils.GetStringLength）同样计数：ASCII字符算半个字
+            if ((content.Sum(c => c < 0x80 ? 1 : 2) + 1) / 2 > 140)
             {
                 return Resp("3", "超过140字");
             }
