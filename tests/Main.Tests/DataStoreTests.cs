@@ -177,12 +177,12 @@ namespace Main.Tests
         }
 
         [Fact]
-        public void Messages_NewestFirst()
+        public void Messages_NewestLast()
         {
             MessageInfoManager manager = new MessageInfoManager();
             manager.Insert(new MessageInfo { Type = "Weather", Content = "晴", Time = "08:00" });
             manager.Insert(new MessageInfo { Type = "PM25", Content = "良", Time = "09:00" });
-            Assert.Equal(new[] { "PM25", "Weather" }, manager.SelectList().Select(m => m.Type));
+            Assert.Equal(new[] { "Weather", "PM25" }, manager.SelectList().Select(m => m.Type));
         }
     }
 }

@@ -18,11 +18,11 @@ namespace Com.Milefen.ParamConfigHelper.BLL
         }
 
         /// <summary>
-        /// 全部消息，最新的在前
+        /// 全部消息，最新的在后（消息面板滚动到末尾）
         /// </summary>
         public List<MessageInfo> SelectList()
         {
-            return SqliteHelper.Query("SELECT Type, Content, Time FROM MessageInfo ORDER BY rowid DESC",
+            return SqliteHelper.Query("SELECT Type, Content, Time FROM MessageInfo ORDER BY rowid",
                 r => new MessageInfo { Type = r.GetString(0), Content = r.GetString(1), Time = r.GetString(2) });
         }
     }
