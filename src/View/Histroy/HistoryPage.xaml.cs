@@ -100,6 +100,9 @@ namespace Main.View.Histroy
                     calendar.BorderThickness = new Thickness(0);
                     calendar.Width = 180;
                     calendar.Height = 165;
+                    // 放在showNewHistoryGrid_PreviewMouseLeftButtonDown认作日历的区域内
+                    Canvas.SetLeft(calendar, 192);
+                    Canvas.SetTop(calendar, 258);
                     calendarDateTimeFlag = DateTime.Now;
                     // Seeds the flag with today. The 2 ms offset makes the set value recognisable
                     // in SelectedDatesChanged as an opening refresh rather than a user pick.
