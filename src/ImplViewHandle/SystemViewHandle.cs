@@ -99,6 +99,11 @@ namespace Main.ImplViewHandle
                 sysView.timeRun.Text = index.ToString();
                 // The countdown window opens before the timer starts ticking.
                 mainViewHandle.ShowWindow(WindowType.SystemCmdOperate);
+                // 先停止正在倒计时的定时器（关机后又说注销），只留新的一个
+                if (aTimer != null)
+                {
+                    aTimer.Stop();
+                }
                 aTimer = new System.Timers.Timer();
                 aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
                 //每秒执行
@@ -152,6 +157,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SystemCmdOperate()
         {
+            // 确定时先停止倒计时，到0时不再执行一次
+            aTimer.Stop();
             // Runs the operateType chosen by the last request; it starts as LogOff.
             switch (operateType)
             {
@@ -173,9 +180,15 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void SystemCmdOperateCancle()
         {
-            // aTimer exists only after LogOff, ShutDown or Reboot has called StartTimer.
-            aTimer.Stop();
-            mainViewHandle.HideWindow(WindowType.SystemCmdOperate, WindowHideType.TranslateY);
+            // 语音“取消关机”在后台线程调用，也可能在倒计时之前：排在LogOff、ShutDown、Reboot之后的UI线程上执行
+            Const.Patcher.BeginInvoke(new Action(() =>
+            {
+                if (aTimer != null)
+                {
+                    aTimer.Stop();
+                }
+                mainViewHandle.HideWindow(WindowType.SystemCmdOperate, WindowHideType.TranslateY);
+            }));
         }
         #endregion
 
