@@ -120,15 +120,20 @@ namespace Main
         }
 
         /// <summary>
-        /// 注册新的热键；注册失败时恢复原来的两个热键
+        /// 注册新的热键；注册失败时恢复原来的两个热键并返回false
         /// </summary>
         /// <param name="oldKeys">原来的识别、短信热键</param>
-        public void RegisterHotKey(string startRec, string startSms, string[] oldKeys)
+        public bool RegisterHotKey(string startRec, string startSms, string[] oldKeys)
         {
-            if (!RegisterHotKeys(startRec, startSms) && oldKeys != null && oldKeys.Length == 2)
+            if (RegisterHotKeys(startRec, startSms))
+            {
+                return true;
+            }
+            if (oldKeys != null && oldKeys.Length == 2)
             {
                 RegisterHotKeys(oldKeys[0], oldKeys[1]);
             }
+            return false;
         }
 
         private bool RegisterHotKeys(string startRec, string startSms)

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using Com.Milefen.IController;
+using Com.Milefen.ParamConfigHelper.BLL;
 
 namespace Main.ImplController
 {
@@ -9,11 +10,13 @@ namespace Main.ImplController
     public class AppController : IAppController
     {
         /// <summary>
-        /// 在默认浏览器中打开链接
+        /// 在设置中选定的浏览器中打开链接，没有选定时用默认浏览器
         /// </summary>
         public void OpenUrl(string url)
         {
-            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            string browser = new AppSetManager().Select(SetController.BrowserKey);
+            Process.Start(string.IsNullOrEmpty(browser) ? new ProcessStartInfo(url) { UseShellExecute = true }
+                : new ProcessStartInfo(browser + ".exe", url) { UseShellExecute = true });
         }
     }
 }

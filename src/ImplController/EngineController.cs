@@ -44,6 +44,8 @@ namespace Main.ImplController
         /// <summary>听写的文字是否写入微博框</summary>
         private bool isWeiBoSms;
         private bool isSearchText;
+        /// <summary>是否在对诗</summary>
+        private bool isPoem;
         private XMLWeatherModel xmlWeatherModel;
         /// <summary>播报的序号：被新的播报或停止取代的播报不再回调</summary>
         private int speakId;
@@ -87,6 +89,14 @@ namespace Main.ImplController
             {
                 StartWakeListen();
             }
+        }
+
+        /// <summary>
+        /// 换发音人（设置保存后），下一次播报起生效
+        /// </summary>
+        public void SetSpeaker(string speakerName)
+        {
+            engine.Params["voice_name"] = speakerName;
         }
 
         /// <summary>
@@ -171,6 +181,7 @@ namespace Main.ImplController
                 speechState = SpeechState.Idle;
             }
             engineView.StopRecognizeCallBack();
+            Rewake();
         }
 
         /// <summary>
@@ -258,6 +269,7 @@ namespace Main.ImplController
                 }
             }
             engineView.RecErrorResultCallBack();
+            Rewake();
         }
 
         private void SetState(SpeechState state)
@@ -305,6 +317,11 @@ namespace Main.ImplController
             if (sr.Service != "weibo")
             {
                 isWeiBoSms = false;
+            }
+            // 对诗中说了别的命令（不是没听懂的句子）时结束对诗
+            if (sr.Service != "poem" && sr.Operation != "UNKNOWN")
+            {
+                InitPoemState();
             }
             try
             {
@@ -355,6 +372,13 @@ namespace Main.ImplController
                     Reminder(sr);
                     break;
                 case "system":
+                    if (sr.Operation == "CANCEL")
+                    {
+                        // 与倒计时的取消按钮一样
+                        systemView.SystemCmdOperateCancle();
+                        Reply("好的，已取消");
+                        break;
+                    }
                     if (sr.Operation == "LOGOFF") systemView.LogOff();
                     else if (sr.Operation == "REBOOT") systemView.Reboot();
                     else systemView.ShutDown();
@@ -380,7 +404,17 @@ namespace Main.ImplController
                     mainView.ShowWindow(WindowType.HelperTip);
                     Reply(sr.Answer);
                     break;
+                case "poem":
+                    isPoem = true;
+                    PlayTip(sr.Answer, ChatType.Pc, true, sr.Operation == "NEXT" ? ChatShowType.SuccessPoetry
+                        : sr.Operation == "WHOLE" ? ChatShowType.WholePoetry : ChatShowType.DefaultView, true, true);
+                    break;
                 default:
+                    if (isPoem && sr.Operation == "UNKNOWN")
+                    {
+                        PlayTip("这句我对不上来，换一句吧", ChatType.Pc, true, ChatShowType.FailPoetry, true, true);
+                        break;
+                    }
                     Reply(sr.Answer);
                     break;
             }
@@ -611,7 +645,8 @@ namespace Main.ImplController
 
         #region 合成与提示
         /// <summary>
-        /// 播报：状态PlayText，播完回到Idle（或唤醒）并通知视图隐藏对话
+        /// 播报：状态PlayText，播完回到Idle（设置打开唤醒时回到唤醒监听）并通知视图隐藏对话；
+        /// 设置关闭语音播报时不发声，立即算作播完
         /// </summary>
         public void Speak(string message)
         {
@@ -625,7 +660,7 @@ namespace Main.ImplController
                 speechState = SpeechState.PlayText;
                 id = ++speakId;
             }
-            engine.Speak(message, () =>
+            Action done = () =>
             {
                 lock (stateLock)
                 {
@@ -633,10 +668,19 @@ namespace Main.ImplController
                     {
                         return;
                     }
-                    speechState = engine.IsWakeListening ? SpeechState.Wake : SpeechState.Idle;
+                    speechState = SpeechState.Idle;
                 }
+                Rewake();
                 engineView.HiddenDialogWindow();
-            });
+            };
+            if (new EngineConfigManager().Select().IsTip)
+            {
+                engine.Speak(message, done);
+            }
+            else
+            {
+                done();
+            }
         }
 
         public void StopChatPlay()
@@ -694,6 +738,17 @@ namespace Main.ImplController
         #endregion
 
         #region 唤醒
+        /// <summary>
+        /// 命令结束：空闲且设置中打开了唤醒时回到唤醒监听（开始识别时已停止；还在播报时由播完回到）
+        /// </summary>
+        private void Rewake()
+        {
+            if (GetSpeechState() == SpeechState.Idle && new EngineConfigManager().Select().IsWake)
+            {
+                StartWakeListen();
+            }
+        }
+
         public void StartWakeListen()
         {
             engine.StartWake();
@@ -757,8 +812,12 @@ namespace Main.ImplController
             }
         }
 
+        /// <summary>
+        /// 结束对诗
+        /// </summary>
         public void InitPoemState()
         {
+            isPoem = false;
         }
 
         public string GetPoemPic()

@@ -23,7 +23,7 @@ namespace Main.ImplController
     public class SetController : ISetController
     {
         private static readonly string TAG = "SetController";
-        private const string BrowserKey = "Browser";
+        internal const string BrowserKey = "Browser";
         private const string AntivirusKey = "Antivirus";
         private const string OnlineUpdateKey = "OnlineUpdate";
 
@@ -130,6 +130,7 @@ namespace Main.ImplController
                 engineConfig.IsWake = info[info.Count - 1] == "true";
                 engineConfigManager.Update(engineConfig);
                 setView.SetSpeakUserName(engineConfig.PronunciationPerson);
+                engineView.SetSpeaker();
                 if (isWake != engineConfig.IsWake)
                 {
                     ChangeWake(engineConfig.IsWake);
@@ -360,7 +361,8 @@ namespace Main.ImplController
         }
 
         /// <summary>
-        /// 保存启动页：页面只给出有值的唤醒词、热键和唤醒方式，并入保存的引擎配置；热键改变时重新注册
+        /// 保存启动页：页面只给出有值的唤醒词、热键和唤醒方式，并入保存的引擎配置；热键改变时重新注册，
+        /// 注册不上时保留原来的热键并告知原因
         /// </summary>
         public void SaveStartSetInfo(bool isClose)
         {
@@ -374,9 +376,9 @@ namespace Main.ImplController
                 engineConfig.StartRec = pageConfig.StartRec ?? engineConfig.StartRec;
                 engineConfig.StartSMS = pageConfig.StartSMS ?? engineConfig.StartSMS;
                 engineConfig.IsWakeNewMode = pageConfig.IsWakeNewMode;
+                string failure = RegisterHotKey(keys, engineConfig);
                 engineConfigManager.Update(engineConfig);
-                RegisterHotKey(keys, engineConfig);
-                resultMessage = Saved();
+                resultMessage = failure == null ? Saved() : Failed("SaveStartSetInfo", failure);
             }
             catch (Exception ex)
             {
@@ -386,14 +388,21 @@ namespace Main.ImplController
         }
 
         /// <summary>
-        /// 热键改变时注册新热键：[原识别键, 原听写键, 新识别键, 新听写键]
+        /// 热键改变时注册新热键：[原识别键, 原听写键, 新识别键, 新听写键]；注册不上时配置改回原来的热键，返回原因
         /// </summary>
-        private void RegisterHotKey(List<string> oldKeys, EngineConfig engineConfig)
+        private string RegisterHotKey(List<string> oldKeys, EngineConfig engineConfig)
         {
+            string failure = null;
             if (oldKeys[0] != engineConfig.StartRec || oldKeys[1] != engineConfig.StartSMS)
             {
-                setView.SetStartSetHotKey(new List<string> { oldKeys[0], oldKeys[1], engineConfig.StartRec, engineConfig.StartSMS });
+                failure = setView.SetStartSetHotKey(new List<string> { oldKeys[0], oldKeys[1], engineConfig.StartRec, engineConfig.StartSMS });
             }
+            if (failure != null)
+            {
+                engineConfig.StartRec = oldKeys[0];
+                engineConfig.StartSMS = oldKeys[1];
+            }
+            return failure;
         }
         #endregion
 
@@ -490,13 +499,17 @@ namespace Main.ImplController
             }
         }
 
-        public void SaveWakeUpByHotKey(string hotKey)
+        /// <summary>
+        /// 保存识别热键：注册不上时保留原来的热键，返回原因
+        /// </summary>
+        public ResultMessage<bool, string> SaveWakeUpByHotKey(string hotKey)
         {
             EngineConfig engineConfig = engineConfigManager.Select();
             List<string> keys = new List<string> { engineConfig.StartRec, engineConfig.StartSMS };
             engineConfig.StartRec = hotKey;
+            string failure = RegisterHotKey(keys, engineConfig);
             engineConfigManager.Update(engineConfig);
-            RegisterHotKey(keys, engineConfig);
+            return failure == null ? Saved() : new ResultMessage<bool, string>(false, failure);
         }
 
         public ResultMessage<bool, string> SaveWakeUpName(string wakeUpName)
@@ -525,6 +538,7 @@ namespace Main.ImplController
             }
             engineConfigManager.Update(engineConfig);
             setView.SetSpeakUserName(engineConfig.PronunciationPerson);
+            engineView.SetSpeaker();
         }
 
         /// <summary>

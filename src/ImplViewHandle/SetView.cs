@@ -956,14 +956,16 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// 设置启动热键
         /// </summary>
-        public void SetStartSetHotKey(List<string> keyIDs)
+        public string SetStartSetHotKey(List<string> keyIDs)
         {
             // Expects exactly four entries: entries 2 and 3 are passed as the first two arguments,
             // and entries 0 and 1 as the array. Any other count, or null, registers nothing.
-            if (keyIDs != null && keyIDs.Count == 4)
+            // 新热键注册不上（已恢复原来的）时返回原因
+            if (keyIDs != null && keyIDs.Count == 4 && !mainView.RegisterHotKey(keyIDs[2], keyIDs[3], new string[] { keyIDs[0], keyIDs[1] }))
             {
-                mainView.RegisterHotKey(keyIDs[2], keyIDs[3], new string[] { keyIDs[0], keyIDs[1] });
+                return "热键被占用";
             }
+            return null;
         }
         #endregion
         #region 系统设置
@@ -1381,9 +1383,9 @@ namespace Main.ImplViewHandle
         /// 保存唤醒热键
         /// </summary>
         /// <param name="hotKey">唤醒热键</param>
-        public void SaveWakeUpByHotKey(string hotKey)
+        public ResultMessage<bool, string> SaveWakeUpByHotKey(string hotKey)
         {
-            this.SetController.SaveWakeUpByHotKey(hotKey);
+            return this.SetController.SaveWakeUpByHotKey(hotKey);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// 替身：语音引擎的数据源（天气、空气质量、股票），读自speechdata.txt。
+// 替身：语音引擎的数据源（天气、空气质量、股票、对诗的诗），读自speechdata.txt。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,6 +70,8 @@ namespace SpeechEngine
         public Dictionary<string, Dictionary<int, WeatherDay>> Weather = new Dictionary<string, Dictionary<int, WeatherDay>>();
         public Dictionary<string, int> Air = new Dictionary<string, int>();
         public List<StockQuote> Stocks = new List<StockQuote>();
+        /// <summary>诗：[题目, 作者, 各句]</summary>
+        public List<string[]> Poems = new List<string[]>();
         public string SearchUrl = string.Empty;
 
         /// <summary>第一个有天气的城市</summary>
@@ -110,6 +112,9 @@ namespace SpeechEngine
                             Name = f[1], Code = f[2], Open = Num(f[3]), PreClose = Num(f[4]),
                             Now = Num(f[5]), High = Num(f[6]), Low = Num(f[7])
                         });
+                        break;
+                    case "poem":
+                        data.Poems.Add(f.Skip(1).ToArray());
                         break;
                     case "search":
                         data.SearchUrl = f[1];

@@ -1,5 +1,5 @@
 // 替身：语音引擎的语义理解，用关键词规则从一句话找出命令（Service、Operation）和槽位，
-// 天气、空气质量、股票按城市或股票名从数据文件查出。
+// 天气、空气质量、股票按城市或股票名从数据文件查出，对诗的下一句从数据文件中的诗查出。
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,10 +15,10 @@ namespace SpeechEngine
         /// <summary>识别出的文本</summary>
         public string Text { get; set; }
 
-        /// <summary>命令：chat weather pm25 stock music video ringtone photo weibo reminder system app website websearch message help</summary>
+        /// <summary>命令：chat weather pm25 stock music video ringtone photo weibo reminder system app website websearch message help poem</summary>
         public string Service { get; set; }
 
-        /// <summary>操作，如PLAY NEXT PREVIOUS PAUSE RESUME STOP RANDOM REPEAT ORDER SINGLECIRCLE、LOGOFF SHUTDOWN REBOOT、CREATE VIEW、OPEN SEND CANCEL、ANSWER UNKNOWN</summary>
+        /// <summary>操作，如PLAY NEXT PREVIOUS PAUSE RESUME STOP RANDOM REPEAT ORDER SINGLECIRCLE、LOGOFF SHUTDOWN REBOOT CANCEL、CREATE VIEW、OPEN SEND CANCEL、START NEXT WHOLE（对诗）、ANSWER UNKNOWN</summary>
         public string Operation { get; set; }
 
         /// <summary>槽位：name city date datetime content keyword url</summary>
@@ -62,7 +62,13 @@ namespace SpeechEngine
         {
             SemanticResult r = new SemanticResult { Text = text, Operation = "ANSWER" };
             string t = text.Trim().TrimEnd('。', '！', '？', '!', '?', '.');
-            if (Has(t, "微博"))
+            string line = Regex.Split(t, "[，,。 ]").LastOrDefault(s => s.Length > 0);
+            string[] poem = engine.Data.Poems.FirstOrDefault(p => Array.IndexOf(p, line, 2) >= 0);
+            if (Has(t, "对诗") || poem != null)
+            {
+                Poem(r, line, poem);
+            }
+            else if (Has(t, "微博"))
             {
                 r.Service = "weibo";
                 r.Operation = "OPEN";
@@ -83,7 +89,7 @@ namespace SpeechEngine
             else if (Has(t, "注销", "关机", "关闭电脑", "重启", "重新启动"))
             {
                 r.Service = "system";
-                r.Operation = Has(t, "注销") ? "LOGOFF" : Has(t, "重启", "重新启动") ? "REBOOT" : "SHUTDOWN";
+                r.Operation = Has(t, "取消", "不要", "别") ? "CANCEL" : Has(t, "注销") ? "LOGOFF" : Has(t, "重启", "重新启动") ? "REBOOT" : "SHUTDOWN";
             }
             else if (Has(t, "空气", "PM2.5", "pm2.5", "PM25", "雾霾"))
             {
@@ -171,7 +177,7 @@ namespace SpeechEngine
             else if (Has(t, "上一")) r.Operation = "PREVIOUS";
             else if (Has(t, "暂停")) r.Operation = "PAUSE";
             else if (Has(t, "继续")) r.Operation = "RESUME";
-            else if (Has(t, "停止")) r.Operation = "STOP";
+            else if (Has(t, "停止", "关闭")) r.Operation = "STOP";
             else if (Has(t, "随机")) r.Operation = "RANDOM";
             else if (Has(t, "单曲循环")) r.Operation = "SINGLECIRCLE";
             else if (Has(t, "循环", "重复")) r.Operation = "REPEAT";
@@ -186,6 +192,23 @@ namespace SpeechEngine
                     r.Slots["name"] = name;
                 }
             }
+        }
+
+        /// <summary>
+        /// 对诗：说出诗的一句时答下一句（NEXT），下一句是末句或已是末句时答全诗（WHOLE）；只说“对诗”时开始（START）
+        /// </summary>
+        private static void Poem(SemanticResult r, string line, string[] poem)
+        {
+            r.Service = "poem";
+            if (poem == null)
+            {
+                r.Operation = "START";
+                r.Answer = "好的，你说上一句，我来对下一句";
+                return;
+            }
+            int next = Array.IndexOf(poem, line, 2) + 1;
+            r.Operation = next < poem.Length - 1 ? "NEXT" : "WHOLE";
+            r.Answer = next < poem.Length - 1 ? poem[next] : string.Format("《{0}》{1}：{2}。", poem[0], poem[1], string.Join("，", poem.Skip(2)));
         }
 
         private void Reminder(SemanticResult r, string t, DateTime now)
@@ -265,9 +288,12 @@ namespace SpeechEngine
 
         #region 工具
 
+        /// <summary>数据中有的城市；否则是天气、空气等词之前说出的地名（去掉日期和虚词）；都没有时为默认城市</summary>
         private string City(string t, SemanticResult r)
         {
-            string city = engine.Data.Cities.FirstOrDefault(c => t.Contains(c)) ?? engine.Params["city"];
+            string place = Regex.Replace(Regex.Match(t, "^.*?(?=天气|气温|温度|下雨|下雪|空气|PM2.5|pm2.5|PM25|雾霾)").Value,
+                "大后天|后天|明天|今天|前天|昨天|下周|下星期|帮我|查一下|查询|看看|现在|的|会", "");
+            string city = engine.Data.Cities.FirstOrDefault(c => t.Contains(c)) ?? (place.Length > 0 ? place : engine.Params["city"]);
             r.Slots["city"] = city;
             return city;
         }
@@ -288,12 +314,10 @@ namespace SpeechEngine
             return words.Any(w => t.Contains(w));
         }
 
+        /// <summary>从左到右去掉命令词，同一位置先去掉较长的（“播放一首”去掉“播放”“一首”，不是“放一首”）</summary>
         private static string Strip(string t, params string[] words)
         {
-            foreach (string w in words)
-            {
-                t = t.Replace(w, "");
-            }
+            t = Regex.Replace(t, string.Join("|", words.OrderByDescending(w => w.Length).Select(Regex.Escape)), "");
             return t.Trim(' ', '，', ',', '。');
         }
 

@@ -62,6 +62,7 @@ namespace Main.Tests
         private readonly EngineController controller;
         private readonly MainController mainController;
         private readonly Dictionary<string, object> answers = new Dictionary<string, object>();
+        private readonly Engine engine = new Engine { Delay = 0 };
 
         public EngineControllerTests()
         {
@@ -77,7 +78,7 @@ namespace Main.Tests
                 object value;
                 return answers.TryGetValue(name, out value) ? value : null;
             };
-            controller = new EngineController(new Engine { Delay = 0 }, FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
+            controller = new EngineController(engine, FakeView.Create<IEngineView>(calls, answer), FakeView.Create<IMainView>(calls, answer),
                 FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMediaService>(calls, answer), FakeView.Create<IMusicView>(calls, answer),
                 FakeView.Create<IPhotoController>(calls, answer), FakeView.Create<IWeiBoView>(calls, answer), FakeView.Create<IRemindView>(calls, answer),
                 FakeView.Create<ISystemView>(calls, answer), FakeView.Create<IAppView>(calls, answer));
@@ -164,6 +165,21 @@ namespace Main.Tests
         }
         #endregion
 
+        [Fact]
+        public void WakeOn_EachCommandEndsBackInWakeListening()
+        {
+            EngineConfig config = new EngineConfigManager().Select();
+            config.IsWake = true;
+            new EngineConfigManager().Update(config);
+            controller.StartWakeListen();
+            // 点击麦克风：EngineView.SetWakeState(false)在唤醒中停止唤醒监听
+            controller.StopWakeListen();
+            Say("你好");
+            Assert.True(engine.IsWakeListening);
+            Assert.Equal(SpeechState.Wake, controller.GetSpeechState());
+            Assert.Equal(new object[] { true }, Call("ChangeAwakeState"));
+        }
+
         #region 提示
         [Fact]
         public void PlayTip_ShowsSpeaksAndSavesWhenAsked()
@@ -183,6 +199,19 @@ namespace Main.Tests
             controller.PlayTip("开会", ChatType.Reminder, true, TipInfoType.HideIntellect_RemindText, ChatShowType.WithBenBen, true, true);
             Assert.Equal(2, Names().Count(n => n == "HiddenDialogWindow"));
             Assert.Equal(ChatType.Pc, Call("ChatMessage")[1]);
+        }
+
+        [Fact]
+        public void BroadcastOff_ShowsTheAnswerWithoutSpeaking()
+        {
+            EngineConfig config = new EngineConfigManager().Select();
+            config.IsTip = false;
+            new EngineConfigManager().Update(config);
+            engine.Delay = 60000;
+            calls.Clear();
+            controller.PlayTip("你好", ChatType.Pc, true, ChatShowType.DefaultView, false, true);
+            Assert.Equal(new[] { "ChatMessage", "HiddenDialogWindow" }, Names());
+            Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
         }
         #endregion
 
@@ -256,6 +285,27 @@ namespace Main.Tests
             Assert.Contains("LogOff", Names());
             Say("重启电脑");
             Assert.Contains("Reboot", Names());
+        }
+
+        [Fact]
+        public void CancelShutDown_CancelsTheCountdown()
+        {
+            Say("取消关机");
+            Assert.Contains("SystemCmdOperateCancle", Names());
+            Assert.DoesNotContain("ShutDown", Names());
+            Assert.Equal(new[] { "好的，已取消" }, Replies());
+        }
+
+        [Fact]
+        public void Poem_AnswersTheNextLineThenTheWholePoem_ThenCannotMatch()
+        {
+            Say("对诗");
+            Say("床前明月光");
+            Assert.Equal(new object[] { "疑是地上霜", ChatType.Pc, ChatShowType.SuccessPoetry, true, true }, Call("ChatMessage"));
+            Say("举头望明月");
+            Assert.Equal(new object[] { "《静夜思》李白：床前明月光，疑是地上霜，举头望明月，低头思故乡。", ChatShowType.WholePoetry }, new[] { Call("ChatMessage")[0], Call("ChatMessage")[2] });
+            Say("天上掉馅饼");
+            Assert.Equal(ChatShowType.FailPoetry, Call("ChatMessage")[2]);
         }
 
         [Fact]

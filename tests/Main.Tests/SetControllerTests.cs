@@ -166,6 +166,20 @@ namespace Main.Tests
         }
 
         [Fact]
+        public void HotKeyTaken_KeepsTheOldKeysAndSaysSo_NewVoiceGoesToTheEngine()
+        {
+            setView.Returns["SetStartSetHotKey"] = "热键被占用";
+            setView.Returns["GetStartSetPageInfo"] = new EngineConfig { StartRec = "F2" };
+            setController.SaveStartSetInfo(false);
+            Assert.Equal("热键被占用", Result(setView.Last("SetStartSetUIAfterSave")).Message);
+            Assert.False(setController.SaveWakeUpByHotKey("Ctrl+F1").Result);
+            Assert.Equal("F5", ((EngineConfig)setController.SelectEntity(TableType.engineConfig)).StartRec);
+
+            setController.SaveVoiceSet("佳佳", true);
+            Assert.Single(engineView.Of("SetSpeaker"));
+        }
+
+        [Fact]
         public void SystemAndReminderSettings_MergeWhatEachSaveCarries()
         {
             setController.SaveSystemSet(2, 1);

@@ -396,7 +396,11 @@ namespace Main.View.Setput
             }
             setView = Main.ImplViewHandle.SetView.GetInstance();
             string hotkey = wakeUpHotKey.SelectedValue.ToString();
-            setView.SaveWakeUpByHotKey(hotkey);
+            ResultMessage<bool, string> result = setView.SaveWakeUpByHotKey(hotkey);
+            if (!result.Result)
+            {
+                new AlertMsgBox("提示", result.Message, this);
+            }
         }
 
         /// <summary>

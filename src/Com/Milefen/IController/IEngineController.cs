@@ -10,6 +10,7 @@ namespace Com.Milefen.IController
     public interface IEngineController
     {
         void InitEngine(string speakerName);
+        void SetSpeaker(string speakerName);
         void StartRecognize(SeceneType seceneType);
         void EndRecognize();
         void StopRecognize();

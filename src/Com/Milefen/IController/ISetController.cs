@@ -45,7 +45,7 @@ namespace Com.Milefen.IController
         #region 设置页（SetPage）
         void SaveNameSet(string userName);
         void SaveWakeUpByIsWake(bool isWakeUp);
-        void SaveWakeUpByHotKey(string hotKey);
+        ResultMessage<bool, string> SaveWakeUpByHotKey(string hotKey);
         ResultMessage<bool, string> SaveWakeUpName(string wakeUpName);
         void SaveVoiceSet(string voiceName, bool isTip);
         ResultMessage<bool, string> SaveResourceSet(string path, ResourceType type);

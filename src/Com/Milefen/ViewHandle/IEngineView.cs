@@ -18,6 +18,7 @@ namespace Com.Milefen.ViewHandle
         SpeechState GetSpeechState();
         void SetWakeState(bool wakeOn);
         void StartWakeListen();
+        void SetSpeaker();
         void InitState();
         void InitPressureTestState(string filePath);
         void RecCallBack(ResultMessage<bool, object> result, Focus focus);

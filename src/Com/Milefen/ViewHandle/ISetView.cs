@@ -43,7 +43,7 @@ namespace Com.Milefen.ViewHandle
         void SetStartSetPageUI(EngineConfig engineConfig);
         EngineConfig GetStartSetPageInfo();
         void SetStartSetUIAfterSave(ResultMessage<bool, string> resultMessage, bool isClose);
-        void SetStartSetHotKey(List<string> keyIDs);
+        string SetStartSetHotKey(List<string> keyIDs);
         void SetSystemSetPageUI(UserInfo userInfo);
         UserInfo GetSystemSetPageInfo();
         void SetSystemSetUIAfterSave(ResultMessage<bool, string> resultMessage, bool isClose);

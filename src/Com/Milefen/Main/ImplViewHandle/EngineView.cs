@@ -714,6 +714,14 @@ namespace Com.Milefen.Main.ImplViewHandle
         {
             EngineController.StartWakeListen();
         }
+
+        /// <summary>
+        /// 设置保存发音人后，把新的发音人即时交给引擎
+        /// </summary>
+        public void SetSpeaker()
+        {
+            EngineController.SetSpeaker(GetImageSpeakName());
+        }
         #endregion
 
         #region 界面跳转引擎接口
