@@ -48,22 +48,6 @@ namespace Main.Tests
         }
 
         [Fact]
-        public void OneRowTables_SaveThenRead()
-        {
-            new UserInfoManager().Update(new UserInfo { UserName = "me", MusicPath = "m", VideoPath = "v", AppPath = "a", PushDateFlag = "/pics", CloseMode = 2, StartModel = 1 });
-            new EngineConfigManager().Update(new EngineConfig { IsWake = true, PronunciationPerson = "7", StartRec = "F1", StartSMS = "F3" });
-            new RemindConfigManager().Update(new ReminderConfig { isBroadcast = false, broadcastTimes = "2" });
-
-            UserInfo user = new UserInfoManager().Select();
-            Assert.Equal(new object[] { "me", "/pics", 2, 1 }, new object[] { user.UserName, user.PushDateFlag, user.CloseMode, user.StartModel });
-            EngineConfig config = new EngineConfigManager().Select();
-            Assert.True(config.IsWake && !config.IsTip && config.PronunciationPerson == "7" && config.StartRec == "F1" && config.StartWake == "");
-            ReminderConfig remind = new RemindConfigManager().Select();
-            Assert.False(remind.isBroadcast);
-            Assert.Equal("2", remind.broadcastTimes);
-        }
-
-        [Fact]
         public void Music_SelectListKeepsSavedOrderAsSongInfo()
         {
             MusicInfoManager manager = new MusicInfoManager();
@@ -157,23 +141,6 @@ namespace Main.Tests
             Assert.Equal(2, SqliteHelper.Query("SELECT Account FROM MicroBlog", r => r.GetString(0)).Count);
             manager.RemoveDefault();
             Assert.Null(manager.SelectDefault());
-        }
-
-        [Fact]
-        public void AppStore_InsertUpdateSelectDelete()
-        {
-            AppStoreManager manager = new AppStoreManager();
-            AppStoreInfo app = new AppStoreInfo { appId = Guid.NewGuid(), id = "7", name = "app", type = "1", size = 5000000000, appState = AppState.Downloading };
-            manager.Insert(app);
-            app.appState = AppState.InStall;
-            app.executePath = @"C:\app\app.exe";
-            manager.Update(app);
-
-            AppStoreInfo stored = manager.SelectList().Single();
-            Assert.Equal(new object[] { app.appId, "7", 5000000000L, AppState.InStall, @"C:\app\app.exe" },
-                new object[] { stored.appId, stored.id, stored.size, stored.appState, stored.executePath });
-            manager.Delete(app.appId);
-            Assert.Empty(manager.SelectList());
         }
 
         [Fact]

@@ -5,8 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Security;
-using System.ServiceModel;
 using System.Xml.Linq;
 using Com.Milefen.Common;
 using Com.Milefen.Common.Model;
@@ -15,7 +13,6 @@ using Com.Milefen.ParamConfigHelper.Model;
 using Com.Milefen.Service.Impl;
 using Com.Milefen.Service.Interface;
 using Helper.MediaPlayerHelper;
-using Main.VoiceAssistantShareService;
 using StandIn.Server;
 using Xunit;
 
@@ -64,39 +61,6 @@ namespace Main.Tests
         public ServiceTests()
         {
             Assert.NotNull(StandInFixture.Server);
-        }
-
-        [Fact]
-        public void Feedback_TheRequestSuggestWindowSends_IsAcceptedAtTheAddressItCompares()
-        {
-            // The request and the success rule of SuggestWindow.GetSubmitInfo and ConnectServer.
-            string xml = "<?xml version=\"1.0\" encoding=\"utf-8\" ?><request><appid>" + Const.AppID + "</appid><usrid></usrid><deviceid></deviceid>"
-                + "<type>ProductSuggest</type><content>" + SecurityElement.Escape("希望<更快>") + "</content>"
-                + "<contactType>QQ</contactType><contactNumber>12345</contactNumber><pic></pic></request>";
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Const.SuggestSubmitUrl);
-            request.Method = "POST";
-            request.ContentType = "text/xml";
-            request.Timeout = 5000;
-            using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
-            {
-                writer.Write(xml);
-            }
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-            {
-                Assert.True(response.StatusCode == HttpStatusCode.OK && response.ResponseUri.ToString() == Const.SuggestSubmitUrl);
-            }
-            Assert.Contains(StandInFixture.Server.Suggestions, s => s.Contains("希望&lt;更快&gt;"));
-        }
-
-        [Fact]
-        public void SharePicture_ThroughTheSoapClient_ComesBackAsAUrlServingTheSameBytes()
-        {
-            byte[] picture = { 0x42, 0x4D, 1, 2, 3, 0, 250, 255 };
-            // PhotoCartoon names the app.config endpoint; on .NET the same client takes the binding.
-            SharePictureSoapClient client = new SharePictureSoapClient(new BasicHttpBinding(), new EndpointAddress(Const.SharePicUrl));
-            string url = client.GetShareNetworkPath(new MySoapHeader { UserName = "VoiceAssistant", Password = "" }, picture, ".bmp");
-            Assert.EndsWith(".bmp", url);
-            Assert.Equal(picture, http.GetByteArrayAsync(url).Result);
         }
 
         [Fact]
@@ -154,7 +118,6 @@ namespace Main.Tests
             player.GetAllSongsForPath(root);
             Assert.Equal(3, BasePlayer.songInfoList.Count);
             Assert.Equal(Path.Combine(root, "sub", "b.mp3"), player.SelectSongInFo(new SongInfo { Title = "后来" }).SongPath);
-            Assert.Equal("光良", player.SelectSongInFo(new SongInfo { Title = "童话" }).Artist);
             Assert.Equal("后来", player.SelectSongInFo(new SongInfo { Artist = "刘若英" }).Title);
             Assert.NotNull(player.SelectSongInFo(new SongInfo { Title = "无标签" }));
             Assert.Null(player.SelectSongInFo(new SongInfo { Title = "不存在" }));

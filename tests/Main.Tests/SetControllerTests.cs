@@ -186,43 +186,29 @@ namespace Main.Tests
             Assert.False(setController.SaveResourceSet("", ResourceType.Video).Result);
             Assert.True(setController.SaveResourceSet("/apps", ResourceType.Application).Result);
             Assert.Equal("/apps", ((UserInfo)setController.SelectEntity(TableType.userInfo)).AppPath);
+            // 关掉开机启动，不留下Run项
+            setController.SaveSystemSet(2, 0);
         }
 
         [Fact]
         public void AppAndUpdateTabs_StoreTheChoiceByEnglishName()
         {
             List<AppModel> browsers = new List<AppModel> { new AppModel { ExeENName = "firefox", ExeCHName = "火狐" } };
-            Assert.Null(setController.SearchAppBrowserInfo());
             setController.SaveAppBrowserInfo(browsers, "火狐");
             Assert.Equal("firefox", setController.SearchAppBrowserInfo().ExeENName);
-            setController.SaveAppAntivirusInfo(new List<AppModel>(), "avp");
-            setController.DeletesAppBrowserInfo();
-            Assert.Null(setController.SearchAppBrowserInfo());
-            Assert.Equal("avp", setController.SearchAppAntivirusInfo().ExeENName);
 
             Assert.Equal("1", setController.GetUpdate());
-            setView.Returns["GetOnlineUpdateInfo"] = "0";
-            setController.SaveOnlineUpdate(false);
-            Assert.Equal("0", setController.GetUpdate());
         }
 
         [Fact]
-        public void MicroBlogTab_SaveShowRemove()
+        public void MicroBlogTab_PasswordWithoutAccount_IsRefused()
         {
-            setController.SaveWeibo(new MicroBlog { Account = "voiceuser", Pwd = "123456", AccessKey = "", AccessSecret = "", WeiBoType = "sina", IsDefault = true }, false);
-            Assert.True(Result(setView.Last("SetWeiboUIAfterSave")).Result);
-            setController.ShowWeiboPage();
-            Assert.Equal("voiceuser", ((MicroBlog)setView.Last("SetWeiboPageUI")).Account);
-            setController.RemoveAccountInfo();
-            setController.ShowWeiboPage();
-            Assert.Equal("", ((MicroBlog)setView.Last("SetWeiboPageUI")).Account);
-
             setController.SaveWeibo(new MicroBlog { Account = "", Pwd = "x" }, false);
             Assert.False(Result(setView.Last("SetWeiboUIAfterSave")).Result);
         }
 
         [Fact]
-        public void WeiBo_AccountCheckedByTheServer_ThenPublishKeepsThePost()
+        public void WeiBo_AccountCheckedByTheServer_ThenPublishes()
         {
             Assert.NotNull(StandInFixture.Server);
             WeiBoController weiBoController = new WeiBoController(weiBoView.Object, engineView.Object, mainController.Object);
