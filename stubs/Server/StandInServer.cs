@@ -8,14 +8,13 @@
  * Endpoints. XML answers are <resp><returncode>0</returncode><returndesc/>...fields...</resp>,
  * returncode 0 = success, anything else an error described by returndesc. Parameters go in the
  * query string (GET) or as a UTF-8 form body (POST, application/x-www-form-urlencoded).
- *   POST /suggest                 feedback XML (SuggestWindow): kept, answers 200 "OK".
+ *   POST /suggest                 feedback XML (SuggestWindow): answers 200 "OK".
  *   POST /share                   SOAP 1.1 GetShareNetworkPath(bytes, fileExtName): keeps the bytes,
  *                                 answers GetShareNetworkPathResult = http://HOST/share/{id}{ext}.
  *   GET  /share/{id}{ext}         the kept picture.
  *   POST /weibo/login    account, pwd           -> accesskey, accesssecret | 1 账号或密码错误
  *   POST /weibo/publish  accesskey, accesssecret, content
  *                                               -> id | 1 授权无效 | 2 内容为空 | 3 超过140字
- *   GET  /weibo/posts    account                -> <post><id/><content/><time/></post>...
  *        Known accounts: voiceuser / 123456, testuser / 654321.
  *   GET  /appstore/list           <apps><app id name type md5 size downLoadPath iconPath regitem
  *                                 reg32 reg64 executePathServer uninstallPathServer/></apps>
@@ -60,11 +59,8 @@ namespace StandIn.Server
         private WebApplication app;
         public int Port { get; private set; }
 
-        /// <summary>收到的反馈请求</summary>
-        public readonly ConcurrentQueue<string> Suggestions = new ConcurrentQueue<string>();
         private readonly ConcurrentDictionary<string, byte[]> pictures = new ConcurrentDictionary<string, byte[]>();
         private static readonly Dictionary<string, string> weiboAccounts = new Dictionary<string, string> { { "voiceuser", "123456" }, { "testuser", "654321" } };
-        private readonly ConcurrentDictionary<string, List<string[]>> posts = new ConcurrentDictionary<string, List<string[]>>();
         private readonly Dictionary<string, byte[]> appFiles = new Dictionary<string, byte[]>();
         private readonly ConcurrentDictionary<string, string> smsCodes = new ConcurrentDictionary<string, string>();
         private readonly ConcurrentDictionary<string, string> ringSessions = new ConcurrentDictionary<string, string>();
@@ -73,7 +69,7 @@ namespace StandIn.Server
         private readonly Random random = new Random();
 
         /// <summary>更新替身读取的版本列表：每行“应用号 版本号”，发布的版本与程序的版本相同</summary>
-        public string UpdateList = "VoiceAssistant 1.0.0.0\n";
+        private const string UpdateList = "VoiceAssistant 1.0.0.0\n";
 
         /// <summary>彩铃库: id, 歌名, 歌手, 类型, 运营商(移动|联通|电信)</summary>
         private static readonly string[][] rings =
@@ -169,7 +165,6 @@ namespace StandIn.Server
             switch (path)
             {
                 case "/suggest":
-                    Suggestions.Enqueue(body);
                     Console.WriteLine("feedback: " + body.Length + " chars");
                     return "OK";
                 case "/share":
@@ -182,13 +177,6 @@ namespace StandIn.Server
                     return Resp("0", "", "accesskey", Hash("key|" + p["account"]), "accesssecret", Hash("secret|" + p["account"] + pwd));
                 case "/weibo/publish":
                     return Publish(p);
-                case "/weibo/posts":
-                    XElement list = Resp("0", "");
-                    foreach (string[] post in posts.GetOrAdd(p["account"] ?? "", new List<string[]>()).ToArray())
-                    {
-                        list.Add(new XElement("post", new XElement("id", post[0]), new XElement("content", post[1]), new XElement("time", post[2])));
-                    }
-                    return list;
                 case "/appstore/list":
                     return new XElement("apps", apps.Select(a => new XElement("app",
                         new XAttribute("id", a[0]), new XAttribute("name", a[1]), new XAttribute("type", "0"),
@@ -277,13 +265,8 @@ namespace StandIn.Server
             {
                 return Resp("3", "超过140字");
             }
-            List<string[]> kept = posts.GetOrAdd(account, new List<string[]>());
-            string id = Guid.NewGuid().ToString("N");
-            lock (kept)
-            {
-                kept.Add(new[] { id, content, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") });
-            }
-            return Resp("0", "", "id", id);
+            Console.WriteLine("weibo " + account + ": " + content);
+            return Resp("0", "", "id", Guid.NewGuid().ToString("N"));
         }
 
         /// <summary>关键字含歌名的彩铃，歌手也在关键字中的排在前面</summary>

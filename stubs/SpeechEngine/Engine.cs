@@ -19,6 +19,7 @@ namespace SpeechEngine
         private readonly object sync = new object();
         private string pendingText;
         private bool inSession;
+        private volatile int speakStops;
 
         /// <summary>数据文件中的天气、空气、股票与搜索地址</summary>
         public FigureData Data { get; private set; }
@@ -116,12 +117,14 @@ namespace SpeechEngine
         /// <summary>语音合成：替身不发声，模拟的播报时间过后回调done</summary>
         public void Speak(string text, Action done)
         {
-            Later(Delay <= 0 ? 0 : Delay + 100 * text.Length, done);
+            int stops = speakStops;
+            Later(Delay <= 0 ? 0 : Delay + 100 * text.Length, () => { if (stops == speakStops) done(); });
         }
 
-        /// <summary>停止合成</summary>
+        /// <summary>停止合成：停止之前开始的播报不再回调</summary>
         public void StopSpeak()
         {
+            speakStops++;
         }
 
         /// <summary>开始监听唤醒词</summary>

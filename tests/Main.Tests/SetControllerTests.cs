@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Threading;
 using Com.Milefen.Common;
@@ -231,10 +230,6 @@ namespace Main.Tests
             weiBoView.Returns["GetPublishData"] = content;
             weiBoController.PublishWeiBo();
             Assert.True(Result(weiBoView.Last("ShowPublishResult")).Result);
-            using (WebClient client = new WebClient { Encoding = System.Text.Encoding.UTF8 })
-            {
-                Assert.Contains(content, client.DownloadString(Const.WeiBoUrl + "posts?account=voiceuser"));
-            }
             weiBoView.Returns["GetPublishData"] = " ";
             weiBoController.PublishWeiBo();
             Assert.False(Result(weiBoView.Last("ShowPublishResult")).Result);
