@@ -848,11 +848,17 @@ namespace Main.ImplController
             isPoem = false;
         }
 
+        /// <summary>
+        /// 古诗词图片：引擎的对诗结果不带图片，数据文件也没有，所以没有图片（EngineView的同名方法也没有调用者）
+        /// </summary>
         public string GetPoemPic()
         {
             return string.Empty;
         }
 
+        /// <summary>
+        /// 与关键字匹配的诗词图片名称：同上，没有图片，所以为空
+        /// </summary>
         public List<string> GetPoemAllKeyWord()
         {
             return new List<string>();

@@ -37,7 +37,6 @@ namespace Com.Milefen.ViewHandle
         void StopRecognizeCallBack();
         void StartSmsCallBack();
         void OpenIVWCallBack();
-        void VolUpdate(int volCount);
         void RecErrorInitState();
         void RecErrorResultCallBack();
         void RecResultCallBackByView(ResultMessage<bool, object> result, Focus focus);

@@ -20,7 +20,6 @@ namespace Com.Milefen.ViewHandle
         void StartWakeView();
         void StopWakeView();
         void OpenIVWCallBack();
-        void VolUpdate(int volCount);
         void TTSCallBack();
         #endregion
 

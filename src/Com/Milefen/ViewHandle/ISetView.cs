@@ -36,7 +36,6 @@ namespace Com.Milefen.ViewHandle
         void SetLocalSetPageUI(UserInfo userInfo);
         List<string> GetLocalSetPageData();
         void SetSaveLocalSetUI(ResultMessage<bool, string> resultMessage, bool IsClose);
-        void ShowWeiboSet();
         void SetWeiboPageUI(MicroBlog microBlogInfo);
         void SetWeiboUIAfterSave(ResultMessage<bool, string> resultMessage, bool IsClose);
         string GetOnlineUpdateInfo();

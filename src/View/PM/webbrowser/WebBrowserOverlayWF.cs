@@ -21,11 +21,6 @@ namespace Main.View.PM.webbrowser
         /// 浏览器控件
         /// </summary>
         public System.Windows.Forms.WebBrowser WebBrowser { get; private set; }
-
-        /// <summary>
-        /// 页面样式
-        /// </summary>
-        public string Style { get; private set; }
         #endregion
 
         /// <summary>
@@ -55,10 +50,6 @@ namespace Main.View.PM.webbrowser
         public void SetShow(bool isShow, string style)
         {
             this.isShow = isShow;
-            if (isShow)
-            {
-                Style = style;
-            }
             Update();
         }
 

@@ -13,7 +13,6 @@ namespace Com.Milefen.Service.Interface
         List<SongInfo> GetBaseSongList();
         SongInfo GetMediaInfo(SongInfo songInfo, MediaType mediaType);
         ResultMessage<bool, string> PlaySong(SongInfo songInfo);
-        ResultMessage<bool, string> OpenPlayer();
         ResultMessage<bool, string> PlayGoOn();
         ResultMessage<bool, string> Pause();
         ResultMessage<bool, string> Previous();
@@ -23,12 +22,5 @@ namespace Com.Milefen.Service.Interface
         ResultMessage<bool, string> Repeat();
         ResultMessage<bool, string> Order();
         ResultMessage<bool, string> SingleCircle();
-        ResultMessage<bool, string> SingleOnce();
-        ResultMessage<bool, string> Plus();
-        ResultMessage<bool, string> Minus();
-        ResultMessage<bool, string> Mute();
-        ResultMessage<bool, string> MuteNot();
-        ResultMessage<bool, string> Speed();
-        ResultMessage<bool, string> Back();
     }
 }
