@@ -1429,9 +1429,10 @@ namespace Main.ImplViewHandle
         {
             // Stops the timer before hiding, so each arming hides the panel once.
             StopHiddenDialogTimer();
-            // A photo or video page in the show area keeps the panel until the user closes it or
-            // another command replaces it.
-            if (chatpage.photoArea.Visibility == Visibility.Visible || chatpage.videoHost.Visibility == Visibility.Visible)
+            // A photo page being browsed or a video that plays keeps the panel until the user
+            // closes it or another command replaces it.
+            if (chatpage.photoArea.Visibility == Visibility.Visible
+                || (chatpage.videoHost.Visibility == Visibility.Visible && VideoISOpen && !VideoPage.VideoISPause))
             {
                 return;
             }
