@@ -322,8 +322,9 @@ namespace Main.ImplController
             }
             Log.Info(TAG + " | RecCallBack | " + sr.Service + " " + sr.Operation);
             engineView.ChatMessage(sr.Text, ChatType.Txt, ChatShowType.DefaultView, true, false);
-            // 首次引导：第1步的命令结果到来进入第2步（音乐窗口显示时倒计时），第4步的进入第5步（关闭音乐窗口时显示开始体验）
-            if (CommonUtils.isFristOpen && (CommonUtils.stepCount == 1 || CommonUtils.stepCount == 4))
+            // 首次引导：第1步的音乐命令结果到来进入第2步（音乐窗口显示时倒计时；别的命令不打开音乐窗口，留在第1步再说），
+            // 第4步的命令结果进入第5步（关闭音乐窗口时显示开始体验）
+            if (CommonUtils.isFristOpen && ((CommonUtils.stepCount == 1 && sr.Service == "music") || CommonUtils.stepCount == 4))
             {
                 CommonUtils.stepCount++;
             }

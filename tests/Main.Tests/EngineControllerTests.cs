@@ -169,6 +169,28 @@ namespace Main.Tests
         #endregion
 
         [Fact]
+        public void FirstRunGuide_MusicResultMovesStep1To2_AnyResultStep4To5()
+        {
+            CommonUtils.isFristOpen = true;
+            try
+            {
+                CommonUtils.stepCount = 1;
+                Say("你好");
+                Assert.Equal(1, CommonUtils.stepCount);
+                Say("播放稻香");
+                Assert.Equal(2, CommonUtils.stepCount);
+                CommonUtils.stepCount = 4;
+                Say("你好");
+                Assert.Equal(5, CommonUtils.stepCount);
+            }
+            finally
+            {
+                CommonUtils.isFristOpen = false;
+                CommonUtils.stepCount = 0;
+            }
+        }
+
+        [Fact]
         public void WakeOn_EachCommandEndsBackInWakeListening()
         {
             EngineConfig config = new EngineConfigManager().Select();
