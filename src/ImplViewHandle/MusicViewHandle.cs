@@ -1093,6 +1093,9 @@ namespace Main.ImplViewHandle
                         return false;
                     }
                     break;
+                default:
+                    // 彩铃设置面板打开时（Empty）没有可走的列表
+                    return false;
             }
             return true;
         }

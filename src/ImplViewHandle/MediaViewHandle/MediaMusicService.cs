@@ -151,7 +151,6 @@ namespace Main.ImplViewHandle.MediaViewHandle
                     musicPage.PlayMusic(songInfo, false);
                     // 语音播放时显示放着 MusicPage 的音乐窗体（同视频 VideoPlay 显示视频页）
                     mainViewHandle.ShowMusicImg();
-                    mainViewHandle.ChangeVideoUI();
                 }));
             }
             catch (Exception e)

@@ -57,6 +57,9 @@ namespace Main.View.Music
             // One service instance serves every search made from this window.
             mediaMusicService = new Main.ImplViewHandle.MediaViewHandle.MediaMusicService();
             musicPageHost.Content = musicPage;
+            // 头部的音量条调节放着歌的 MusicPage 播放器
+            volumeSlider.Maximum = 1;
+            volumeSlider.SetBinding(Slider.ValueProperty, new System.Windows.Data.Binding("Volume") { Source = musicPage.mediaElement });
             //加载取消按钮的测试函数
             btnSetPersonCailingCancel.AddHandler(Button.MouseLeftButtonDownEvent, new MouseButtonEventHandler(cancelButton_MouseLeftButtonDown), true);
             btnSurePersonCailingCancel.AddHandler(Button.MouseLeftButtonDownEvent, new MouseButtonEventHandler(cancelButton_MouseLeftButtonDown), true);

@@ -123,6 +123,8 @@ namespace Main.View.Music
                         }
                         timer.Start();
                         Main.ImplViewHandle.MainViewHandle.ISMusicOpen = true;
+                        // 音乐（语音、下一首、列表点击）开始时暂停正在放的视频，两者不同时发声
+                        Main.ImplViewHandle.MainViewHandle.GetInstance().ChangeVideoUI();
 
 
                         if (Main.ImplViewHandle.MainViewHandle.ISPlayMusicTip && !isClick)
