@@ -1395,10 +1395,14 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void TTSCallBack()
         {
-            Log.Error(TAG + " | TTSCallBack | Start | isPlayBack:" + isPlayBack);
-            // Marks playback as finished before HiddenDialogWindow tests the flag.
-            isPlayBack = true;
-            HiddenDialogWindow();
+            // 排在UI线程上：不播报时它紧跟在回答的显示之后到来，须在显示（它清除isPlayBack）之后执行
+            Const.Patcher.BeginInvoke(new Action(delegate
+            {
+                Log.Error(TAG + " | TTSCallBack | Start | isPlayBack:" + isPlayBack);
+                // Marks playback as finished before HiddenDialogWindow tests the flag.
+                isPlayBack = true;
+                HiddenDialogWindow();
+            }));
         }
 
         /// <summary>

@@ -292,7 +292,7 @@ namespace SpeechEngine
         private string City(string t, SemanticResult r)
         {
             string place = Regex.Replace(Regex.Match(t, "^.*?(?=天气|气温|温度|下雨|下雪|空气|PM2.5|pm2.5|PM25|雾霾)").Value,
-                "大后天|后天|明天|今天|前天|昨天|下周|下星期|帮我|查一下|查询|看看|现在|的|会", "");
+                "大后天|后天|明天|今天|前天|昨天|下周|下星期|这几天|这两天|周末|这周|最近|帮我|查一下|查询|看看|请问|我想知道|告诉我|外面|现在|的|会", "");
             string city = engine.Data.Cities.FirstOrDefault(c => t.Contains(c)) ?? (place.Length > 0 ? place : engine.Params["city"]);
             r.Slots["city"] = city;
             return city;
