@@ -2924,9 +2924,11 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ShowVideoPage()
         {
-            // The video page sits in the chat panel's show area, like the microblog and photo pages.
+            // The video page sits in the chat panel's show area, like the microblog and photo pages,
+            // and replaces the photo page there.
             Const.Patcher.BeginInvoke(new Action(delegate
             {
+                PhotoView.GetInstance().ClosePhotoPage();
                 chatpage.videoHost.Visibility = Visibility.Visible;
                 ShowWindow(WindowType.Chat);
             }));

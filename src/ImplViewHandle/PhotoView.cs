@@ -257,9 +257,11 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ShowPhotoPage()
         {
+            // 图片页取代显示区域中的视频页等
+            MainViewHandle.GetInstance().HideShowArea();
             Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Visible;
-            // 聊天面板增高，放下大图（300）及其预览、分享按钮和缩略图页（4行及页码约410），对话区让出约90
-            MainViewHandle.GetInstance().ChangeChatShowAreaHeight(620);
+            // 聊天面板增高，放下大图（300）及其预览、分享按钮和缩略图页（一行可滚动的缩略图及页码约140），对话区让出约40
+            MainViewHandle.GetInstance().ChangeChatShowAreaHeight(400);
             MainViewHandle.GetInstance().ShowWindow(WindowType.Chat);
         }
 

@@ -148,8 +148,9 @@ namespace Main.View.Chat
         private void closeChat_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             mainViewHandle.StopHiddenDialogTimer();
-            // 关闭聊天面板即关闭其中的图片页（面板还原，缩略图清空）
+            // 关闭聊天面板即关闭其中的图片页（面板还原，缩略图清空）和微博框（听写不再写入它）
             PhotoView.GetInstance().ClosePhotoPage();
+            Com.Milefen.Main.ImplViewHandle.EngineView.GetInstance().StopWeiBoSms();
             mainViewHandle.HideWindow(WindowType.VIEW_CHAT, WindowHideType.VIEW_CHAT_WINDOW);
             isMyWindowPress = false;
         }
