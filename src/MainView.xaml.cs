@@ -74,9 +74,9 @@ namespace Main
         {
             InitializeComponent();
             bottomMircHeight = Height;
-            // 初始位置：工作区右下角，右边留出最近输入弹出框（宽200，左边在主窗口中点右32处）
-            Left = SystemParameters.WorkArea.Width - Width / 2 - 32 - 200 - 40;
-            Top = SystemParameters.WorkArea.Height - Height - 40;
+            // 初始位置：工作区右下角，右边留出叠在主窗口左边起的最宽面板（聊天面板宽480），下边留出最近输入弹出框（高100）
+            Left = SystemParameters.WorkArea.Width - 480 - 40;
+            Top = SystemParameters.WorkArea.Height - Height - 100 - 40;
         }
         #endregion
 

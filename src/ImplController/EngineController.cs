@@ -322,9 +322,8 @@ namespace Main.ImplController
             }
             Log.Info(TAG + " | RecCallBack | " + sr.Service + " " + sr.Operation);
             engineView.ChatMessage(sr.Text, ChatType.Txt, ChatShowType.DefaultView, true, false);
-            // 首次引导：第1步的音乐命令结果到来进入第2步（音乐窗口显示时倒计时；别的命令不打开音乐窗口，留在第1步再说），
-            // 第4步的命令结果进入第5步（关闭音乐窗口时显示开始体验）
-            if (CommonUtils.isFristOpen && ((CommonUtils.stepCount == 1 && sr.Service == "music") || CommonUtils.stepCount == 4))
+            // 首次引导：第4步的命令结果进入第5步（关闭音乐窗口时显示开始体验）；第1步到第2步在Play中交出歌曲时
+            if (CommonUtils.isFristOpen && CommonUtils.stepCount == 4)
             {
                 CommonUtils.stepCount++;
             }
@@ -565,6 +564,11 @@ namespace Main.ImplController
             {
                 Reply(name == null ? (isMusic ? "没有找到歌曲，请先设置音乐目录" : "没有找到视频，请先设置视频目录") : "没有找到" + name);
                 return null;
+            }
+            // 首次引导：第1步把歌曲交给音乐播放器时进入第2步（音乐窗口显示时倒计时；没有打开音乐窗口的结果留在第1步）
+            if (isMusic && CommonUtils.isFristOpen && CommonUtils.stepCount == 1)
+            {
+                CommonUtils.stepCount++;
             }
             return service.PlaySong(song);
         }

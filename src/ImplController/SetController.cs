@@ -12,7 +12,6 @@ using Com.Milefen.ParamConfigHelper.DAL;
 using Com.Milefen.ParamConfigHelper.Model;
 using Com.Milefen.Service.Interface;
 using Com.Milefen.ViewHandle;
-using Microsoft.Win32;
 
 namespace Main.ImplController
 {
@@ -430,7 +429,8 @@ namespace Main.ImplController
         }
 
         /// <summary>
-        /// 保存关闭方式和开机启动（startModel为-1时不变），开机启动写入当前用户的Run项
+        /// 保存关闭方式和开机启动（startModel为-1时不变）。程序要求管理员权限，登录时Windows不运行Run项中这样的程序，
+        /// 所以开机启动建立以最高权限在登录时运行的计划任务，开机不启动删除它
         /// </summary>
         public void SaveSystemSet(int closeMode, int startModel)
         {
@@ -441,19 +441,16 @@ namespace Main.ImplController
                 userInfo.StartModel = startModel;
             }
             userInfoManager.Update(userInfo);
+            if (startModel == -1)
+            {
+                return;
+            }
             try
             {
-                using (RegistryKey run = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))
-                {
-                    if (userInfo.StartModel == 1)
-                    {
-                        run.SetValue(Const.AppID, "\"" + Process.GetCurrentProcess().MainModule.FileName + "\"");
-                    }
-                    else
-                    {
-                        run.DeleteValue(Const.AppID, false);
-                    }
-                }
+                string args = startModel == 1
+                    ? "/Create /SC ONLOGON /RL HIGHEST /TN " + Const.AppID + " /TR \"\\\"" + Process.GetCurrentProcess().MainModule.FileName + "\\\"\" /F"
+                    : "/Delete /TN " + Const.AppID + " /F";
+                Process.Start(new ProcessStartInfo("schtasks.exe", args) { CreateNoWindow = true, UseShellExecute = false });
             }
             catch (Exception ex)
             {

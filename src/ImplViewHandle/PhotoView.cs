@@ -260,8 +260,9 @@ namespace Main.ImplViewHandle
             // 图片页取代显示区域中的视频页等
             MainViewHandle.GetInstance().HideShowArea();
             Main.View.Chat.ChatPage.GetInstance().photoArea.Visibility = System.Windows.Visibility.Visible;
-            // 聊天面板增高，放下大图（300）及其预览、分享按钮和缩略图页（一行可滚动的缩略图及页码约140），对话区让出约40
-            MainViewHandle.GetInstance().ChangeChatShowAreaHeight(400);
+            // 聊天面板增高，放下大图（300）及其预览、分享按钮和缩略图页（一行可滚动的缩略图及页码约140），对话区留约30；
+            // 面板连同主窗口高340+381=721，放得进728高的工作区（1366×768的屏幕）
+            MainViewHandle.GetInstance().ChangeChatShowAreaHeight(340);
             MainViewHandle.GetInstance().ShowWindow(WindowType.Chat);
         }
 

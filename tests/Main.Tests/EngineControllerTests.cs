@@ -169,7 +169,7 @@ namespace Main.Tests
         #endregion
 
         [Fact]
-        public void FirstRunGuide_MusicResultMovesStep1To2_AnyResultStep4To5()
+        public void FirstRunGuide_SongHandedToPlayerMovesStep1To2_AnyResultStep4To5()
         {
             CommonUtils.isFristOpen = true;
             try
@@ -177,6 +177,10 @@ namespace Main.Tests
                 CommonUtils.stepCount = 1;
                 Say("你好");
                 Assert.Equal(1, CommonUtils.stepCount);
+                // 没有找到歌曲：不打开音乐窗口，留在第1步
+                Say("播放稻香");
+                Assert.Equal(1, CommonUtils.stepCount);
+                answers["GetMediaInfo"] = new SongInfo { Title = "稻香" };
                 Say("播放稻香");
                 Assert.Equal(2, CommonUtils.stepCount);
                 CommonUtils.stepCount = 4;

@@ -181,7 +181,10 @@ namespace Main.Tests
         [Fact]
         public void SystemAndReminderSettings_MergeWhatEachSaveCarries()
         {
-            setController.SaveSystemSet(2, 1);
+            // 开机启动已开（只写数据库：测试不动本机的计划任务）；-1不改它
+            UserInfo user = new UserInfoManager().Select();
+            user.StartModel = 1;
+            new UserInfoManager().Update(user);
             setController.SaveSystemSet(1, -1);
             setView.Returns["GetSystemSetPageInfo"] = new UserInfo { CloseMode = 2 };
             setController.SaveSystemSetInfo(true);
@@ -199,8 +202,6 @@ namespace Main.Tests
             Assert.False(setController.SaveResourceSet("", ResourceType.Video).Result);
             Assert.True(setController.SaveResourceSet("/apps", ResourceType.Application).Result);
             Assert.Equal("/apps", ((UserInfo)setController.SelectEntity(TableType.userInfo)).AppPath);
-            // 关掉开机启动，不留下Run项
-            setController.SaveSystemSet(2, 0);
         }
 
         [Fact]

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Com.Milefen.Common;
 using Com.Milefen.Main.ImplViewHandle;
 using Main.ImplViewHandle;
+using Main.View.APP;
+using Main.View.Setput;
 
 namespace Main.View.Tray
 {
@@ -39,8 +41,8 @@ namespace Main.View.Tray
             ContextMenuStrip menu = new ContextMenuStrip();
             menu.Items.Add("显示/隐藏", null, (s, e) => MainViewHandle.GetInstance().HiddenMainWindow());
             menu.Items.Add("设置", null, (s, e) => SetView.GetInstance().ShowSetPage());
-            menu.Items.Add("提醒与快捷设置", null, (s, e) => MainViewHandle.GetInstance().ShowLeftPage(WindowType.Set));
-            menu.Items.Add("应用", null, (s, e) => MainViewHandle.GetInstance().ShowLeftPage(WindowType.App));
+            menu.Items.Add("提醒与快捷设置", null, (s, e) => ShowSidePage(WindowType.Set));
+            menu.Items.Add("应用", null, (s, e) => ShowSidePage(WindowType.App));
             menu.Items.Add("意见反馈", null, (s, e) => OpenSuggestWindow());
             menu.Items.Add("关于", null, (s, e) => { About.GetInstance().Show(); About.GetInstance().Activate(); });
             menu.Items.Add("检查更新", null, (s, e) => new Thread(() => EngineView.GetInstance().CheckUpdater()) { IsBackground = true }.Start());
@@ -60,6 +62,25 @@ namespace Main.View.Tray
         public void Show()
         {
             notifyIcon.Visible = true;
+        }
+
+        /// <summary>
+        /// 滑入侧边页：主窗口显示时ShowLeftPage隐藏主窗口并滑入；主窗口隐藏时ShowLeftPage会显示主窗口并收起刚滑入的页，所以直接滑入
+        /// </summary>
+        private void ShowSidePage(WindowType type)
+        {
+            if (MainView.GetInstance().min.Text != "显示窗口")
+            {
+                MainViewHandle.GetInstance().ShowLeftPage(type);
+            }
+            else if (type == WindowType.Set)
+            {
+                SetPage.GetInstance().ShowSetPage(true);
+            }
+            else
+            {
+                AppListPage.GetInstance().ShowAppPage(true);
+            }
         }
 
         /// <summary>
