@@ -190,6 +190,11 @@ namespace Main.ImplController
         public void StartSMS()
         {
             StopChatPlay();
+            // 与点击麦克风、听写热键一样先停止唤醒监听：录音时不监听唤醒词
+            if (GetSpeechState() == SpeechState.Wake)
+            {
+                StopWakeListen();
+            }
             lock (stateLock)
             {
                 smsOver = false;
@@ -683,6 +688,14 @@ namespace Main.ImplController
         /// </summary>
         public void Speak(string message)
         {
+            Speak(message, false);
+        }
+
+        /// <summary>
+        /// isRemind：提醒按它自己的语音提醒设置播报，不看语音播报（IsTip）
+        /// </summary>
+        private void Speak(string message, bool isRemind)
+        {
             if (string.IsNullOrEmpty(message))
             {
                 return;
@@ -706,7 +719,7 @@ namespace Main.ImplController
                 Rewake();
                 engineView.HiddenDialogWindow();
             };
-            if (new EngineConfigManager().Select().IsTip)
+            if (isRemind || new EngineConfigManager().Select().IsTip)
             {
                 engine.Speak(message, done);
             }
@@ -734,6 +747,11 @@ namespace Main.ImplController
         /// </summary>
         public void PlayTip(string message, ChatType chatType, bool isPlay, ChatShowType chatShowType, bool isSaveChatMessage, bool isShowArea)
         {
+            PlayTip(message, chatType, isPlay, chatShowType, isSaveChatMessage, isShowArea, false);
+        }
+
+        private void PlayTip(string message, ChatType chatType, bool isPlay, ChatShowType chatShowType, bool isSaveChatMessage, bool isShowArea, bool isRemind)
+        {
             if (string.IsNullOrEmpty(message))
             {
                 return;
@@ -745,12 +763,12 @@ namespace Main.ImplController
             }
             if (isPlay)
             {
-                Speak(message);
+                Speak(message, isRemind);
             }
         }
 
         /// <summary>
-        /// 提示：paramArgs为消息的格式参数；提醒按设置的播报次数重复播报
+        /// 提示：paramArgs为消息的格式参数；提醒不看语音播报设置，按设置的播报次数重复播报
         /// </summary>
         public void PlayTip(string message, ChatType chatType, bool isPlay, TipInfoType tipInfoType, ChatShowType chatShowType, bool isSaveChatMessage, bool isShowArea, params object[] paramArgs)
         {
@@ -758,13 +776,14 @@ namespace Main.ImplController
             {
                 message = string.Format(message, paramArgs);
             }
-            PlayTip(message, chatType, isPlay, chatShowType, isSaveChatMessage, isShowArea);
-            if (isPlay && (tipInfoType == TipInfoType.HideIntellect_RemindText || tipInfoType == TipInfoType.HideIntellect_RemindsText))
+            bool isRemind = tipInfoType == TipInfoType.HideIntellect_RemindText || tipInfoType == TipInfoType.HideIntellect_RemindsText;
+            PlayTip(message, chatType, isPlay, chatShowType, isSaveChatMessage, isShowArea, isRemind);
+            if (isPlay && isRemind)
             {
                 ReminderConfig config = new RemindConfigManager().Select();
                 if (config != null && config.broadcastTimes == "2")
                 {
-                    Speak(message);
+                    Speak(message, true);
                 }
             }
         }

@@ -73,6 +73,8 @@ namespace SpeechEngine
         /// <summary>诗：[题目, 作者, 各句]</summary>
         public List<string[]> Poems = new List<string[]>();
         public string SearchUrl = string.Empty;
+        /// <summary>知道但没有数据的地名</summary>
+        public List<string> Places = new List<string>();
 
         /// <summary>第一个有天气的城市</summary>
         public string DefaultCity { get; private set; }
@@ -118,6 +120,9 @@ namespace SpeechEngine
                         break;
                     case "search":
                         data.SearchUrl = f[1];
+                        break;
+                    case "place":
+                        data.Places.AddRange(f.Skip(1));
                         break;
                 }
             }

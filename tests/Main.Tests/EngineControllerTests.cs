@@ -195,7 +195,7 @@ namespace Main.Tests
         }
 
         [Fact]
-        public void WakeOn_EachCommandEndsBackInWakeListening()
+        public void WakeOn_EachCommandEndsBackInWakeListening_DictationStopsIt()
         {
             EngineConfig config = new EngineConfigManager().Select();
             config.IsWake = true;
@@ -207,6 +207,11 @@ namespace Main.Tests
             Assert.True(engine.IsWakeListening);
             Assert.Equal(SpeechState.Wake, controller.GetSpeechState());
             Assert.Equal(new object[] { true }, Call("ChangeAwakeState"));
+            // 微博框的听写：录音时不监听唤醒词
+            controller.StartWeiBoSms();
+            Assert.Equal(SpeechState.Recording, controller.GetSpeechState());
+            Assert.False(engine.IsWakeListening);
+            controller.StopRecognize();
         }
 
         #region 提示
@@ -231,7 +236,7 @@ namespace Main.Tests
         }
 
         [Fact]
-        public void BroadcastOff_ShowsTheAnswerWithoutSpeaking()
+        public void BroadcastOff_ShowsTheAnswerWithoutSpeaking_RemindersStillSpoken()
         {
             EngineConfig config = new EngineConfigManager().Select();
             config.IsTip = false;
@@ -241,6 +246,10 @@ namespace Main.Tests
             controller.PlayTip("你好", ChatType.Pc, true, ChatShowType.DefaultView, false, true);
             Assert.Equal(new[] { "ChatMessage", "HiddenDialogWindow" }, Names());
             Assert.Equal(SpeechState.Idle, controller.GetSpeechState());
+            // 提醒按语音提醒设置播报
+            controller.PlayTip("开会", ChatType.Reminder, true, TipInfoType.HideIntellect_RemindText, ChatShowType.WithBenBen, true, true);
+            Assert.Equal(SpeechState.PlayText, controller.GetSpeechState());
+            controller.StopChatPlay();
         }
         #endregion
 
@@ -257,6 +266,11 @@ namespace Main.Tests
             Assert.Same(model, mainController.GetXMLWeatherModel());
             Assert.Equal(new[] { "北京", "中度污染", "156" }, mainController.GetPmParams());
             Assert.Contains("ShowPMByWeather", Names());
+            // 数据文件列出而没有数据的地名；别的话不当作城市，用默认城市
+            Say("纽约天气");
+            Assert.Equal(new[] { "暂时没有纽约的天气" }, Replies());
+            Say("你知道明天天气吗");
+            Assert.Equal("北京", ((XMLWeatherModel)Call("SetWeatherPageNew")[0]).City);
         }
 
         [Fact]
