@@ -288,10 +288,9 @@ namespace SpeechEngine
 
         #region 工具
 
-        /// <summary>数据中有的城市；否则是天气、空气等词之前说出的地名（去掉日期和虚词）；都没有时为默认城市</summary>
+        /// <summary>数据中有的城市；否则是天气、空气等词之前说出的话去掉日期和虚词（长的先去）后，数据文件列出的地名；都没有时为默认城市</summary>
         private string City(string t, SemanticResult r)
         {
-            // 去掉时间等用语（长的先去），剩下的只在数据文件列出这个地名时作为城市，否则用默认城市
             string place = Strip(Regex.Match(t, "^.*?(?=天气|气温|温度|下雨|下雪|空气|PM2.5|pm2.5|PM25|雾霾)").Value,
                 "大后天", "后天", "明天", "今天", "前天", "昨天", "下周", "下星期", "这几天", "这两天", "周末", "这周", "最近", "帮我", "查一下", "查询", "看看", "请问", "我想知道", "告诉我", "外面", "现在", "的", "会");
             string city = engine.Data.Cities.FirstOrDefault(c => t.Contains(c)) ?? (engine.Data.Places.Contains(place) ? place : engine.Params["city"]);
