@@ -106,7 +106,7 @@ namespace Main.ImplController
         {
             Log.Info(TAG + " | StartRecognize | " + seceneType);
             StopChatPlay();
-            SetState(SpeechState.Recording);
+            BeginRecording(false);
             engineView.StartRecCallBack();
             engine.SessionBegin(OnSpeechEnded);
         }
@@ -190,19 +190,36 @@ namespace Main.ImplController
         public void StartSMS()
         {
             StopChatPlay();
-            // 与点击麦克风、听写热键一样先停止唤醒监听：录音时不监听唤醒词
-            if (GetSpeechState() == SpeechState.Wake)
-            {
-                StopWakeListen();
-            }
-            lock (stateLock)
-            {
-                smsOver = false;
-                speechState = SpeechState.Recording;
-            }
+            BeginRecording(true);
             engineView.StartSmsCallBack();
             engineView.StartRecCallBack();
             engine.SessionBegin(OnSpeechEnded);
+        }
+
+        /// <summary>
+        /// 改为录音：与点击麦克风、听写热键一样先停止唤醒监听（录音时不监听唤醒词）；
+        /// 检查唤醒、停止唤醒和改为录音在同一个锁内，与Rewake互斥
+        /// </summary>
+        private void BeginRecording(bool isDictation)
+        {
+            bool isWake;
+            lock (stateLock)
+            {
+                isWake = speechState == SpeechState.Wake;
+                if (isWake)
+                {
+                    engine.StopWake();
+                }
+                if (isDictation)
+                {
+                    smsOver = false;
+                }
+                speechState = SpeechState.Recording;
+            }
+            if (isWake)
+            {
+                engineView.ChangeAwakeState(false);
+            }
         }
 
         /// <summary>
@@ -350,6 +367,8 @@ namespace Main.ImplController
                 Log.Error(TAG + " | RecCallBack | " + e.Message);
                 Reply("网络异常，请稍后重试");
             }
+            // 不播报也不录音的命令（如没有帐号时的发微博）也回到唤醒监听
+            Rewake();
         }
 
         private void Act(SemanticResult sr)
@@ -791,14 +810,25 @@ namespace Main.ImplController
 
         #region 唤醒
         /// <summary>
-        /// 命令结束：空闲且设置中打开了唤醒时回到唤醒监听（开始识别时已停止；还在播报时由播完回到）
+        /// 命令结束：空闲且设置中打开了唤醒时回到唤醒监听（开始识别时已停止；还在播报时由播完回到）；
+        /// 检查空闲和改为唤醒在同一个锁内，与开始录音互斥
         /// </summary>
         private void Rewake()
         {
-            if (GetSpeechState() == SpeechState.Idle && new EngineConfigManager().Select().IsWake)
+            if (!new EngineConfigManager().Select().IsWake)
             {
-                StartWakeListen();
+                return;
             }
+            lock (stateLock)
+            {
+                if (speechState != SpeechState.Idle)
+                {
+                    return;
+                }
+                engine.StartWake();
+                speechState = SpeechState.Wake;
+            }
+            engineView.ChangeAwakeState(true);
         }
 
         public void StartWakeListen()

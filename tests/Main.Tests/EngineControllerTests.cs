@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Com.Milefen.Common;
 using Com.Milefen.Common.Model;
 using Com.Milefen.IController;
@@ -207,11 +209,44 @@ namespace Main.Tests
             Assert.True(engine.IsWakeListening);
             Assert.Equal(SpeechState.Wake, controller.GetSpeechState());
             Assert.Equal(new object[] { true }, Call("ChangeAwakeState"));
+            // 不播报的命令：没有微博帐号时的“发微博”（打开帐号面板）、微博框打开时的“取消”
+            Say("发微博");
+            Assert.Equal(SpeechState.Wake, controller.GetSpeechState());
+            Say("取消");
+            Assert.Contains("CancelPublish", Names());
+            Assert.Equal(SpeechState.Wake, controller.GetSpeechState());
+            Assert.True(engine.IsWakeListening);
             // 微博框的听写：录音时不监听唤醒词
             controller.StartWeiBoSms();
             Assert.Equal(SpeechState.Recording, controller.GetSpeechState());
             Assert.False(engine.IsWakeListening);
             controller.StopRecognize();
+        }
+
+        [Fact]
+        public void WakeOn_DictationLinesEndedByTheEngineAllReachTheBox()
+        {
+            EngineConfig config = new EngineConfigManager().Select();
+            config.IsWake = true;
+            new EngineConfigManager().Update(config);
+            engine.Delay = 1;
+            int lines = 0;
+            // 与WeiBoView一样：写入一行后在界面线程开始下一行的听写，同时引擎线程回到唤醒
+            answers["AppendPublishContent"] = (Func<object[], object>)(args =>
+            {
+                int line = Interlocked.Increment(ref lines);
+                if (line < 30)
+                {
+                    engine.SetAudioText("第" + line + "行");
+                    Task.Run(() => controller.StartWeiBoSms());
+                }
+                return null;
+            });
+            engine.SetAudioText("第0行");
+            controller.StartWeiBoSms();
+            SpinWait.SpinUntil(() => lines == 30 && controller.GetSpeechState() == SpeechState.Wake, 10000);
+            Assert.Equal(30, lines);
+            Assert.True(engine.IsWakeListening);
         }
 
         #region 提示
