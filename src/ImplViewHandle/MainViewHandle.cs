@@ -737,7 +737,7 @@ namespace Main.ImplViewHandle
                 EngineConfigManager ecm = new EngineConfigManager();
                 EngineConfig engineConfig = ecm.Select();
                 RecognizingIsStop = true;
-                if (engineConfig.IsWake)
+                if (engineConfig != null && engineConfig.IsWake)
                 {
                     Log.Info(" Close Mic W2");
                 }
@@ -847,7 +847,7 @@ namespace Main.ImplViewHandle
             {
                 EngineConfigManager ecm = new EngineConfigManager();
                 EngineConfig engineConfig = ecm.Select();
-                if (engineConfig.IsWake)
+                if (engineConfig != null && engineConfig.IsWake)
                 {
                     StartWakeView();
                 }
@@ -2505,7 +2505,8 @@ namespace Main.ImplViewHandle
             {
                 // Draws a random index in 0 to Count - 1 with a fresh Random. The redraw loop runs
                 // when the current song's MusicType is 0 and draws again until the drawn entry's
-                // file exists; the drawn index then becomes songNum and is played.
+                // file exists; the drawn index then becomes songNum and is played. When no entry's
+                // file exists nothing is played.
                 if (songInfoList != null && songInfoList.Count > 0)
                 {
                     Random rand = new Random();
@@ -2513,6 +2514,10 @@ namespace Main.ImplViewHandle
                     randnum = rand.Next(songInfoList.Count);
                     if (songInfoList[songNum].MusicType == 0)
                     {
+                        if (!songInfoList.Exists(song => System.IO.File.Exists(song.SongPath)))
+                        {
+                            return;
+                        }
                         while (!System.IO.File.Exists(songInfoList[randnum].SongPath))
                         {
                             randnum = rand.Next(songInfoList.Count);
@@ -2852,10 +2857,10 @@ namespace Main.ImplViewHandle
 
         private void deleteSongInfo_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // For mouse clicks on the delete image, finds the hidden label beside it in the row
+            // For clicks and taps on the delete image, finds the hidden label beside it in the row
             // grid and deletes the song whose ID is the fourth field of Title|Artist|SongPath|ID.
             string soureType = string.Empty;
-            if (e.StylusDevice == null && e.Source.GetType().Name == "Image")
+            if (e.Source.GetType().Name == "Image")
             {
                 Image lbls = e.Source as Image;
                 Grid tbParentGrid = lbls.Parent as Grid;
@@ -4856,8 +4861,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         public void ChangeMusicViewLocation()
         {
-            // Keeps the music window above the main window, overlapping it by 7 px; when it is
-            // narrower it is centred, so main left 100 with widths 300 and 147 gives 176.5. Its
+            // Keeps the music window above the main window, overlapping it by 7 px, centred on
+            // it, so main left 100 with widths 300 and 147 gives 176.5. Its
             // bottom logo shows only while the main window's height equals bottomMircHeight.
             if (music != null && mainView != null)
             {
@@ -4870,7 +4875,7 @@ namespace Main.ImplViewHandle
                 }
                 else
                 {
-                    music.Left = mainView.Left - (mainw - mw) / 2;
+                    music.Left = mainView.Left - (mw - mainw) / 2;
                 }
                 if (mainView.Height == mainView.bottomMircHeight)
                 {
@@ -5293,7 +5298,12 @@ namespace Main.ImplViewHandle
                         default:
                             break;
                     }
-                    oldMainViewTop = oldChatViewTop;
+                    // Only the chat case moves the main window here; getAppWindowTop has already
+                    // recorded the main window's top for the other panels.
+                    if (windowType == WindowType.Chat)
+                    {
+                        oldMainViewTop = oldChatViewTop;
+                    }
                     // The guide tip is raised above the panels during the first run.
                     if (CommonUtils.isFristOpen)
                     {

@@ -698,12 +698,13 @@ namespace Com.Milefen.Main.ImplViewHandle
         {
             SpeechState speechState = GetSpeechState();
             Log.Info("MainWindow  | SetWakeState |  flage=" + wakeOn+" current state="+speechState);
-            // Wake listening starts only when the engine is neither idle nor already waking. It
-            // stops only when the engine is currently waking. Every other combination does
-            // nothing, so repeated calls with the same flag never restart or double-stop
-            // listening.
-            if (wakeOn == true && speechState != SpeechState.SPEECH_STATE_IDEL
-                && speechState != SpeechState.SPEECH_STATE_START_WAKE)
+            // Wake listening starts only when the engine is idle and waking is on in the
+            // settings, never over recording, recognizing or speech. It stops only when the
+            // engine is currently waking. Every other combination does nothing, so repeated
+            // calls with the same flag never restart or double-stop listening.
+            EngineConfig engineConfig = engineConfigManager.Select();
+            if (wakeOn == true && speechState == SpeechState.SPEECH_STATE_IDEL
+                && engineConfig != null && engineConfig.IsWake)
             {
                 EngineController.StartWakeListen();
             }
