@@ -165,6 +165,12 @@ namespace Main.ImplViewHandle
                 catch (Exception ex)
                 {
                     Log.Error(ex.Message);
+                    //下载或安装失败：恢复下载图标
+                    imgDownLoad.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Application/DownLoadicon.png", UriKind.RelativeOrAbsolute));
+                    imgDownLoading.Visibility = Visibility.Collapsed;
+                    imgDownLoad.Visibility = Visibility.Visible;
+                    imgUninstall.Visibility = Visibility.Collapsed;
+                    appStoreModel.appState = AppState.UnInStall; //下载失败状态
                 }
             };
         }
@@ -334,9 +340,10 @@ namespace Main.ImplViewHandle
         //生成文件
         private void SaveFile(DownloadDataCompletedEventArgs e, string currentFilePath)
         {
-            FileStream fs = new FileStream(currentFilePath, FileMode.OpenOrCreate);
-            BinaryWriter writer = new BinaryWriter(fs);
+            //下载出错时e.Result抛出，须在打开文件之前读取，否则文件句柄未关闭
             byte[] data = e.Result;
+            FileStream fs = new FileStream(currentFilePath, FileMode.Create);
+            BinaryWriter writer = new BinaryWriter(fs);
             writer.Write(data);
             writer.Flush();
             writer.Close();
@@ -372,7 +379,8 @@ namespace Main.ImplViewHandle
         //进度条
         private void UpdateProcess(long current, long total, Image itemDownloadingImage)
         {
-            int status = (int)(current * 100.0f / total) / 10;
+            //服务器未给出长度（total为-1）时显示第一张进度图
+            int status = total > 0 ? (int)(current * 100.0f / total) / 10 : 0;
             Const.Patcher.BeginInvoke((Action)(() =>
             {
                 switch (status)
@@ -460,11 +468,13 @@ namespace Main.ImplViewHandle
         private string GetRegItemValue(string reg, string item)
         {
             string valueString = string.Empty;
-            RegistryKey registryKeyLog = Registry.LocalMachine.OpenSubKey(reg, true);
-
-            if (registryKeyLog != null)
+            //只读打开（无管理员权限也可读），没有该值时返回空串
+            using (RegistryKey registryKeyLog = Registry.LocalMachine.OpenSubKey(reg))
             {
-                valueString = registryKeyLog.GetValue(item).ToString();
+                if (registryKeyLog != null)
+                {
+                    valueString = registryKeyLog.GetValue(item, string.Empty).ToString();
+                }
             }
             return valueString;
         }
