@@ -42,6 +42,9 @@ namespace Main.ImplViewHandle
         // 定义提醒线程
         public Thread threadRemind;
 
+        // 提醒线程结束与新增提醒后启动线程互斥
+        private object remindLock = new object();
+
         // 全局的设置时间
         public static List<RemindInfo> remindInfoList;
 
@@ -213,7 +216,7 @@ namespace Main.ImplViewHandle
         /// </summary>
         /// <param name="content"></param>
         /// <param name="date"></param>
-        public void CreateXmlReminderModel(string content, string date)
+        public XMLReminderModel CreateXmlReminderModel(string content, string date)
         {
             XMLReminderModel xmlReminderModel = new XMLReminderModel();
             xmlReminderModel.Content = content;
@@ -226,6 +229,7 @@ namespace Main.ImplViewHandle
                 xmlReminderModel.Date = datetime[0];
                 xmlReminderModel.Time = datetime[1];
             }
+            return xmlReminderModel;
         }
 
         /// <summary>
@@ -258,10 +262,13 @@ namespace Main.ImplViewHandle
                 result = remindInfoManager.Insert(remindInfo);
                 if (result.Result)
                 {
-                    if (!threadRemind.IsAlive)
+                    lock (remindLock)
                     {
-                        threadRemind = new Thread(StartRemind);
-                        threadRemind.Start();
+                        if (threadRemind == null || !threadRemind.IsAlive)
+                        {
+                            threadRemind = new Thread(StartRemind);
+                            threadRemind.Start();
+                        }
                     }
 
                     string speakContent = SubstringRemindTime(xmlReminderModel);
@@ -274,10 +281,13 @@ namespace Main.ImplViewHandle
             }
             else
             {
-                if (!threadRemind.IsAlive)
+                lock (remindLock)
                 {
-                    threadRemind = new Thread(StartRemind);
-                    threadRemind.Start();
+                    if (threadRemind == null || !threadRemind.IsAlive)
+                    {
+                        threadRemind = new Thread(StartRemind);
+                        threadRemind.Start();
+                    }
                 }
                 engineView.PlayTip(string.Format("已在此时间有过{0}条提醒，建议更换提醒时间", Const.ReminderMaxCount), ChatType.contacts, true, ChatShowType.WithBenBen, true, true);
             }
@@ -315,11 +325,11 @@ namespace Main.ImplViewHandle
                 {
                     // 将String类型转化为日期类型,取出其中的年月日时分与当前比较
                     var dateTime = DateTime.Parse(remindInfo.Time);
-                    // Both sides are cut to whole seconds, and >= keeps a reminder that is due in
-                    // the current second. Combined with the minute match below, a reminder stored
-                    // for 08:30:10 can fire from 08:30:00 through 08:30:10. From 08:30:11 on it is
-                    // no longer picked up.
-                    if (DateTime.Parse(dateTime.ToString("yyyy/MM/dd HH:mm:ss")) >= DateTime.Parse(DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss")))
+                    // Both sides are cut to whole minutes, and >= keeps a reminder that is due in
+                    // the current minute, so a tick that misses its exact second still finds it.
+                    // Combined with the minute match below, a reminder stored for 08:30:10 fires
+                    // once from 08:30:00 through 08:30:59. From 08:31 on it is no longer picked up.
+                    if (DateTime.Parse(dateTime.ToString("yyyy/MM/dd HH:mm")) >= DateTime.Parse(DateTime.Now.ToString("yyyy/MM/dd HH:mm")))
                     {
                         newReminderInfoList.Add(remindInfo);
                     }
@@ -409,8 +419,17 @@ namespace Main.ImplViewHandle
                 // This runs on the watcher thread itself, so the abort ends the StartRemind loop
                 // by raising ThreadAbortException in it. The watcher therefore stops whenever no
                 // pending reminder is left, and CreateReminder, InsertRemind and UpdateRemind
-                // start a new one when they see it is no longer alive.
-                threadRemind.Abort();
+                // start a new one when they find none. Under remindLock a reminder inserted since
+                // the read above keeps this watcher, else threadRemind is cleared before it ends.
+                lock (remindLock)
+                {
+                    if (GetNearlyRemindInfo().Count > 0)
+                    {
+                        return;
+                    }
+                    threadRemind = null;
+                }
+                Thread.CurrentThread.Abort();
                 return;
             }
 
@@ -906,10 +925,13 @@ namespace Main.ImplViewHandle
             if (result.Result)
             {
                 // 用户自主添加了提醒，所以，如果线程死了，则重开线程，进行监听。
-                if (!threadRemind.IsAlive)
+                lock (remindLock)
                 {
-                    threadRemind = new Thread(StartRemind);
-                    threadRemind.Start();
+                    if (threadRemind == null || !threadRemind.IsAlive)
+                    {
+                        threadRemind = new Thread(StartRemind);
+                        threadRemind.Start();
+                    }
                 }
             }
             return result.Result;
@@ -926,10 +948,13 @@ namespace Main.ImplViewHandle
             if (result.Result)
             {
                 // 用户自主添加了提醒，所以，如果线程死了，则重开线程，进行监听。
-                if (!threadRemind.IsAlive)
+                lock (remindLock)
                 {
-                    threadRemind = new Thread(StartRemind);
-                    threadRemind.Start();
+                    if (threadRemind == null || !threadRemind.IsAlive)
+                    {
+                        threadRemind = new Thread(StartRemind);
+                        threadRemind.Start();
+                    }
                 }
             }
             return result.Result;

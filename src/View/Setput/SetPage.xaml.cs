@@ -518,6 +518,7 @@ namespace Main.View.Setput
             // SelectedPath stays empty when nothing is chosen, so the caller gets an empty string.
             if (folderBrowserDialog.SelectedPath != string.Empty)
                 path = folderBrowserDialog.SelectedPath;
+            folderBrowserDialog.Dispose();
             return path;
         }
 
@@ -842,8 +843,16 @@ namespace Main.View.Setput
 
         private void editCancelImg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Index 0 is always the form inserted by the add or edit click.
-            RemindListStackPanel.Children.RemoveAt(0);
+            // Index 0 is always the form inserted by the add or edit click. An edit form (edit
+            // mode, "完成") took the reminder's row out, so the edit list is rebuilt instead.
+            if (EditRemind.Text == "完成")
+            {
+                LoadRemindList(null);
+            }
+            else
+            {
+                RemindListStackPanel.Children.RemoveAt(0);
+            }
             SetIsDisableAddRemind(false);
             SetIsDisableEditRemind(false);
         }
@@ -885,8 +894,14 @@ namespace Main.View.Setput
                 return;
             }
             int count = remindInfoManager.GetReminderCount(time);
+            // 修改的提醒原本就在这一分钟时，不算它自己
+            RemindInfo edited = remindViewHandle.GetSelectCalendarRemindList(showTime).FirstOrDefault(c => c.ID == id);
+            if (edited != null && Convert.ToDateTime(edited.Time).ToString("yyyy-MM-dd HH:mm") == dateTime.ToString("yyyy-MM-dd HH:mm"))
+            {
+                count--;
+            }
 
-            // With ReminderMaxCount of N, a time that already holds N reminders is rejected.
+            // With ReminderMaxCount of N, a time that already holds N other reminders is rejected.
             if ((count + 1) > Const.ReminderMaxCount)
             {
                 //提示界面

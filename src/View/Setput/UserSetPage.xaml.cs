@@ -257,6 +257,7 @@ namespace Main.View.Setput
             {
                 url = dialog.SelectedPath;
             }
+            dialog.Dispose();
             return url;
         }
         #endregion
