@@ -744,9 +744,9 @@ namespace Main.ImplViewHandle
                 }
                 else
                 {
-                    // With no stored choice, the detected browser's ExeCHName becomes the default
+                    // With no stored choice, the detected browser's ExeENName becomes the default
                     // and is saved at once, so the next display finds a stored value.
-                    defaultName = iBrowserService.GetBrowserType().ExeCHName;
+                    defaultName = iBrowserService.GetBrowserType().ExeENName;
                     this.SetController.SaveAppBrowserInfo(browserList, defaultName);
                 }
             }

@@ -129,19 +129,22 @@ namespace Main.ImplViewHandle
         {
             if (index > 0)
             {
+                // The decrement runs on the tick thread and the UI thread only shows the value,
+                // so ticks queued while the UI thread is busy count down once each; starting
+                // from 10, the display shows 9 down to 0 over ten ticks.
+                int count = --index;
                 // 设置倒计时
                 Const.Patcher.BeginInvoke(new Action(() =>
                 {
-                    // The decrement runs on the UI thread, so the tick thread only reads index;
-                    // starting from 10, the display shows 9 down to 0 over ten ticks.
-                    sysView.timeRun.Text = (--index).ToString();
+                    sysView.timeRun.Text = count.ToString();
                 }));
                 return;
             }
             // Reached on the first tick that sees 0, which is the eleventh, so the command runs
-            // about 11 seconds after StartTimer.
+            // about 11 seconds after StartTimer; index goes to -1 so it is queued only once.
             if (index == 0)
             {
+                index--;
                 Const.Patcher.BeginInvoke(new Action(() =>
                 {
                     aTimer.Stop();
