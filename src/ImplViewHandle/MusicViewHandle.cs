@@ -168,6 +168,8 @@ namespace Main.ImplViewHandle
         /// </summary>
         private void SetMusicDispatcherTimer()
         {
+            // 先停掉上一首的计时器，只留一个在走
+            sliderTimer.Stop();
             sliderTimer = new DispatcherTimer();//new一个timer对象，1秒时间间隔执行一次
             // Ticks once a second to refresh the slider and time labels from the player.
             sliderTimer.Interval = new TimeSpan(0, 0, 1);
@@ -351,6 +353,8 @@ namespace Main.ImplViewHandle
                     me.Stop();
                 }
                 sliderTimer.Stop();
+                // 停止后再按播放走播放分支，从头播放
+                isPlayMusic = false;
                 string startPosition = string.Format("{0:00}:{1:00}", 0, 0);
                 musicWindow.sliderMedia.Value = 0;
                 musicWindow.txtSongStartTime.Text = startPosition;
@@ -980,7 +984,15 @@ namespace Main.ImplViewHandle
                             // While a song is playing, it is appended to the new list so that
                             // lookups by its ID still find it.
                             localSongList = songs;
-                            localSongList.Add(currentPlayLocalSong);
+                            // 清空列表后（如正在试听彩铃）没有当前本地歌曲：不补空项，第一首为当前歌曲
+                            if (null != currentPlayLocalSong)
+                            {
+                                localSongList.Add(currentPlayLocalSong);
+                            }
+                            else
+                            {
+                                currentPlayLocalSong = songs[0];
+                            }
                         }
                         else
                         {
@@ -1011,7 +1023,16 @@ namespace Main.ImplViewHandle
         {
             // Subfolders are walked before the files of this folder. Each call appends to
             // musicList, so the recursive calls need no return value.
-            string[] directs = Directory.GetDirectories(rootPath);//得到
+            string[] directs;
+            try
+            {
+                directs = Directory.GetDirectories(rootPath);//得到
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // 无权读取的目录（如盘符根下的系统目录）跳过，其余目录照常扫描
+                return musicList;
+            }
             foreach (string d in directs)
             {
                 GetAllDirSongList(d);
@@ -1135,7 +1156,7 @@ namespace Main.ImplViewHandle
             // including isPlayMusic.
             if (musicType == 0 && !File.Exists(musicSongPath))
             {
-                if (currentPlayLocalSong.Title != currentPlayWebSong.Title)
+                if (null == currentPlayWebSong || currentPlayLocalSong.Title != currentPlayWebSong.Title)
                 {
                     new AlertMsgBox("提示", "本地不存在该歌曲", Music.GetInstance());
                     return;
@@ -1649,8 +1670,8 @@ namespace Main.ImplViewHandle
         /// Reads currentRing.opt as "|"-separated flags in a fixed order, one flag per operator.
         /// Only the exact value "1" counts, and missing positions count as off. For example,
         /// "1|0|1" puts the first and third labels into optStr, and puts their codes, each followed
-        /// by "|", into opts. If currentRing is null this throws, and the catch in OpenRing(Guid)
-        /// turns that into the failure panel.
+        /// by "|", into opts. An empty opt gives the label " 未知 ". If currentRing is null this
+        /// throws, and the catch in OpenRing(Guid) turns that into the failure panel.
         /// </summary>
         private void GetOpt()
         {
@@ -1658,7 +1679,8 @@ namespace Main.ImplViewHandle
             if (string.IsNullOrEmpty(optStr))
             {
                 optStr = " 未知 ";
-                opts += "Unkonw|";
+                opts = "Unkonw|";
+                return;
             }
             string[] temp = optStr.Split('|');
             int countOpt = temp.Count();

@@ -30,7 +30,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
        public static ResultMessage<bool, string> resultMessage = new ResultMessage<bool, string>(false, "");
         /// <summary>
         /// Set by an explicit Pause. It stops the next PlayGoOnByTip from resuming playback, then
-        /// is cleared.
+        /// is cleared; a tip that finds the music playing again also clears it.
         /// </summary>
         private static bool MusicPauseByOrder = false;
         /// <summary>
@@ -122,6 +122,8 @@ namespace Main.ImplViewHandle.MediaViewHandle
                                 Thread.Sleep(100);
                                 mediaElement.Pause();
                                 MusicByTip = true;
+                                // 音乐在放，之前的命令暂停已被继续播放（语音、点击、换歌）取代
+                                MusicPauseByOrder = false;
                                 mediaElement.IsMuted = false;
                                 MainViewHandle.PlayOrSuspend = false;
                             }

@@ -285,8 +285,9 @@ namespace Main.View.Music
             {
                 Grid grid = o as Grid;
                 Grid gridone = grid.Children[1] as Grid;
-                // Always restyles child 0 of each row's musicGrid.
-                Image image = gridone.Children[0] as Image;
+                // Restyles the last child of each row's musicGrid, the set-ring image (个彩 rows
+                // have the badge first).
+                Image image = gridone.Children[gridone.Children.Count - 1] as Image;
                 image.Style = Resources["musicCaiNextImage"] as Style;
             }
         }
@@ -345,7 +346,7 @@ namespace Main.View.Music
                 if (new Guid(grid.Tag.ToString()) == SongId)
                 {
                     //判断是否是正在播放的歌曲
-                    if (SongId == MusicViewHandle.currentPlayLocalSong.ID)
+                    if (null != MusicViewHandle.currentPlayLocalSong && SongId == MusicViewHandle.currentPlayLocalSong.ID)
                     {
                         // The current song can be removed only while it is not playing. In that
                         // case the caller is told to choose the next song.
@@ -505,7 +506,7 @@ namespace Main.View.Music
                 new AlertMsgBox("提示","请输入手机号",this);
                 return false;
             }
-            if (!System.Text.RegularExpressions.Regex.IsMatch(phone, @"^1[3|5|7|8|][0-9]{9}"))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(phone, @"^1[3578][0-9]{9}$"))
             {
                 new AlertMsgBox("提示", "该手机号无效", this);
                 return false;

@@ -68,7 +68,9 @@ namespace Main.View.Music
         /// </summary>
         private void SetMusicDispatcherTimer()
         {
-            // Each call replaces the timer field with a new one that ticks every two seconds.
+            // Each call stops the old timer and replaces the field with a new one that ticks every
+            // two seconds, so only one tick handler runs per interval.
+            timer.Stop();
             timer = new DispatcherTimer();
             timer.Interval = new TimeSpan(0, 0, 2);
             timer.Tick += new EventHandler(SetDisplayMessage);
