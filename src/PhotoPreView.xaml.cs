@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -36,7 +37,8 @@ namespace Main
         private PhotoCartoon photo = PhotoCartoon.GetInstance();
         private int nextCacheIndex = 0;
 
-        private Dictionary<string, BitmapImage> images=new Dictionary<string,BitmapImage>();
+        // 预加载线程（可能同时有几个）写入，界面线程读取、移除和清空，所以用线程安全的字典
+        private ConcurrentDictionary<string, BitmapImage> images=new ConcurrentDictionary<string,BitmapImage>();
         private PhotoView photoView = PhotoView.GetInstance();//Main.ImplViewHandle.PhotoView
         private MemoryStream memory;
         private int ImageMaxLength = 6 * 1024 * 1024;
@@ -169,7 +171,8 @@ namespace Main
         private void Window_Closed(object sender, EventArgs e)
         {
             images.Clear();
-            backWorker.Dispose();
+            // 第一张图片回调之前关闭时还没有启动过预加载线程
+            backWorker?.Dispose();
             timer.Stop();
             timer = null;
             Close();
@@ -306,7 +309,7 @@ namespace Main
             }
             // Each cached picture is shown once and then dropped, so the dictionary only holds
             // pictures still ahead.
-            images.Remove(bitmapImage[current]);
+            images.TryRemove(bitmapImage[current], out _);
         }
         private void ShowCommonImage()
         {
@@ -316,7 +319,8 @@ namespace Main
             ImageGIF.Visibility = System.Windows.Visibility.Collapsed;
             ImageLodingGIF.Visibility = Visibility.Collapsed;
             centerImag.LayoutTransform = new RotateTransform(0, centerImag.Width / 2, centerImag.Height / 2);
-
+            // 显示复位为不旋转，再旋转时从0度算起
+            m_Angle = 0;
         }
 
         private void SatrtSaveImage(int index,int count)
@@ -414,7 +418,7 @@ namespace Main
                     string ImageExtension = Path.GetExtension(bitmapImage[i]);
                     // Only files larger than 300 KB and smaller than 6 MB without the animated
                     // extension are cached. A 200 KB or 7 MB file is always loaded on demand.
-                    // ContainsKey keeps Add from throwing on a repeat.
+                    // ContainsKey skips a picture another batch has already cached.
                     if (bytes.Length < ImageMaxLength&& bytes.Length > ImageMinLength
                         && !ImageExtension.ToLower().Contains(Const.ImageExtensionPath)
                         && !images.ContainsKey(bitmapImage[i]))
@@ -440,8 +444,9 @@ namespace Main
             // Forces a fresh read from disk instead of WPF's cache keyed by URI.
             bitmowsavescx.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
             bitmowsavescx.EndInit();
-            images.Add(bitmapImage[index], bitmowsavescx);
+            // 先冻结再放入字典，界面线程取到的总是可跨线程使用的图片
             bitmowsavescx.Freeze();
+            images.TryAdd(bitmapImage[index], bitmowsavescx);
         }
         #endregion
 
@@ -501,6 +506,7 @@ namespace Main
             }
             centerImag.Visibility = Visibility.Visible;
             centerImag.LayoutTransform = new RotateTransform(0, centerImag.Width / 2, centerImag.Height / 2);            
+            m_Angle = 0;
         }
 
         private void ShowGifImage()
@@ -509,6 +515,7 @@ namespace Main
             centerImag.Visibility = Visibility.Collapsed;
             ImageGIF.Visibility = System.Windows.Visibility.Visible;
             ImageGIF.LayoutTransform = new RotateTransform(0, ImageGIF.Width / 2, ImageGIF.Height / 2);
+            m_Angle = 0;
         }
         #endregion
 

@@ -435,6 +435,8 @@ namespace Main.ImplViewHandle
             }
             catch (UnauthorizedAccessException)
             {
+                // 扫描中途失败时清空已收集的子目录，免得下次扫描带上这些目录
+                allSubDirPaths = new List<string>();
                 engineView.PlayTip("图片目录无法访问", ChatType.VOICE_ANSWER, true, ChatShowType.MINI, true, true);
                 return null;
             }
@@ -457,11 +459,13 @@ namespace Main.ImplViewHandle
                     {
                         // Extensions are compared in lower case against the lower-case table, so
                         // each file matches at most one entry and is added once. Zero-length,
-                        // hidden and encrypted files are never returned.
+                        // hidden and encrypted files are never returned, nor files deleted or
+                        // renamed since the listing.
                         if (Path.GetExtension(fileList[i]).ToLower() == ex)
                         {
                             FileInfo file = new FileInfo(fileList[i]);
-                            if (file.Length == 0 //删除"size:0"的图片
+                            if (!file.Exists //列出后已删除或改名的图片
+                                || file.Length == 0 //删除"size:0"的图片
                                 || (file.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden //隐藏的文件
                                 || (file.Attributes & FileAttributes.Encrypted) == FileAttributes.Encrypted //加密的文件
                             )

@@ -1,5 +1,5 @@
 // 替身（stand-in）：代替 Windows API Code Pack 的 Microsoft.WindowsAPICodePack.Shell，只有 SystemThumbnail
-// 用到的成员：ShellObject.IsPlatformSupported、ShellFile.FromFilePath(path).Thumbnail.LargeBitmapSource，
+// 用到的成员：ShellObject.IsPlatformSupported、ShellFile.FromFilePath(path).Thumbnail.LargeBitmapSource 及其 Dispose，
 // 以及 new ShellThumbnail { DesiredSize }.GetThumbnail(path)。缩略图不向外壳要，而是自己把图片解码缩小。
 using System;
 using System.Drawing;
@@ -10,7 +10,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
     /// <summary>
     /// 外壳对象
     /// </summary>
-    public class ShellObject
+    public class ShellObject : IDisposable
     {
         /// <summary>
         /// 外壳缩略图要 Vista 以上
@@ -21,6 +21,10 @@ namespace Microsoft.WindowsAPICodePack.Shell
         }
 
         public ShellThumbnail Thumbnail { get; protected set; }
+
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>

@@ -128,9 +128,9 @@ namespace Main.View.Photos
         private PhotoPreView photoPreView;
 
         /// <summary>
-        /// 分享按钮是否被单击过
+        /// 下次单击分享按钮是否展开分享面板（面板起初收起）
         /// </summary>
-        public bool isShowShare = false;
+        public bool isShowShare = true;
 
         MemoryStream memory;
 
@@ -551,13 +551,11 @@ namespace Main.View.Photos
         {
             try
             {
-                // Only touch device id 2 is handled; other ids reach e.Handled without opening a
-                // preview.
-                if (e.TouchDevice.Id == 2)  //只响应主触点
+                // Only a touch that went down on the preview icon is handled (the system assigns
+                // touch device ids freely); others reach e.Handled without opening a preview.
+                if (startPoints.ContainsKey(e.TouchDevice.Id))  //只响应在预览图标上按下的触点
                 {
                     endPoints[e.TouchDevice.Id] = e.GetTouchPoint(PreviewImage);
-                    // A touch-up with no stored start point throws here, and the catch below
-                    // swallows it.
                     System.Windows.Point startPoint = startPoints[e.TouchDevice.Id].Position;
                     System.Windows.Point endPoint = endPoints[e.TouchDevice.Id].Position;
                     double v = endPoint.X - startPoint.X;
@@ -576,9 +574,9 @@ namespace Main.View.Photos
                 }
                 e.Handled = true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Error("PhotoCartoon || imgPhotoMenuGrid_TouchUp " + ex.Message);
             }
         }
 

@@ -119,7 +119,8 @@ namespace Main.View.Photos
             // SelectedIndex 5 maps to totalPhotoNames[29].
             pageChangedIndex = (currentPageIndex - 1) * pageSize;
 
-            if (isFirstShowRightImage)
+            // 没有图片时右侧不显示大图
+            if (isFirstShowRightImage && totalPhotoNames.Count > 0)
             {
                 FirstLoadRightAreaImage();
             }
@@ -344,9 +345,11 @@ namespace Main.View.Photos
 
         private void RightSideSlide(int currentPageIndex)
         {
-            // On the first fill, or with nothing shown, there is no old page to slide out.
+            // On the first fill, or with nothing shown, there is no old page to slide out; the
+            // thumbnails of an earlier showing are only removed.
             if (Lbx_Pictures.Items.Count == 0 || isFirstShowPics)
             {
+                Lbx_Pictures.Items.Clear();
                 return;
             }
             Lbx_Pictures2.Items.Clear();
@@ -739,6 +742,9 @@ namespace Main.View.Photos
                     delMessageBox.Close();
                 };
                 delMessageBox.ShowDialog();
+                // 取消、全部删除失败或删光图片时没有重新加载用掉删除后要显示的序号，
+                // 这里清掉它，免得下次翻页把预览换成别的图片
+                this.deleteImageIndex = -1;
             }
         }
 

@@ -57,8 +57,11 @@ namespace Main.View.Photos
                 // ShellThumbnail instead.
                 if (ShellObject.IsPlatformSupported)
                 {
-                    ShellFile shellFile = ShellFile.FromFilePath(filePath);
-                    image = shellFile.Thumbnail.LargeBitmapSource;
+                    // 外壳对象占着本机句柄，取完缩略图即释放
+                    using (ShellFile shellFile = ShellFile.FromFilePath(filePath))
+                    {
+                        image = shellFile.Thumbnail.LargeBitmapSource;
+                    }
                 }
                 else
                 {
