@@ -94,7 +94,8 @@ namespace Main.ImplViewHandle
             p.FileName = @"C:\Program Files\Windows Media Player\wmplayer.exe";
             // Quoted so a path with spaces reaches the player as one argument.
             p.Arguments = "\"" + videoInfo.videoPath + "\"";
-            Process.Start(p);
+            // 只启动播放器，不再用它的进程对象，随即释放句柄
+            Process.Start(p)?.Dispose();
         }
 
         /// <summary>

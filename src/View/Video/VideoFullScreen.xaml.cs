@@ -268,7 +268,7 @@ namespace Main.View.Video
         /// <param name="mediaPosition"></param>
         public void SetPlayInfo(SongInfo songInfo, TimeSpan mediaPosition)
         {
-            // Starts at the page's position. SetControlTimer adds its Tick handlers on every call.
+            // Starts at the page's position. SetControlTimer keeps one Tick handler per timer.
             fullScreenMediaElement.Position = mediaPosition;
             MainViewHandle.GetInstance().TopMostAllWindow();
             SetControlTimer();
@@ -444,9 +444,12 @@ namespace Main.View.Video
         /// </summary>
         private void SetControlTimer()
         {
+            // 每次进入全屏都会调用，先去掉上次加上的处理函数
+            timerCoordinate.Tick -= new EventHandler(timerCoordinate_Tick);
             timerCoordinate.Tick += new EventHandler(timerCoordinate_Tick);
             timerCoordinate.Interval = TimeSpan.FromMilliseconds(100);
             timerCoordinate.IsEnabled = true;
+            timerCount.Tick -= new EventHandler(timer2_Tick);
             timerCount.Tick += new EventHandler(timer2_Tick);
             timerCount.Interval = TimeSpan.FromMilliseconds(200);
             timerCount.IsEnabled = true;

@@ -47,11 +47,12 @@ namespace Main.View.Video
 
         /// <summary>
         /// Runs on a worker thread and polls the page until its body contains "video". It then
-        /// stores the address and ends the thread.
+        /// stores the address and ends the thread; after 6 seconds without it the thread ends too.
         /// </summary>
         public void ThreadtoGetPlayUrl(object obj)
         {
             timer.Start();
+            Stopwatch watch = Stopwatch.StartNew();
             WebBrowser webBrowser = (WebBrowser)obj;
             IHTMLDocument2 doc2 = null;
             bool isGetOK = false;
@@ -63,7 +64,8 @@ namespace Main.View.Video
                     // dispatcher.
                     doc2 = (IHTMLDocument2)webBrowser.Document;
                 }));
-                if (doc2.body != null && !String.IsNullOrEmpty(doc2.body.innerHTML))
+                // 浏览器还没有文档时Document为null
+                if (doc2 != null && doc2.body != null && !String.IsNullOrEmpty(doc2.body.innerHTML))
                 {
                     string result = doc2.body.innerHTML;
                     if (result.Contains("video"))
@@ -73,7 +75,7 @@ namespace Main.View.Video
                         isGetOK = true;
                     }
                 }
-                if (timer.Interval >= 6000)
+                if (watch.ElapsedMilliseconds >= 6000)
                 {
                     timer.Stop();
                     Thread.CurrentThread.Abort();
@@ -84,8 +86,9 @@ namespace Main.View.Video
         private void GetResult(string result)
         {
             string url = string.Empty;
-            // Captures the src of a video tag, e.g. <video id="v" src="a.mp4"> gives a.mp4.
-            Regex re = new Regex("<video .* src=\"([^\"]*)\"[^>]*>");
+            // Captures the first src from a video tag on: <video src="a.mp4"> or
+            // <video id="v" src="a.mp4"> gives a.mp4 even when later tags have a src of their own.
+            Regex re = new Regex("<video\\b.*? src=\"([^\"]*)\"[^>]*>");
             MatchCollection v1 = re.Matches(result);
             if (v1.Count < 1) return;
             GroupCollection para = re.Matches(result)[0].Groups;
