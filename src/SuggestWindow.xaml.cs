@@ -312,7 +312,7 @@ namespace Main {
                         checkResult = System.Text.RegularExpressions.Regex.IsMatch(txtContanctNumber.Text, "^[1-9]\\d{4,9}$");
                         break;
                     case "邮箱":
-                        checkResult = System.Text.RegularExpressions.Regex.IsMatch(txtContanctNumber.Text, @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+                        checkResult = System.Text.RegularExpressions.Regex.IsMatch(txtContanctNumber.Text, @"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
                         break;
                     case "手机":
                         checkResult = System.Text.RegularExpressions.Regex.IsMatch(txtContanctNumber.Text, "^\\d{11}$");
@@ -388,11 +388,11 @@ namespace Main {
             System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Com.Milefen.Common.Const.SuggestSubmitUrl);
             httpRequest.Method = "POST";
             httpRequest.ContentType = "text/xml";
-            // With a picture, the timeout is its byte length divided by 20, in milliseconds. A
-            // 2097152-byte file gets 104857 ms, and a 10240-byte file gets 512 ms. Without a
-            // picture it is 5000 ms.
+            // With a picture, the timeout is its byte length divided by 20, in milliseconds, and
+            // never under the 5000 ms used without one. A 2097152-byte file gets 104857 ms, and a
+            // 10240-byte file gets 5000 ms.
             if (fileInfo != null) {
-                httpRequest.Timeout = (int)(fileInfo.Length / 20);
+                httpRequest.Timeout = (int)System.Math.Max(5000, fileInfo.Length / 20);
             } else {
                 httpRequest.Timeout = 5000;
             }

@@ -314,12 +314,6 @@ namespace Main.ImplViewHandle
         {
              Const.Patcher.BeginInvoke((Action)delegate
             {
-                Thread subTread = new Thread(new ThreadStart(delegate()
-                {
-                    Dialog(errorStr);
-                }));
-                subTread.IsBackground = true;
-                subTread.Start();
                 Dialog(errorStr);
             });
         }

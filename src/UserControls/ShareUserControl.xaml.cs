@@ -41,7 +41,7 @@ namespace Main.UserControls
             EngineView.GetInstance().ChangePlayImage();
             EngineView.GetInstance().StopRecognize();
 
-            Process.Start("http://service.weibo.com/share/share.php?appkey=" + Const.sinaAppKey + "&pic=" + pic + "&title=" + title);
+            Process.Start("http://service.weibo.com/share/share.php?appkey=" + Const.sinaAppKey + "&pic=" + HttpUtility.UrlEncode(pic) + "&title=" + HttpUtility.UrlEncode(title));
         }
         //分享到腾讯微博  
         private void imgTengXun_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -49,15 +49,15 @@ namespace Main.UserControls
             EngineView.GetInstance().ChangePlayImage();
             EngineView.GetInstance().StopRecognize();
 
-            Process.Start("http://share.v.t.qq.com/index.php?c=share&a=index&url=" + HttpUtility.UrlEncode("http://assistant.example/") + "&appkey=" + Const.qqAppKey + "&pic=" + pic + "&assname=&title=" + title);
+            Process.Start("http://share.v.t.qq.com/index.php?c=share&a=index&url=" + HttpUtility.UrlEncode("http://assistant.example/") + "&appkey=" + Const.qqAppKey + "&pic=" + HttpUtility.UrlEncode(pic) + "&assname=&title=" + HttpUtility.UrlEncode(title));
         }
         //分享到网易微博
         private void imgWangYi_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             EngineView.GetInstance().ChangePlayImage();
             EngineView.GetInstance().StopRecognize();
-            // Here title goes through UrlEncode, both as source and as info.
-            Process.Start("http://t.163.com/article/user/checkLogin.do?link=&source=" + HttpUtility.UrlEncode(title) + "&info=" + HttpUtility.UrlEncode(title) + "&images=" + pic + "&togImg=true");
+            // As above, title and pic go through UrlEncode; title is both source and info.
+            Process.Start("http://t.163.com/article/user/checkLogin.do?link=&source=" + HttpUtility.UrlEncode(title) + "&info=" + HttpUtility.UrlEncode(title) + "&images=" + HttpUtility.UrlEncode(pic) + "&togImg=true");
         }
     }
 }

@@ -77,6 +77,8 @@ namespace Main.View.Chat
                 // DragMove returns only after the button is released, so LocationChanged fires for
                 // every step of the drag in between.
                 this.DragMove();
+                // DragMove 吃掉松开按键，窗体上的 MouseLeftButtonUp 不会到来
+                isMyWindowPress = false;
             }
         }
 

@@ -93,8 +93,12 @@ namespace Main.View.Guide
 
                 Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
                 {
-                    index--;
-                    this.timeRun.Text = index.ToString();
+                    // 界面忙时几次计时可能先后排队，执行时再看一次，不减到零以下
+                    if (index > 0)
+                    {
+                        index--;
+                        this.timeRun.Text = index.ToString();
+                    }
 
                 }));
 

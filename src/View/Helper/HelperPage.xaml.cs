@@ -257,6 +257,10 @@ namespace Main.View.Helper
                         StartHelpAnimation(help_all, 0, 439, 1, 1, 0);
                         StartHelpAnimation(help_first, -439, 0, 1, 0, 1);
                         break;
+                    case "ThirdPage":
+                        // 第三页时两页都已向左滑出，首页从左边滑回
+                        StartHelpAnimation(help_first, -439, 0, 1, 0, 1);
+                        break;
                     default:
                         break;
                 }
@@ -270,6 +274,9 @@ namespace Main.View.Helper
                         help_all.Visibility = Visibility.Visible;
                         StartHelpAnimation(help_first, 0, -439, 1, 1, 0);
                         StartHelpAnimation(help_all, 439, 0, 1, 0, 1);
+                        break;
+                    case "ThirdPage":
+                        StartHelpAnimation(help_all, -439, 0, 1, 0, 1);
                         break;
                     default:
                         break;

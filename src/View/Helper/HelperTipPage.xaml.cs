@@ -51,6 +51,8 @@ namespace Main.View.Helper
             {
                 isMyWindowPress = true;
                 this.DragMove();
+                // DragMove 吃掉松开按键，窗体上的 MouseLeftButtonUp 不会到来
+                isMyWindowPress = false;
             }
         }
 

@@ -24,7 +24,7 @@ namespace Main.View.Histroy
             menu = new ContextMenu();
             menu.Items.Add(getItem("复制", "../../Images/history/copy.png"));
             ContextMenuService.SetContextMenu(rTextBox, menu); //给该textbox控件添加右键菜单
-            // Each call replaces the tracked box, and commands act on the box registered last.
+            // Each call replaces the tracked box; a menu click then tracks the box whose menu it is.
             richTextBox = rTextBox;
         }
         /// <summary>
@@ -49,6 +49,9 @@ namespace Main.View.Histroy
         private static void item_Click(object sender, RoutedEventArgs e)
         {
             MenuItem item = (MenuItem)sender;
+            // 命令作用于被点菜单所属的文本框（菜单打开时PlacementTarget设为该文本框）
+            menu = (ContextMenu)item.Parent;
+            richTextBox = (RichTextBox)menu.PlacementTarget;
             // Errors from the command, such as a busy clipboard, are swallowed so focus still
             // returns and the menu still closes.
             try

@@ -132,7 +132,8 @@ namespace Main.View.Histroy
 
             historyKeyWord = string.Empty;
             Calendar c = this.canvas_Calendar.Children[0] as Calendar;
-            if (c != null)
+            // 按Ctrl点选中的日期会清空选择，此时没有日期可看
+            if (c != null && c.SelectedDate.HasValue)
             {
                 // A date equal to the flag plus 2 ms is the value set when the calendar was
                 // opened, so only the flag is updated and nothing reloads. Any other date is a
@@ -400,11 +401,8 @@ namespace Main.View.Histroy
 
                 double nsum = (newHistoryScrollViewer.VerticalOffset) + moveVertical;
 
-                // A total at or below zero is not applied.
-                if (nsum > 0)
-                {
-                    newHistoryScrollViewer.ScrollToVerticalOffset(nsum);
-                }
+                // A total below zero is applied as zero, so the list reaches its top.
+                newHistoryScrollViewer.ScrollToVerticalOffset(Math.Max(nsum, 0));
                 // Updating the last position on every move keeps each delta incremental rather
                 // than measured from the start.
                 movePoints[e.TouchDevice.Id] = currentPoint;

@@ -42,11 +42,19 @@ namespace Main.View.Msg
         {
             InitializeComponent();
             mainViewHandle = MainViewHandle.GetInstance();
-            // setTime is in seconds: after 10 seconds the pop-up hides itself through HideWindow.
-            // The timer starts once, at construction, and GetInstance reuses that instance.
+            // setTime is in seconds: 10 seconds after each show the pop-up hides itself through
+            // HideWindow. The timer restarts whenever the window becomes visible and stops when
+            // it is hidden, since GetInstance reuses this instance.
             hideTimer.Interval = new TimeSpan(0, 0, setTime);
             hideTimer.Tick += new EventHandler(hiddenSetEvent);
-            hideTimer.Start();
+            IsVisibleChanged += (s, e) =>
+            {
+                hideTimer.Stop();
+                if (IsVisible)
+                {
+                    hideTimer.Start();
+                }
+            };
         }
 
         private void hiddenSetEvent(object sender, EventArgs e)
@@ -63,6 +71,8 @@ namespace Main.View.Msg
                 // not.
                 isMyWindowPress = true;
                 DragMove();
+                // DragMove 吃掉松开按键，窗体上的 MouseLeftButtonUp 不会到来
+                isMyWindowPress = false;
             }
         }
 
