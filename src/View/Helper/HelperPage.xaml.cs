@@ -276,6 +276,8 @@ namespace Main.View.Helper
                         StartHelpAnimation(help_all, 439, 0, 1, 0, 1);
                         break;
                     case "ThirdPage":
+                        // 从首页直接到第三页时 help_all 仍是 Collapsed
+                        help_all.Visibility = Visibility.Visible;
                         StartHelpAnimation(help_all, -439, 0, 1, 0, 1);
                         break;
                     default:
