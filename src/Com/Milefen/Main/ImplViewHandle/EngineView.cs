@@ -46,7 +46,6 @@ namespace Com.Milefen.Main.ImplViewHandle
         public ClientRecordType clientRecordType = ClientRecordType.ST_START_RECORDING;
         private Focus currentFocus;
         private Focus oldFocus;
-        public MainView mainViews;
         private MainView mainWindow { get; set; }
         private HtmlPage htmlPage { get; set; }
         private PMPage pmPage { get; set; }
@@ -79,7 +78,6 @@ namespace Com.Milefen.Main.ImplViewHandle
             // dispatcher having run this delegate first.
             Const.Patcher.BeginInvoke(new Action(delegate()
             {
-                mainViews = MainView.GetInstance();
                 mainView = MainViewHandle.GetInstance();
                 mainWindow = MainView.GetInstance();
                 htmlPage = HtmlPage.GetInstance();
@@ -249,7 +247,7 @@ namespace Com.Milefen.Main.ImplViewHandle
                 {
                     GuidTipPage d = GuidTipPage.GetInstance();
                     //点击屏幕
-                        mainViews.imgClickHand.Visibility = Visibility.Hidden;
+                        mainWindow.imgClickHand.Visibility = Visibility.Hidden;
                     // Step 1 uses guide image 1.png and step 4 uses 3.png. Keep this pairing in
                     // line with the step numbers set above.
                     if (CommonUtils.stepCount == 1)
