@@ -245,20 +245,20 @@ namespace Com.Milefen.Main.ImplViewHandle
                 // dispatcher always reads the new step when it picks the image.
                 Const.Patcher.BeginInvoke(new Action(delegate()
                 {
-                    GuidTipPage d = GuidTipPage.GetInstance();
+                    GuidTipPage guide = GuidTipPage.GetInstance();
                     //点击屏幕
                         mainWindow.imgClickHand.Visibility = Visibility.Hidden;
                     // Step 1 uses guide image 1.png and step 4 uses 3.png. Keep this pairing in
                     // line with the step numbers set above.
                     if (CommonUtils.stepCount == 1)
                     {
-                        d.guideImg.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Guide/1.png", UriKind.RelativeOrAbsolute));
+                        guide.guideImg.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Guide/1.png", UriKind.RelativeOrAbsolute));
                     }
                     //发送短信
                     else if (CommonUtils.stepCount == 4)
                     {
 
-                        d.guideImg.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Guide/3.png", UriKind.RelativeOrAbsolute));
+                        guide.guideImg.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Guide/3.png", UriKind.RelativeOrAbsolute));
                     }
                 }));
 
@@ -934,8 +934,8 @@ namespace Com.Milefen.Main.ImplViewHandle
             {
                 Updater.tempIndexFlag = 0;
                 //检查第三方应用号
-                string checkP = Updater.Instance.CheckUpdateStatus(Const.AppID, Const.GetResourceListRemoteUrl, Const.GetDownResourceRemoteUrl, false, Const.ReminderUpdatePath);
-                if (checkP == "不更新")
+                string updateStatus = Updater.Instance.CheckUpdateStatus(Const.AppID, Const.GetResourceListRemoteUrl, Const.GetDownResourceRemoteUrl, false, Const.ReminderUpdatePath);
+                if (updateStatus == "不更新")
                 {
                     Const.Patcher.BeginInvoke(new Action(delegate ()
                     {
@@ -1011,34 +1011,34 @@ namespace Com.Milefen.Main.ImplViewHandle
             // number. Bands are exclusive below and inclusive above: 50 gets the first message and
             // 51 the second. For example, "120" falls in 100..150 and gives the light-pollution
             // advice. Zero or a negative reading matches no band and keeps "未知".
-            int a= int.Parse(strAqi);
-            if(0<a&&a<=50)
+            int aqi= int.Parse(strAqi);
+            if(0<aqi&&aqi<=50)
             {
                 pm25Say = "今天空气太好啦，出去呼吸呼吸新鲜空气吧，亲近大自然~";
             }
-            if(50<a&&a<=100)
+            if(50<aqi&&aqi<=100)
             {
                 pm25Say = "今天空气不错哦，出去活动下吧，松松筋骨伸伸懒腰~";
             }
-            if(100<a&&a<=150)
+            if(100<aqi&&aqi<=150)
             {
                 pm25Say = "今天空气轻度污染，老弱病人群尽量少出门，或戴口罩。";
             }
-            if(150<a&&a<=200)
+            if(150<aqi&&aqi<=200)
             {
                 pm25Say = "今天空气不太好，呼吸都有点难受，外出记得戴口罩哦，减少高强度户外活动。";
             }
-            if(200<a&&a<=300)
+            if(200<aqi&&aqi<=300)
             {
                 pm25Say = "空气太差啦！应减少户外活动，外出最好戴专业口罩。家里放台空气净化器吧~";
             }
-            if(300<a&&a<=500)
+            if(300<aqi&&aqi<=500)
             {
                 pm25Say = "空气严重污染！应避免外出，关好门窗。家里放台空气净化器吧~";
             }
             // Each band is tested separately rather than with else-if; the ranges do not overlap,
             // so exactly one message, or none, is chosen.
-            if(a>500)
+            if(aqi>500)
             {
                 pm25Say = "空气污染爆表啦！抱着氧气瓶在家念经，祈祷污染快点过去…";
             }
