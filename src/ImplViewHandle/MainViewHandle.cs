@@ -478,12 +478,12 @@ namespace Main.ImplViewHandle
 
         /// <summary>
         /// Folder name in the mic image path used by Mic_RecCallBackPre, as in
-        /// skin/defaultSkin/mainmenu/mic/recCallBackPre/Weather/default.png; set by GetType.
+        /// skin/defaultSkin/mainmenu/mic/recCallBackPre/Weather/default.png; set by SetMicType.
         /// </summary>
         public string micType = "Default";
         /// <summary>
         /// File name of the coloured ring that MicMoire reloads every 60 ms, so a change made by
-        /// GetType appears on the next frame.
+        /// SetMicType appears on the next frame.
         /// </summary>
         public string micMoireType = "Default";
 
@@ -905,7 +905,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// Restores the resting mic: default image at margin top 10 clipped by an 80 by 60 ellipse
         /// centred at (36, 0), with the recording face and the weather and PM overlays hidden.
-        /// GetType(Focus.Search) falls to its default branch, putting both skin names back to
+        /// SetMicType(Focus.Search) falls to its default branch, putting both skin names back to
         /// Default.
         /// </summary>
         private void SetMicWake()
@@ -920,7 +920,7 @@ namespace Main.ImplViewHandle
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
             mainView.imgWeatherSay.Visibility = Visibility.Hidden;
             mainView.imgPMBack.Visibility = Visibility.Hidden;
-            GetType(Focus.Search);
+            SetMicType(Focus.Search);
         }
 
         /// <summary>
@@ -2010,7 +2010,7 @@ namespace Main.ImplViewHandle
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
             mainView.imgWeatherSay.Visibility = Visibility.Hidden;
             mainView.imgPMBack.Visibility = Visibility.Hidden;
-            GetType(Focus.Search);
+            SetMicType(Focus.Search);
         }
 
         /// <summary>
@@ -3816,10 +3816,10 @@ namespace Main.ImplViewHandle
         /// <param name="focus"></param>
         public void Mic_RecCallBackPre(ResultMessage<bool, object> result, Focus focus)
         {
-            // GetType runs first so micType selects the image folder for this focus. The thread
+            // SetMicType runs first so micType selects the image folder for this focus. The thread
             // then idles in 50 ms steps until RecognizingIsStop is true, meaning the recognizing
             // animation is over, and only then plays its own frames before handing the result on.
-            GetType(focus);
+            SetMicType(focus);
             int top = 55;
             double pointy = 10;
             Thickness thick = new Thickness() { Top = top, Bottom = 0 };
@@ -3926,7 +3926,7 @@ namespace Main.ImplViewHandle
         /// the mic folder, while Music, stock (Search) and both video focuses also change the ring
         /// colour; any other focus leaves both at Default.
         /// </summary>
-        private void GetType(Focus focus)
+        private void SetMicType(Focus focus)
         {
             micType = "Default";
             micMoireType = "Default";
