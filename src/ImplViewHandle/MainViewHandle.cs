@@ -3343,7 +3343,7 @@ namespace Main.ImplViewHandle
         /// red bold only when its text equals the keyword exactly; an empty or different range is
         /// left unformatted. The box's selection is changed as a side effect.
         /// </summary>
-        public void selecta(RichTextBox richTextBox, string keyWord, TextPointer tpStart, TextPointer tpOffset)
+        public void HighlightKeyword(RichTextBox richTextBox, string keyWord, TextPointer tpStart, TextPointer tpOffset)
         {
             TextRange textRange = richTextBox.Selection;
             textRange.Select(tpStart, tpOffset);
@@ -3365,7 +3365,7 @@ namespace Main.ImplViewHandle
             // case-sensitive matches with IndexOf from the current index. After each match the
             // search resumes one keyword length on, so in the run abcabc the keyword bc is found
             // at 1 and then, searching from 3, at 4. Each match becomes pointers at run offsets i
-            // and i plus the keyword length, which are passed to selecta.
+            // and i plus the keyword length, which are passed to HighlightKeyword.
             for (TextPointer Position = richBox.Document.ContentStart;
                 Position != null;
                 Position = Position.GetNextContextPosition(LogicalDirection.Forward))
@@ -3380,7 +3380,7 @@ namespace Main.ImplViewHandle
                             break;
                         TextPointer pointer = Position.GetPositionAtOffset(i);
                         TextPointer offset = pointer.GetPositionAtOffset(keyword.Length);
-                        selecta(richBox, keyword, pointer, offset);
+                        HighlightKeyword(richBox, keyword, pointer, offset);
                     }
                 }
             }
