@@ -434,7 +434,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// Target Y of the most recent StartAreaAnimation call.
         /// </summary>
-        private double flagToY;
+        private double lastToY;
 
         /// <summary>
         /// Created by the first OpenSuggestWindow call and reused until ResetSuggestWindow sets it
@@ -1570,10 +1570,10 @@ namespace Main.ImplViewHandle
             userGrid.Style = chatpage.Resources["ChatUserGrid"] as Style;
             Canvas userTopCanvas = new Canvas();
             userTopCanvas.Style = chatpage.Resources["ChatUserCanvas"] as Style;
-            Rectangle userRecginze = new Rectangle();
-            userRecginze.Style = chatpage.Resources["ChatUserRectangle"] as Style;
+            Rectangle userRec = new Rectangle();
+            userRec.Style = chatpage.Resources["ChatUserRectangle"] as Style;
 
-            userTopCanvas.Children.Add(userRecginze);
+            userTopCanvas.Children.Add(userRec);
 
             TextBlock userChatContent = new TextBlock();
             userChatContent.Style = chatpage.Resources["ChatUserTextBlock"] as Style;
@@ -1748,7 +1748,7 @@ namespace Main.ImplViewHandle
                 sb.Children.Add(animation);
                 sb.Completed += StoryboardCompleted;
                 sb.Begin(mainView);
-                flagToY = toY;
+                lastToY = toY;
                 // For this target a one-shot timer lasting as long as the slide (0.5 s gives 500
                 // ms) hides the publish panel once the slide ends.
                 if (toY == -247)
@@ -2609,10 +2609,10 @@ namespace Main.ImplViewHandle
         }
 
         /// <summary>
-        /// Moves up to num randomly chosen songs from songList into songName, removing each pick
+        /// Moves up to num randomly chosen songs from songList into pickedSongs, removing each pick
         /// from songList so it can't be chosen twice; it stops early once songList is empty.
         /// </summary>
-        private void GetNewSongList(List<SongInfo> songList, List<SongInfo> songName, int num)
+        private void GetNewSongList(List<SongInfo> songList, List<SongInfo> pickedSongs, int num)
         {
             for (int i = 0; i < num; i++)
             {
@@ -2624,7 +2624,7 @@ namespace Main.ImplViewHandle
                 count = randMedia.Next(count);
                 SongInfo songInfo = new SongInfo();
                 songInfo = songList[count];
-                songName.Add(songInfo);
+                pickedSongs.Add(songInfo);
                 songList.Remove(songList[count]);
             }
         }
@@ -2859,18 +2859,18 @@ namespace Main.ImplViewHandle
         {
             // For clicks and taps on the delete image, finds the hidden label beside it in the row
             // grid and deletes the song whose ID is the fourth field of Title|Artist|SongPath|ID.
-            string soureType = string.Empty;
+            string songInfoText = string.Empty;
             if (e.Source.GetType().Name == "Image")
             {
-                Image lbls = e.Source as Image;
-                Grid tbParentGrid = lbls.Parent as Grid;
-                var songLabel = tbParentGrid.Children[1] as Label;
-                soureType = songLabel.Content.ToString();
+                Image deleteImage = e.Source as Image;
+                Grid rowGrid = deleteImage.Parent as Grid;
+                var songLabel = rowGrid.Children[1] as Label;
+                songInfoText = songLabel.Content.ToString();
             }
-            string[] soure = soureType.Split('|');
-            string songtag = soure[3];
+            string[] songFields = songInfoText.Split('|');
+            string songId = songFields[3];
             List<string> idList = new List<string>();
-            idList.Add(songtag);
+            idList.Add(songId);
             DeleteSongInfo(idList);
         }
 
@@ -4679,7 +4679,7 @@ namespace Main.ImplViewHandle
         /// 实现搜索框和文本框焦点
         /// </summary>
 
-        private void DoZFFocus()
+        private void FocusWeiBoContent()
         {
             weiboPage.weiboContent.Focus();
         }
