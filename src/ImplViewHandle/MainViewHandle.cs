@@ -2411,7 +2411,7 @@ namespace Main.ImplViewHandle
                     {
                         songNum = songInfoList.Count - 1;
                     }
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         int count = 0;
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
@@ -2472,7 +2472,7 @@ namespace Main.ImplViewHandle
                         songNum = 0;
                     }
                     int count = 0;
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
                         {
@@ -2512,7 +2512,7 @@ namespace Main.ImplViewHandle
                     Random rand = new Random();
                     int randnum = 0;
                     randnum = rand.Next(songInfoList.Count);
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         if (!songInfoList.Exists(song => System.IO.File.Exists(song.SongPath)))
                         {
@@ -2544,7 +2544,7 @@ namespace Main.ImplViewHandle
                     {
                         songNum = 0;
                     }
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         int count = 0;
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
@@ -2792,7 +2792,7 @@ namespace Main.ImplViewHandle
                         tb.Text = @"" + (i + 1).ToString() + "." + songList[i].Title;
                         // The tooltip tells apart local songs whose file is gone, existing local
                         // songs, and online songs, meaning any MusicType other than 0.
-                        if (songList[i].MusicType == 0)
+                        if (songList[i].MusicType == MusicType.GENERAL)
                         {
                             if (!System.IO.File.Exists(songList[i].SongPath))
                             {
@@ -5855,7 +5855,7 @@ namespace Main.ImplViewHandle
         {
             // Model 1 toggles the main window and hides all panels and side pages; every other
             // value exits the application.
-            if (closeModel == 1)
+            if (closeModel == (int)EnumClass.MinWinExitContral.hide)
             {
                 ShowAndHideWindow();
                 HideAllTopPage();
