@@ -106,7 +106,7 @@ namespace Main.View.Sys
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void hideButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void hideButton_Click(object sender, RoutedEventArgs e)
         {
             // The choice is saved before acting, and only when Remember is checked.
             if (rbtRemember.IsChecked.Value)
@@ -124,7 +124,7 @@ namespace Main.View.Sys
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void exitButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void exitButton_Click(object sender, RoutedEventArgs e)
         {
             if (rbtRemember.IsChecked.Value)
             {

@@ -108,7 +108,7 @@ namespace Main.View.Sys
         /// </summary>
         /// <param name="sender">事件来源</param>
         /// <param name="e">事件信息</param>
-        private void sureButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void sureButton_Click(object sender, RoutedEventArgs e)
         {
             systemView.SystemCmdOperate();
         }
@@ -118,7 +118,7 @@ namespace Main.View.Sys
         /// </summary>
         /// <param name="sender">事件来源</param>
         /// <param name="e">事件信息</param>
-        private void cancelButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void cancelButton_Click(object sender, RoutedEventArgs e)
         {
             systemView.SystemCmdOperateCancle();
         }
