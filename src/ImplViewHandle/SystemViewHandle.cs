@@ -34,7 +34,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// 定时开始时间
         /// </summary>
-        int index = 10;
+        int secondsLeft = 10;
         private static object _lock = new object();
         private static SystemViewHandle instance;
 
@@ -95,8 +95,8 @@ namespace Main.ImplViewHandle
             try
             {
                 // Reset so every request shows the full 10-second countdown.
-                index = 10;
-                sysView.timeRun.Text = index.ToString();
+                secondsLeft = 10;
+                sysView.timeRun.Text = secondsLeft.ToString();
                 // The countdown window opens before the timer starts ticking.
                 mainViewHandle.ShowWindow(WindowType.SystemCmdOperate);
                 // 先停止正在倒计时的定时器（关机后又说注销），只留新的一个
@@ -127,12 +127,12 @@ namespace Main.ImplViewHandle
         /// <param name="e"></param>
         private void OnTimedEvent(object source, ElapsedEventArgs e)
         {
-            if (index > 0)
+            if (secondsLeft > 0)
             {
                 // The decrement runs on the tick thread and the UI thread only shows the value,
                 // so ticks queued while the UI thread is busy count down once each; starting
                 // from 10, the display shows 9 down to 0 over ten ticks.
-                int count = --index;
+                int count = --secondsLeft;
                 // 设置倒计时
                 Const.Patcher.BeginInvoke(new Action(() =>
                 {
@@ -141,10 +141,10 @@ namespace Main.ImplViewHandle
                 return;
             }
             // Reached on the first tick that sees 0, which is the eleventh, so the command runs
-            // about 11 seconds after StartTimer; index goes to -1 so it is queued only once.
-            if (index == 0)
+            // about 11 seconds after StartTimer; secondsLeft goes to -1 so it is queued only once.
+            if (secondsLeft == 0)
             {
-                index--;
+                secondsLeft--;
                 Const.Patcher.BeginInvoke(new Action(() =>
                 {
                     aTimer.Stop();
