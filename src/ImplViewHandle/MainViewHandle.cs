@@ -674,8 +674,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 if (engineConfig != null)
                 {
                     string startRec = engineConfig.StartRec;
@@ -734,8 +733,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 RecognizingIsStop = true;
                 if (engineConfig != null && engineConfig.IsWake)
                 {
@@ -845,8 +843,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 if (engineConfig != null && engineConfig.IsWake)
                 {
                     StartWakeView();
@@ -913,8 +910,7 @@ namespace Main.ImplViewHandle
             mainView.imgMicro.Source =
                 new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/default.png", UriKind.RelativeOrAbsolute));
             mainView.imgMicro.Visibility = Visibility.Visible;
-            Thickness thick = new Thickness() { Top = 10, Bottom = 0 };
-            mainView.imgMicro.Margin = thick;
+            mainView.imgMicro.Margin = new Thickness() { Top = 10, Bottom = 0 };
             mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
             mainView.imgMicRec.Visibility = Visibility.Hidden;
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
@@ -1459,15 +1455,13 @@ namespace Main.ImplViewHandle
                     ChangeMediaUI();
                     Grid.SetRow(chatpage.ShowChartGrid, 0);
                     Grid.SetRowSpan(chatpage.ShowChartGrid, 2);
-                    Thickness thick = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
-                    chatpage.ShowChartGrid.Margin = thick;
+                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
                     chatpage.chatDialogScroll.Height = 320;
                     break;
                 case ChatType.PcNews:
                     Grid.SetRow(chatpage.ShowChartGrid, 1);
                     Grid.SetRowSpan(chatpage.ShowChartGrid, 1);
-                    Thickness thickShow = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
-                    chatpage.ShowChartGrid.Margin = thickShow;
+                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
                     chatpage.chatDialogScroll.Height = 85;
                     break;
                 default:
@@ -1753,8 +1747,7 @@ namespace Main.ImplViewHandle
                 // ms) hides the publish panel once the slide ends.
                 if (toY == -247)
                 {
-                    double interval = time * 1000;
-                    visibilityTimer.Interval = interval;
+                    visibilityTimer.Interval = time * 1000;
                     visibilityTimer.Elapsed += VisibilityPublishWeiBo;
                     visibilityTimer.AutoReset = false;
                     visibilityTimer.Enabled = true;
@@ -1946,8 +1939,7 @@ namespace Main.ImplViewHandle
             ch.CreateTime = DateTime.Now;
             if (!string.IsNullOrEmpty(ch.ChatContent))
             {
-                ChatHistoryManager manager = new ChatHistoryManager();
-                manager.Insert(ch);
+                new ChatHistoryManager().Insert(ch);
             }
             Log.Info(TAG + " | SaveChatMessage | End");
         }
@@ -1960,8 +1952,7 @@ namespace Main.ImplViewHandle
         {
             Log.Info(TAG + " | SelectChatMessageHistory | Begin");
             List<ChatHistory> chatMessageHistory = new List<ChatHistory>();
-            ChatHistoryManager manager = new ChatHistoryManager();
-            chatMessageHistory = manager.SelectList();
+            chatMessageHistory = new ChatHistoryManager().SelectList();
             Log.Info(TAG + " | SelectChatMessageHistory | End");
         }
 
@@ -2003,8 +1994,7 @@ namespace Main.ImplViewHandle
             mainView.imgMicro.Source =
                 new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/default.png", UriKind.RelativeOrAbsolute));
             mainView.imgMicro.Visibility = Visibility.Visible;
-            Thickness thick = new Thickness() {Top = 10, Bottom = 0};
-            mainView.imgMicro.Margin = thick;
+            mainView.imgMicro.Margin = new Thickness() {Top = 10, Bottom = 0};
             mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
             mainView.imgMicRec.Visibility = Visibility.Hidden;
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
@@ -4044,8 +4034,7 @@ namespace Main.ImplViewHandle
                             {
                                 mainView.imgMicro.Source = new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/recCallBackPre/Music/default.png", UriKind.RelativeOrAbsolute));
                                 mainView.imgMicro.Visibility = Visibility.Visible;
-                                Thickness thick = new Thickness() { Top = 10, Bottom = 0 };
-                                mainView.imgMicro.Margin = thick;
+                                mainView.imgMicro.Margin = new Thickness() { Top = 10, Bottom = 0 };
                                 mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
                                 mainView.imgWeatherSun.Visibility = Visibility.Hidden;
                                 mainView.imgWeatherSay.Visibility = Visibility.Hidden;
@@ -5914,8 +5903,7 @@ namespace Main.ImplViewHandle
             // controller returns exactly three parameters. Other tags do nothing.
             if (tag == "Weather")
             {
-                XMLWeatherModel xmlWeatherModel = mainController.GetXMLWeatherModel();
-                LoadWeatherUI(xmlWeatherModel);
+                LoadWeatherUI(mainController.GetXMLWeatherModel());
             }
             else if (tag == "PM25")
             {
