@@ -14,12 +14,12 @@ namespace Com.Milefen.Main.ImplViewHandle
         /// </summary>
         private void EngineInit()
         {
-            // GetImageSpeakName读取setView
+            // GetSpeakerName读取setView
             setView = SetView.GetInstance();
             recThread = new Thread(delegate()
             {
                 Log.Info(TAG + " | EngineInit | Begin");
-                EngineController.InitEngine(GetImageSpeakName());
+                EngineController.InitEngine(GetSpeakerName());
                 // InitView操作窗口，必须回到UI线程；它排在构造时排队的页面查找之后
                 Const.Patcher.BeginInvoke(new Action(() =>
                 {

@@ -451,7 +451,7 @@ namespace Com.Milefen.Main.ImplViewHandle
         /// 获取播音音色
         /// </summary>
         /// <returns></returns>
-        private string GetImageSpeakName()
+        private string GetSpeakerName()
         {
             // The speaker is looked up in this order: the name held by setView, then
             // PronunciationPerson from the saved engine config, then the first key of
@@ -727,7 +727,7 @@ namespace Com.Milefen.Main.ImplViewHandle
         /// </summary>
         public void SetSpeaker()
         {
-            EngineController.SetSpeaker(GetImageSpeakName());
+            EngineController.SetSpeaker(GetSpeakerName());
         }
         #endregion
 
