@@ -14,7 +14,7 @@ namespace Com.Milefen.Main
         /// <summary>
         /// 显示提示框，选择确认和取消按钮
         /// </summary>
-        public AlertMessageBox(string windowTitle, string title, string msg, string imagePath, string btnYes, string btnNo)
+        public AlertMessageBox(string windowTitle, string title, string msg, string imagePath, string yesText, string noText)
         {
             // A null or empty imagePath leaves the icon empty, and null button text collapses that button.
             // imagePath is read as a relative URI.
@@ -28,26 +28,26 @@ namespace Com.Milefen.Main
                 this.imgTitle.Source = new BitmapImage(new Uri(imagePath, UriKind.Relative));
             }
 
-            if (btnYes == null)
+            if (yesText == null)
             {
                 this.btnYes.Visibility = Visibility.Collapsed;
             }
             else
             {
-                this.btnYes.Content = btnYes;
+                this.btnYes.Content = yesText;
             }
 
-            if (btnNo == null)
+            if (noText == null)
             {
                 this.btnNo.Visibility = Visibility.Collapsed;
             }
             else
             {
-                this.btnNo.Content = btnNo;
+                this.btnNo.Content = noText;
             }
             // With only the confirm button shown, it gets its own margin instead of the two-button
             // spacing.
-            if (btnYes != null && btnNo == null)
+            if (yesText != null && noText == null)
             {
                 this.btnYes.Margin = new Thickness(0, -25, 122, 5);
             }
