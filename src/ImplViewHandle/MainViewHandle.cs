@@ -434,7 +434,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// Target Y of the most recent StartAreaAnimation call.
         /// </summary>
-        private double flagToY;
+        private double lastToY;
 
         /// <summary>
         /// Created by the first OpenSuggestWindow call and reused until ResetSuggestWindow sets it
@@ -478,12 +478,12 @@ namespace Main.ImplViewHandle
 
         /// <summary>
         /// Folder name in the mic image path used by Mic_RecCallBackPre, as in
-        /// skin/defaultSkin/mainmenu/mic/recCallBackPre/Weather/default.png; set by GetType.
+        /// skin/defaultSkin/mainmenu/mic/recCallBackPre/Weather/default.png; set by SetMicType.
         /// </summary>
         public string micType = "Default";
         /// <summary>
         /// File name of the coloured ring that MicMoire reloads every 60 ms, so a change made by
-        /// GetType appears on the next frame.
+        /// SetMicType appears on the next frame.
         /// </summary>
         public string micMoireType = "Default";
 
@@ -674,8 +674,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 if (engineConfig != null)
                 {
                     string startRec = engineConfig.StartRec;
@@ -734,8 +733,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 RecognizingIsStop = true;
                 if (engineConfig != null && engineConfig.IsWake)
                 {
@@ -845,8 +843,7 @@ namespace Main.ImplViewHandle
         {
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                EngineConfigManager ecm = new EngineConfigManager();
-                EngineConfig engineConfig = ecm.Select();
+                EngineConfig engineConfig = new EngineConfigManager().Select();
                 if (engineConfig != null && engineConfig.IsWake)
                 {
                     StartWakeView();
@@ -905,7 +902,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// Restores the resting mic: default image at margin top 10 clipped by an 80 by 60 ellipse
         /// centred at (36, 0), with the recording face and the weather and PM overlays hidden.
-        /// GetType(Focus.Search) falls to its default branch, putting both skin names back to
+        /// SetMicType(Focus.Search) falls to its default branch, putting both skin names back to
         /// Default.
         /// </summary>
         private void SetMicWake()
@@ -913,14 +910,13 @@ namespace Main.ImplViewHandle
             mainView.imgMicro.Source =
                 new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/default.png", UriKind.RelativeOrAbsolute));
             mainView.imgMicro.Visibility = Visibility.Visible;
-            Thickness thick = new Thickness() { Top = 10, Bottom = 0 };
-            mainView.imgMicro.Margin = thick;
+            mainView.imgMicro.Margin = new Thickness() { Top = 10, Bottom = 0 };
             mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
             mainView.imgMicRec.Visibility = Visibility.Hidden;
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
             mainView.imgWeatherSay.Visibility = Visibility.Hidden;
             mainView.imgPMBack.Visibility = Visibility.Hidden;
-            GetType(Focus.Search);
+            SetMicType(Focus.Search);
         }
 
         /// <summary>
@@ -1459,15 +1455,13 @@ namespace Main.ImplViewHandle
                     ChangeMediaUI();
                     Grid.SetRow(chatpage.ShowChartGrid, 0);
                     Grid.SetRowSpan(chatpage.ShowChartGrid, 2);
-                    Thickness thick = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
-                    chatpage.ShowChartGrid.Margin = thick;
+                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
                     chatpage.chatDialogScroll.Height = 320;
                     break;
                 case ChatType.PcNews:
                     Grid.SetRow(chatpage.ShowChartGrid, 1);
                     Grid.SetRowSpan(chatpage.ShowChartGrid, 1);
-                    Thickness thickShow = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
-                    chatpage.ShowChartGrid.Margin = thickShow;
+                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
                     chatpage.chatDialogScroll.Height = 85;
                     break;
                 default:
@@ -1570,10 +1564,10 @@ namespace Main.ImplViewHandle
             userGrid.Style = chatpage.Resources["ChatUserGrid"] as Style;
             Canvas userTopCanvas = new Canvas();
             userTopCanvas.Style = chatpage.Resources["ChatUserCanvas"] as Style;
-            Rectangle userRecginze = new Rectangle();
-            userRecginze.Style = chatpage.Resources["ChatUserRectangle"] as Style;
+            Rectangle userRec = new Rectangle();
+            userRec.Style = chatpage.Resources["ChatUserRectangle"] as Style;
 
-            userTopCanvas.Children.Add(userRecginze);
+            userTopCanvas.Children.Add(userRec);
 
             TextBlock userChatContent = new TextBlock();
             userChatContent.Style = chatpage.Resources["ChatUserTextBlock"] as Style;
@@ -1748,13 +1742,12 @@ namespace Main.ImplViewHandle
                 sb.Children.Add(animation);
                 sb.Completed += StoryboardCompleted;
                 sb.Begin(mainView);
-                flagToY = toY;
+                lastToY = toY;
                 // For this target a one-shot timer lasting as long as the slide (0.5 s gives 500
                 // ms) hides the publish panel once the slide ends.
                 if (toY == -247)
                 {
-                    double interval = time * 1000;
-                    visibilityTimer.Interval = interval;
+                    visibilityTimer.Interval = time * 1000;
                     visibilityTimer.Elapsed += VisibilityPublishWeiBo;
                     visibilityTimer.AutoReset = false;
                     visibilityTimer.Enabled = true;
@@ -1946,8 +1939,7 @@ namespace Main.ImplViewHandle
             ch.CreateTime = DateTime.Now;
             if (!string.IsNullOrEmpty(ch.ChatContent))
             {
-                ChatHistoryManager manager = new ChatHistoryManager();
-                manager.Insert(ch);
+                new ChatHistoryManager().Insert(ch);
             }
             Log.Info(TAG + " | SaveChatMessage | End");
         }
@@ -1960,8 +1952,7 @@ namespace Main.ImplViewHandle
         {
             Log.Info(TAG + " | SelectChatMessageHistory | Begin");
             List<ChatHistory> chatMessageHistory = new List<ChatHistory>();
-            ChatHistoryManager manager = new ChatHistoryManager();
-            chatMessageHistory = manager.SelectList();
+            chatMessageHistory = new ChatHistoryManager().SelectList();
             Log.Info(TAG + " | SelectChatMessageHistory | End");
         }
 
@@ -2003,14 +1994,13 @@ namespace Main.ImplViewHandle
             mainView.imgMicro.Source =
                 new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/default.png", UriKind.RelativeOrAbsolute));
             mainView.imgMicro.Visibility = Visibility.Visible;
-            Thickness thick = new Thickness() {Top = 10, Bottom = 0};
-            mainView.imgMicro.Margin = thick;
+            mainView.imgMicro.Margin = new Thickness() {Top = 10, Bottom = 0};
             mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
             mainView.imgMicRec.Visibility = Visibility.Hidden;
             mainView.imgWeatherSun.Visibility = Visibility.Hidden;
             mainView.imgWeatherSay.Visibility = Visibility.Hidden;
             mainView.imgPMBack.Visibility = Visibility.Hidden;
-            GetType(Focus.Search);
+            SetMicType(Focus.Search);
         }
 
         /// <summary>
@@ -2411,7 +2401,7 @@ namespace Main.ImplViewHandle
                     {
                         songNum = songInfoList.Count - 1;
                     }
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         int count = 0;
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
@@ -2472,7 +2462,7 @@ namespace Main.ImplViewHandle
                         songNum = 0;
                     }
                     int count = 0;
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
                         {
@@ -2512,7 +2502,7 @@ namespace Main.ImplViewHandle
                     Random rand = new Random();
                     int randnum = 0;
                     randnum = rand.Next(songInfoList.Count);
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         if (!songInfoList.Exists(song => System.IO.File.Exists(song.SongPath)))
                         {
@@ -2544,7 +2534,7 @@ namespace Main.ImplViewHandle
                     {
                         songNum = 0;
                     }
-                    if (songInfoList[songNum].MusicType == 0)
+                    if (songInfoList[songNum].MusicType == MusicType.GENERAL)
                     {
                         int count = 0;
                         while (!System.IO.File.Exists(songInfoList[songNum].SongPath))
@@ -2609,10 +2599,10 @@ namespace Main.ImplViewHandle
         }
 
         /// <summary>
-        /// Moves up to num randomly chosen songs from songList into songName, removing each pick
+        /// Moves up to num randomly chosen songs from songList into pickedSongs, removing each pick
         /// from songList so it can't be chosen twice; it stops early once songList is empty.
         /// </summary>
-        private void GetNewSongList(List<SongInfo> songList, List<SongInfo> songName, int num)
+        private void GetNewSongList(List<SongInfo> songList, List<SongInfo> pickedSongs, int num)
         {
             for (int i = 0; i < num; i++)
             {
@@ -2624,7 +2614,7 @@ namespace Main.ImplViewHandle
                 count = randMedia.Next(count);
                 SongInfo songInfo = new SongInfo();
                 songInfo = songList[count];
-                songName.Add(songInfo);
+                pickedSongs.Add(songInfo);
                 songList.Remove(songList[count]);
             }
         }
@@ -2792,7 +2782,7 @@ namespace Main.ImplViewHandle
                         tb.Text = @"" + (i + 1).ToString() + "." + songList[i].Title;
                         // The tooltip tells apart local songs whose file is gone, existing local
                         // songs, and online songs, meaning any MusicType other than 0.
-                        if (songList[i].MusicType == 0)
+                        if (songList[i].MusicType == MusicType.GENERAL)
                         {
                             if (!System.IO.File.Exists(songList[i].SongPath))
                             {
@@ -2859,18 +2849,18 @@ namespace Main.ImplViewHandle
         {
             // For clicks and taps on the delete image, finds the hidden label beside it in the row
             // grid and deletes the song whose ID is the fourth field of Title|Artist|SongPath|ID.
-            string soureType = string.Empty;
+            string songInfoText = string.Empty;
             if (e.Source.GetType().Name == "Image")
             {
-                Image lbls = e.Source as Image;
-                Grid tbParentGrid = lbls.Parent as Grid;
-                var songLabel = tbParentGrid.Children[1] as Label;
-                soureType = songLabel.Content.ToString();
+                Image deleteImage = e.Source as Image;
+                Grid rowGrid = deleteImage.Parent as Grid;
+                var songLabel = rowGrid.Children[1] as Label;
+                songInfoText = songLabel.Content.ToString();
             }
-            string[] soure = soureType.Split('|');
-            string songtag = soure[3];
+            string[] songFields = songInfoText.Split('|');
+            string songId = songFields[3];
             List<string> idList = new List<string>();
-            idList.Add(songtag);
+            idList.Add(songId);
             DeleteSongInfo(idList);
         }
 
@@ -3343,7 +3333,7 @@ namespace Main.ImplViewHandle
         /// red bold only when its text equals the keyword exactly; an empty or different range is
         /// left unformatted. The box's selection is changed as a side effect.
         /// </summary>
-        public void selecta(RichTextBox richTextBox, string keyWord, TextPointer tpStart, TextPointer tpOffset)
+        public void HighlightKeyword(RichTextBox richTextBox, string keyWord, TextPointer tpStart, TextPointer tpOffset)
         {
             TextRange textRange = richTextBox.Selection;
             textRange.Select(tpStart, tpOffset);
@@ -3365,7 +3355,7 @@ namespace Main.ImplViewHandle
             // case-sensitive matches with IndexOf from the current index. After each match the
             // search resumes one keyword length on, so in the run abcabc the keyword bc is found
             // at 1 and then, searching from 3, at 4. Each match becomes pointers at run offsets i
-            // and i plus the keyword length, which are passed to selecta.
+            // and i plus the keyword length, which are passed to HighlightKeyword.
             for (TextPointer Position = richBox.Document.ContentStart;
                 Position != null;
                 Position = Position.GetNextContextPosition(LogicalDirection.Forward))
@@ -3380,7 +3370,7 @@ namespace Main.ImplViewHandle
                             break;
                         TextPointer pointer = Position.GetPositionAtOffset(i);
                         TextPointer offset = pointer.GetPositionAtOffset(keyword.Length);
-                        selecta(richBox, keyword, pointer, offset);
+                        HighlightKeyword(richBox, keyword, pointer, offset);
                     }
                 }
             }
@@ -3816,10 +3806,10 @@ namespace Main.ImplViewHandle
         /// <param name="focus"></param>
         public void Mic_RecCallBackPre(ResultMessage<bool, object> result, Focus focus)
         {
-            // GetType runs first so micType selects the image folder for this focus. The thread
+            // SetMicType runs first so micType selects the image folder for this focus. The thread
             // then idles in 50 ms steps until RecognizingIsStop is true, meaning the recognizing
             // animation is over, and only then plays its own frames before handing the result on.
-            GetType(focus);
+            SetMicType(focus);
             int top = 55;
             double pointy = 10;
             Thickness thick = new Thickness() { Top = top, Bottom = 0 };
@@ -3926,7 +3916,7 @@ namespace Main.ImplViewHandle
         /// the mic folder, while Music, stock (Search) and both video focuses also change the ring
         /// colour; any other focus leaves both at Default.
         /// </summary>
-        private void GetType(Focus focus)
+        private void SetMicType(Focus focus)
         {
             micType = "Default";
             micMoireType = "Default";
@@ -4044,8 +4034,7 @@ namespace Main.ImplViewHandle
                             {
                                 mainView.imgMicro.Source = new BitmapImage(new Uri("skin/defaultSkin/mainmenu/mic/recCallBackPre/Music/default.png", UriKind.RelativeOrAbsolute));
                                 mainView.imgMicro.Visibility = Visibility.Visible;
-                                Thickness thick = new Thickness() { Top = 10, Bottom = 0 };
-                                mainView.imgMicro.Margin = thick;
+                                mainView.imgMicro.Margin = new Thickness() { Top = 10, Bottom = 0 };
                                 mainView.imgMicro.Clip = new EllipseGeometry(new Point(36, 0), 80.0, 60);
                                 mainView.imgWeatherSun.Visibility = Visibility.Hidden;
                                 mainView.imgWeatherSay.Visibility = Visibility.Hidden;
@@ -4679,7 +4668,7 @@ namespace Main.ImplViewHandle
         /// 实现搜索框和文本框焦点
         /// </summary>
 
-        private void DoZFFocus()
+        private void FocusWeiBoContent()
         {
             weiboPage.weiboContent.Focus();
         }
@@ -5855,7 +5844,7 @@ namespace Main.ImplViewHandle
         {
             // Model 1 toggles the main window and hides all panels and side pages; every other
             // value exits the application.
-            if (closeModel == 1)
+            if (closeModel == (int)EnumClass.MinWinExitContral.hide)
             {
                 ShowAndHideWindow();
                 HideAllTopPage();
@@ -5914,8 +5903,7 @@ namespace Main.ImplViewHandle
             // controller returns exactly three parameters. Other tags do nothing.
             if (tag == "Weather")
             {
-                XMLWeatherModel xmlWeatherModel = mainController.GetXMLWeatherModel();
-                LoadWeatherUI(xmlWeatherModel);
+                LoadWeatherUI(mainController.GetXMLWeatherModel());
             }
             else if (tag == "PM25")
             {
