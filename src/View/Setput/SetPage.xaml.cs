@@ -148,23 +148,23 @@ namespace Main.View.Setput
         /// </summary>
         private void areaItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            StackPanel my = sender as StackPanel;
-            Image img = my.Children[1] as Image;
-            StackPanel up = my.Parent as StackPanel;
-            StackPanel mysp = up.Children[1] as StackPanel;
-            if ("messageArea".Equals(up.Name))
+            StackPanel header = sender as StackPanel;
+            Image img = header.Children[1] as Image;
+            StackPanel area = header.Parent as StackPanel;
+            StackPanel areaSet = area.Children[1] as StackPanel;
+            if ("messageArea".Equals(area.Name))
             {
-                mysp = up.Children[2] as StackPanel;
+                areaSet = area.Children[2] as StackPanel;
             }
 
             HiddenAllImage();
 
             // Clicking the header of an area that is already open only collapses it; nothing is
             // reloaded.
-            if (mysp.Visibility == Visibility.Visible)
+            if (areaSet.Visibility == Visibility.Visible)
             {
                 img.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/down.png", UriKind.RelativeOrAbsolute));
-                mysp.Visibility = Visibility.Hidden;
+                areaSet.Visibility = Visibility.Hidden;
             }
             else
             {
@@ -172,9 +172,9 @@ namespace Main.View.Setput
                 // visible. The area name, such as "wakeUpArea", tells ShowSetDataUI which data to
                 // load.
                 HiddenAllSet();
-                mysp.Visibility = Visibility.Visible;
+                areaSet.Visibility = Visibility.Visible;
                 img.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/up.png", UriKind.RelativeOrAbsolute));
-                setView.ShowSetDataUI(up.Name);
+                setView.ShowSetDataUI(area.Name);
             }
         }
 
@@ -186,7 +186,7 @@ namespace Main.View.Setput
         private void wakeUpImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Image img = e.Source as Image;
-            bool isDisableWake = false;
+            bool isWake = false;
             // The current state is read from the image path, where "on.png" means on. The value
             // saved is true only when switching to on.
             if (img.Source.ToString().Contains("on.png"))
@@ -198,10 +198,10 @@ namespace Main.View.Setput
             {
                 img.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
                 this.isWakeSelectGrid.Visibility = Visibility.Visible;
-                isDisableWake = true;
+                isWake = true;
             }
 
-            setView.SaveWakeUpByIsWake(isDisableWake);
+            setView.SaveWakeUpByIsWake(isWake);
         }
 
         /// <summary>
@@ -572,14 +572,14 @@ namespace Main.View.Setput
         {
             // 0 means neither close option is checked, 1 means hide, 2 means exit. isStart
             // defaults to 1 unless "开机不启动" is checked.
-            int index = 0;
+            int closeMode = 0;
             if (rbtSystemHide.IsChecked == true) //隐藏
             {
-                index = 1;
+                closeMode = 1;
             }
             else if (rbtSystemExit.IsChecked == true) //退出
             {
-                index = 2;
+                closeMode = 2;
             }
 
             int isStart = 1; //开机启动
@@ -593,7 +593,7 @@ namespace Main.View.Setput
                 isStart = 0;
             }
 
-            setView.SaveSystemSet(index, isStart);
+            setView.SaveSystemSet(closeMode, isStart);
         }
 
         #endregion
@@ -603,7 +603,7 @@ namespace Main.View.Setput
         private void remindIsWakeImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Image img = e.Source as Image;
-            bool isDisableWake = false;
+            bool isBroadcast = false;
             if (img.Source.ToString().Contains("on.png"))
             {
                 img.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/off.png", UriKind.RelativeOrAbsolute));
@@ -613,11 +613,11 @@ namespace Main.View.Setput
             {
                 img.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
                 this.isWakeSelectGrid.Visibility = Visibility.Visible;
-                isDisableWake = true;
+                isBroadcast = true;
             }
             // Only isBroadcast is set on this config.
             ReminderConfig reminderConfig = new ReminderConfig();
-            reminderConfig.isBroadcast = isDisableWake;
+            reminderConfig.isBroadcast = isBroadcast;
             setView.SaveReminderConfig(reminderConfig);
         }
 
