@@ -1464,10 +1464,10 @@ namespace Main.ImplViewHandle
             {
                 case "remindArea":
                     string count;
-                    bool isWake;
+                    bool isBroadcast;
                     ReminderConfig reminderConfig = SetController.GetReminderConfig();
                     count = reminderConfig.broadcastTimes;
-                    isWake = reminderConfig.isBroadcast;
+                    isBroadcast = reminderConfig.isBroadcast;
                     this.setPage.remindCount.Items.Clear();
                     this.setPage.remindCount.Items.Add("一次");
                     this.setPage.remindCount.Items.Add("两次");
@@ -1480,9 +1480,9 @@ namespace Main.ImplViewHandle
                     {
                         this.setPage.remindCount.Text = "两次";
                     }
-                    if (isWake)
+                    if (isBroadcast)
                     {
-                        this.setPage.remindIsWakeImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
+                        this.setPage.remindBroadcastImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
                         this.setPage.isWakeSelectGrid.Visibility = System.Windows.Visibility.Visible;
                         // Today's reminders are fetched by a date string in zero-padded
                         // year-month-day form.
@@ -1491,7 +1491,7 @@ namespace Main.ImplViewHandle
                     }
                     else
                     {
-                        this.setPage.remindIsWakeImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/off.png", UriKind.RelativeOrAbsolute));
+                        this.setPage.remindBroadcastImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/off.png", UriKind.RelativeOrAbsolute));
                         this.setPage.isWakeSelectGrid.Visibility = System.Windows.Visibility.Collapsed;
                     }
 

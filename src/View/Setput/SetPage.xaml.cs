@@ -600,7 +600,7 @@ namespace Main.View.Setput
 
         #region 提醒设置保存处理
 
-        private void remindIsWakeImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void remindBroadcastImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Image img = e.Source as Image;
             bool isBroadcast = false;
