@@ -1355,7 +1355,7 @@ namespace Main.ImplViewHandle
         public void ShowSetPutPage()
         {
             // 显示底部的确定、取消、应用栏（取消时被折叠）；窗口由ShowSetPage()打开，启动时Init也走到这里
-            Const.Patcher.BeginInvoke(new Action(() => SetPutPage.setput_Calendar.Visibility = System.Windows.Visibility.Visible));
+            Const.Patcher.BeginInvoke(new Action(() => SetPutPage.buttonBar.Visibility = System.Windows.Visibility.Visible));
         }
         #endregion
 

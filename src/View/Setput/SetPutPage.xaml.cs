@@ -54,7 +54,7 @@ namespace Main.View.Setput
 
         public Timer hiddenSaveResultTimer = new Timer();    //保存结果显示区域自动消失
         /// <summary>
-        /// Window_Loaded is called here rather than from a Loaded event, so the timer handler is
+        /// InitSaveResultTimer is called here rather than from a Loaded event, so the timer handler is
         /// attached exactly once for the single instance.
         /// </summary>
         private SetPutPage()
@@ -63,7 +63,7 @@ namespace Main.View.Setput
             enginView = EngineView.GetInstance();
             UserName = Environment.UserName.ToString();
             initPage();
-            Window_Loaded();
+            InitSaveResultTimer();
         }
 
         public static SetPutPage GetInstance()
@@ -106,7 +106,7 @@ namespace Main.View.Setput
             }));
         }
         
-        private void Window_Loaded()
+        private void InitSaveResultTimer()
         {
             // Milliseconds: 2000 keeps the save result on screen for 2 seconds after Start.
             int dueTime = 2000;      //隐藏保存结果的时间
@@ -133,7 +133,7 @@ namespace Main.View.Setput
             // The close icon and Cancel share these steps: collapse the bottom bar holding the
             // save result and the OK, Cancel and Apply buttons, then set the flag OK sets to close
             // the panel.
-            setput_Calendar.Visibility = Visibility.Collapsed;
+            buttonBar.Visibility = Visibility.Collapsed;
             MainViewHandle.ISShowOrHiden = true;
         }
 
@@ -159,7 +159,7 @@ namespace Main.View.Setput
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             SetView.GetInstance().HiddenSetWindow();
-            setput_Calendar.Visibility = Visibility.Collapsed;
+            buttonBar.Visibility = Visibility.Collapsed;
             MainViewHandle.ISShowOrHiden = true;
         }
 

@@ -139,7 +139,7 @@ namespace Main.View.Setput
         }
 
 
-        private void btnClear_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        private void btnClear_Click(object sender, RoutedEventArgs e)
         {
             AlertMessageBox alert = new AlertMessageBox("关闭", "", "是否确定清空微博帐号信息？", "", "确定", "取消");
             alert.Owner = MainView.GetInstance();
