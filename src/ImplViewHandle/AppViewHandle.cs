@@ -94,7 +94,7 @@ namespace Main.ImplViewHandle
             appStoreModel.webClient.DownloadDataAsync(new Uri(url));
             appStoreModel.webClient.DownloadProgressChanged += (sender, e) =>
             {
-                UpdateProcess(e.BytesReceived, e.TotalBytesToReceive, imgDownLoading);
+                UpdateProgress(e.BytesReceived, e.TotalBytesToReceive, imgDownLoading);
             };
             appStoreModel.webClient.DownloadDataCompleted += (sender, e) =>
             {
@@ -114,8 +114,8 @@ namespace Main.ImplViewHandle
                     {
                         string currentFilePath = currentDir + "/" + id + ".zip";
                         SaveFile(e, currentFilePath);
-                        string score = GetMD5HashFromFile(currentFilePath);//md5校验
-                        if (score.ToLower() != appStoreModel.md5.ToLower())
+                        string fileMd5 = GetMD5HashFromFile(currentFilePath);//md5校验
+                        if (fileMd5.ToLower() != appStoreModel.md5.ToLower())
                         {
                             imgDownLoad.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Application/DownLoadicon.png", UriKind.RelativeOrAbsolute));
                             imgDownLoading.Visibility = Visibility.Collapsed;
@@ -145,8 +145,8 @@ namespace Main.ImplViewHandle
                         string installExePath = currentDir + '\\' + id + ".exe";
                         SaveFile(e, installExePath);
                         //md5校验
-                        string score = GetMD5HashFromFile(installExePath);
-                        if (score.ToLower() != appStoreModel.md5.ToLower())
+                        string fileMd5 = GetMD5HashFromFile(installExePath);
+                        if (fileMd5.ToLower() != appStoreModel.md5.ToLower())
                         {
                             imgDownLoad.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Application/DownLoadicon.png", UriKind.RelativeOrAbsolute));
                             imgDownLoading.Visibility = Visibility.Collapsed;
@@ -377,7 +377,7 @@ namespace Main.ImplViewHandle
             fz.ExtractZip(zipFilePath, targetDir, "");
         }
         //进度条
-        private void UpdateProcess(long current, long total, Image itemDownloadingImage)
+        private void UpdateProgress(long current, long total, Image itemDownloadingImage)
         {
             //服务器未给出长度（total为-1）时显示第一张进度图
             int status = total > 0 ? (int)(current * 100.0f / total) / 10 : 0;
@@ -469,11 +469,11 @@ namespace Main.ImplViewHandle
         {
             string valueString = string.Empty;
             //只读打开（无管理员权限也可读），没有该值时返回空串
-            using (RegistryKey registryKeyLog = Registry.LocalMachine.OpenSubKey(reg))
+            using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(reg))
             {
-                if (registryKeyLog != null)
+                if (registryKey != null)
                 {
-                    valueString = registryKeyLog.GetValue(item, string.Empty).ToString();
+                    valueString = registryKey.GetValue(item, string.Empty).ToString();
                 }
             }
             return valueString;

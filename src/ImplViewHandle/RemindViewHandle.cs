@@ -177,13 +177,13 @@ namespace Main.ImplViewHandle
                 // an Image, and child 1 is the settings panel. A different layout makes these
                 // casts null.
                 StackPanel operate = setPage.remindArea.Children[0] as StackPanel;
-                Image tran = operate.Children[1] as Image;
+                Image arrow = operate.Children[1] as Image;
 
                 StackPanel set = setPage.remindArea.Children[1] as StackPanel;
                 setPage.HiddenAllImage();
                 setPage.HiddenAllSet();
                 set.Visibility = System.Windows.Visibility.Visible;
-                tran.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/up.png", UriKind.RelativeOrAbsolute));
+                arrow.Source = new BitmapImage(new Uri("../../Skin/defaultSkin/Set/up.png", UriKind.RelativeOrAbsolute));
 
                 /*
                  * 数据库读取
@@ -451,9 +451,9 @@ namespace Main.ImplViewHandle
                 }
             }
 
-            ReminderConfig item2 = reminderConfigManager.Select();
-            bool isBroadcast = item2.isBroadcast;
-            string broadcastTimes = item2.broadcastTimes;
+            ReminderConfig reminderConfig = reminderConfigManager.Select();
+            bool isBroadcast = reminderConfig.isBroadcast;
+            string broadcastTimes = reminderConfig.broadcastTimes;
 
             if (remindCountOfCurrentTime > 1)
             {
@@ -691,19 +691,19 @@ namespace Main.ImplViewHandle
 
             // 设置提示框内容
             string toolTipStr = remindInfoList[index].Content;
-            string temp = string.Empty;
+            string toolTipText = string.Empty;
             // The tooltip wraps every 10 characters. For example, 23 characters become lines of
             // 10, 10 and 3.
             while (toolTipStr.Length > 10)
             {
-                temp = temp + toolTipStr.Substring(0, 10) + Environment.NewLine;
+                toolTipText = toolTipText + toolTipStr.Substring(0, 10) + Environment.NewLine;
                 toolTipStr = toolTipStr.Substring(10);
             }
             if (!string.IsNullOrWhiteSpace(toolTipStr))
             {
-                temp = temp + toolTipStr;
+                toolTipText = toolTipText + toolTipStr;
             }
-            reminder.txtRemindContent.ToolTip = temp;
+            reminder.txtRemindContent.ToolTip = toolTipText;
             #endregion
 
             #region 设置提醒时间

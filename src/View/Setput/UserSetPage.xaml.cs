@@ -250,15 +250,15 @@ namespace Main.View.Setput
         /// </summary>
         private string getPath()
         {
-            string url = string.Empty;
+            string path = string.Empty;
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
             dialog.ShowDialog();
             if (dialog.SelectedPath != string.Empty)
             {
-                url = dialog.SelectedPath;
+                path = dialog.SelectedPath;
             }
             dialog.Dispose();
-            return url;
+            return path;
         }
         #endregion
     }
