@@ -93,11 +93,10 @@ namespace Main
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             //实例化设置结果隐藏计时器
-            double interval = 2000;
             // The timer is fully configured here but left stopped. Something else must call Start
             // after a save to hide the result 2000 ms later. With AutoReset on, it keeps firing
             // every 2 s until it is stopped; repeats only collapse the text again.
-            hiddenSaveResultTimer.Interval = interval;
+            hiddenSaveResultTimer.Interval = 2000;
             hiddenSaveResultTimer.Elapsed += new ElapsedEventHandler(HiddenSaveReult);
             hiddenSaveResultTimer.AutoReset = true;
             hiddenSaveResultTimer.Enabled = true;

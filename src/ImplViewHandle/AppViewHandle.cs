@@ -481,8 +481,7 @@ namespace Main.ImplViewHandle
 
         public AppStoreInfo GetCurrentApp(string name)
         {
-            AppStoreInfo info = appStoreList.Find(c => c.name == name);
-            return info;
+            return appStoreList.Find(c => c.name == name);
         }
         //验证下载目录设置，默认启动程序下载打开存放路径
         public bool CheckAppPath()

@@ -653,8 +653,7 @@ namespace Main.ImplViewHandle
         {
             // Each slot sits 200 px higher than the previous one: index 0 gives 200, index 1 gives
             // 400. The popup's Top is the work-area height minus this value.
-            var space = (index + 1) * 200;
-            return space;
+            return (index + 1) * 200;
         }
 
         /// <summary>
@@ -755,7 +754,6 @@ namespace Main.ImplViewHandle
         /// <param name="remindId"></param>
         public void UpdateReminderState(RemindInfo remindInfo)
         {
-            ResultMessage<bool, string> result = new ResultMessage<bool, string>(false, "");
             remindInfoManager.UpdateReminderState(remindInfo);
         }
 

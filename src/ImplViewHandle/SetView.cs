@@ -1239,9 +1239,7 @@ namespace Main.ImplViewHandle
         {
             System.Windows.Media.Color color = System.Windows.Media.Color.FromRgb(255, 255, 255);
             // A new brush is built on each call, so no two tabs share one instance.
-            System.Windows.Media.SolidColorBrush lg = new System.Windows.Media.SolidColorBrush(color);
-
-            return lg;
+            return new System.Windows.Media.SolidColorBrush(color);
         }
 
         /// <summary>

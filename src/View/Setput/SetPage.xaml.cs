@@ -662,9 +662,8 @@ namespace Main.View.Setput
 
         private void remindCalendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
-            string selectTime = Convert.ToDateTime(sender.ToString()).ToString("yyyy-MM-dd");
             // Later add, edit and delete actions act on this day until another date is picked.
-            this.showTime = selectTime;
+            this.showTime = Convert.ToDateTime(sender.ToString()).ToString("yyyy-MM-dd");
             List<RemindInfo> remindInfos = remindViewHandle.GetSelectCalendarRemindList(showTime);
             LoadRemindList(remindInfos);
         }

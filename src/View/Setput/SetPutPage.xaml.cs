@@ -109,8 +109,7 @@ namespace Main.View.Setput
         private void InitSaveResultTimer()
         {
             // Milliseconds: 2000 keeps the save result on screen for 2 seconds after Start.
-            int dueTime = 2000;      //隐藏保存结果的时间
-            hiddenSaveResultTimer.Interval = dueTime;
+            hiddenSaveResultTimer.Interval = 2000;      //隐藏保存结果的时间
             hiddenSaveResultTimer.Elapsed += new ElapsedEventHandler(HiddenSaveReult);
             hiddenSaveResultTimer.AutoReset = true;
             // Setting Enabled starts the timer and Stop halts it at once, so it ends idle until
