@@ -983,11 +983,11 @@ namespace Main.ImplViewHandle
             {
                 // Stored 0 and 1 both select hide, so a stored 0 is written back as 1 on the next
                 // save. Values other than 0, 1 and 2 leave both buttons as they were.
-                if (userInfo.CloseMode == 1 || userInfo.CloseMode == 0)
+                if (userInfo.CloseMode == (int)EnumClass.MinWinExitContral.hide || userInfo.CloseMode == 0)
                 {
                     systemSetPage.rbtHide.IsChecked = true;
                 }
-                else if (userInfo.CloseMode == 2)
+                else if (userInfo.CloseMode == (int)EnumClass.MinWinExitContral.exit)
                 {
                     systemSetPage.rbtExit.IsChecked = true;
                 }
@@ -1003,11 +1003,11 @@ namespace Main.ImplViewHandle
             UserInfo userInfo = new UserInfo();
             if (systemSetPage.rbtHide.IsChecked == true)
             {
-                userInfo.CloseMode = 1;
+                userInfo.CloseMode = (int)EnumClass.MinWinExitContral.hide;
             }
             else if (systemSetPage.rbtExit.IsChecked == true)
             {
-                userInfo.CloseMode = 2;
+                userInfo.CloseMode = (int)EnumClass.MinWinExitContral.exit;
             }
             else
             {
@@ -1570,11 +1570,11 @@ namespace Main.ImplViewHandle
                     UserInfo systemInfo = (UserInfo)this.SetController.SelectEntity(TableType.userInfo);
                     // Unlike SetSystemSetPageUI, CloseMode 0 checks neither button here.
                     // StartModel values other than 0 and 1 also leave both buttons unchanged.
-                    if (systemInfo.CloseMode == 1)
+                    if (systemInfo.CloseMode == (int)EnumClass.MinWinExitContral.hide)
                     {
                         this.setPage.rbtSystemHide.IsChecked = true;
                     }
-                    if (systemInfo.CloseMode == 2)
+                    if (systemInfo.CloseMode == (int)EnumClass.MinWinExitContral.exit)
                     {
                         this.setPage.rbtSystemExit.IsChecked = true;
                     }

@@ -575,11 +575,11 @@ namespace Main.View.Setput
             int closeMode = 0;
             if (rbtSystemHide.IsChecked == true) //隐藏
             {
-                closeMode = 1;
+                closeMode = (int)EnumClass.MinWinExitContral.hide;
             }
             else if (rbtSystemExit.IsChecked == true) //退出
             {
-                closeMode = 2;
+                closeMode = (int)EnumClass.MinWinExitContral.exit;
             }
 
             int isStart = 1; //开机启动
