@@ -983,11 +983,11 @@ namespace Main.ImplViewHandle
             {
                 // Stored 0 and 1 both select hide, so a stored 0 is written back as 1 on the next
                 // save. Values other than 0, 1 and 2 leave both buttons as they were.
-                if (userInfo.CloseMode == 1 || userInfo.CloseMode == 0)
+                if (userInfo.CloseMode == (int)EnumClass.MinWinExitContral.hide || userInfo.CloseMode == 0)
                 {
                     systemSetPage.rbtHide.IsChecked = true;
                 }
-                else if (userInfo.CloseMode == 2)
+                else if (userInfo.CloseMode == (int)EnumClass.MinWinExitContral.exit)
                 {
                     systemSetPage.rbtExit.IsChecked = true;
                 }
@@ -1003,11 +1003,11 @@ namespace Main.ImplViewHandle
             UserInfo userInfo = new UserInfo();
             if (systemSetPage.rbtHide.IsChecked == true)
             {
-                userInfo.CloseMode = 1;
+                userInfo.CloseMode = (int)EnumClass.MinWinExitContral.hide;
             }
             else if (systemSetPage.rbtExit.IsChecked == true)
             {
-                userInfo.CloseMode = 2;
+                userInfo.CloseMode = (int)EnumClass.MinWinExitContral.exit;
             }
             else
             {
@@ -1239,9 +1239,7 @@ namespace Main.ImplViewHandle
         {
             System.Windows.Media.Color color = System.Windows.Media.Color.FromRgb(255, 255, 255);
             // A new brush is built on each call, so no two tabs share one instance.
-            System.Windows.Media.SolidColorBrush lg = new System.Windows.Media.SolidColorBrush(color);
-
-            return lg;
+            return new System.Windows.Media.SolidColorBrush(color);
         }
 
         /// <summary>
@@ -1355,7 +1353,7 @@ namespace Main.ImplViewHandle
         public void ShowSetPutPage()
         {
             // 显示底部的确定、取消、应用栏（取消时被折叠）；窗口由ShowSetPage()打开，启动时Init也走到这里
-            Const.Patcher.BeginInvoke(new Action(() => SetPutPage.setput_Calendar.Visibility = System.Windows.Visibility.Visible));
+            Const.Patcher.BeginInvoke(new Action(() => SetPutPage.buttonBar.Visibility = System.Windows.Visibility.Visible));
         }
         #endregion
 
@@ -1464,10 +1462,10 @@ namespace Main.ImplViewHandle
             {
                 case "remindArea":
                     string count;
-                    bool isWake;
+                    bool isBroadcast;
                     ReminderConfig reminderConfig = SetController.GetReminderConfig();
                     count = reminderConfig.broadcastTimes;
-                    isWake = reminderConfig.isBroadcast;
+                    isBroadcast = reminderConfig.isBroadcast;
                     this.setPage.remindCount.Items.Clear();
                     this.setPage.remindCount.Items.Add("一次");
                     this.setPage.remindCount.Items.Add("两次");
@@ -1480,9 +1478,9 @@ namespace Main.ImplViewHandle
                     {
                         this.setPage.remindCount.Text = "两次";
                     }
-                    if (isWake)
+                    if (isBroadcast)
                     {
-                        this.setPage.remindIsWakeImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
+                        this.setPage.remindBroadcastImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/on.png", UriKind.RelativeOrAbsolute));
                         this.setPage.isWakeSelectGrid.Visibility = System.Windows.Visibility.Visible;
                         // Today's reminders are fetched by a date string in zero-padded
                         // year-month-day form.
@@ -1491,7 +1489,7 @@ namespace Main.ImplViewHandle
                     }
                     else
                     {
-                        this.setPage.remindIsWakeImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/off.png", UriKind.RelativeOrAbsolute));
+                        this.setPage.remindBroadcastImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../../Skin/defaultSkin/Set/off.png", UriKind.RelativeOrAbsolute));
                         this.setPage.isWakeSelectGrid.Visibility = System.Windows.Visibility.Collapsed;
                     }
 
@@ -1572,11 +1570,11 @@ namespace Main.ImplViewHandle
                     UserInfo systemInfo = (UserInfo)this.SetController.SelectEntity(TableType.userInfo);
                     // Unlike SetSystemSetPageUI, CloseMode 0 checks neither button here.
                     // StartModel values other than 0 and 1 also leave both buttons unchanged.
-                    if (systemInfo.CloseMode == 1)
+                    if (systemInfo.CloseMode == (int)EnumClass.MinWinExitContral.hide)
                     {
                         this.setPage.rbtSystemHide.IsChecked = true;
                     }
-                    if (systemInfo.CloseMode == 2)
+                    if (systemInfo.CloseMode == (int)EnumClass.MinWinExitContral.exit)
                     {
                         this.setPage.rbtSystemExit.IsChecked = true;
                     }
