@@ -386,7 +386,7 @@ namespace Main.View.Music
         public List<Guid> ClearAllMusicUIButCurrentPlay(out String currentPlayId)
         {
             // Left empty when no row carries the play icon.
-            String hehe = String.Empty;
+            String playingId = String.Empty;
             List<Guid> idList = new List<Guid>();
             UIElementCollection objList = localMusicList.Children;
             // Rows are collected first and removed afterwards so the collection is not changed
@@ -406,14 +406,14 @@ namespace Main.View.Music
                 }
                 else
                 {
-                    hehe = grid.Tag.ToString();
+                    playingId = grid.Tag.ToString();
                 }
             }
             foreach (UIElement ut in list)
             {
                 localMusicList.Children.Remove(ut);
             }
-            currentPlayId = hehe;
+            currentPlayId = playingId;
             return idList;
         }
         /// <summary>
