@@ -1030,9 +1030,9 @@ namespace Main.View.Music
             // If ClearMusicUIByID returns false, the song is either the one playing or not in the
             // UI. In both cases nothing else happens, and the database and the list are left as
             // they are.
-            bool isZeroSetNextSong = false;
+            bool isAllowSetNextMusic = false;
             //删除对应行的UI显示
-            if (ClearMusicUIByID(guid, out isZeroSetNextSong))
+            if (ClearMusicUIByID(guid, out isAllowSetNextMusic))
             {
                 //删除数据库
                 musicViewHandle.DeleteById(guid.ToString());
@@ -1042,7 +1042,7 @@ namespace Main.View.Music
                 // a new current song must be chosen. The index is read before RemoveAt. With [A,
                 // B, C]: deleting B (index 1) leaves [A, C], and list[1] makes C current. Deleting
                 // C (index 2, the last) leaves [A, B] and wraps to A.
-                if (isZeroSetNextSong)
+                if (isAllowSetNextMusic)
                 {
                     //是否删除列表的是最后一个歌曲
                     if ((index == MusicViewHandle.localSongList.Count - 1) && (MusicViewHandle.localSongList.Count == 1))
