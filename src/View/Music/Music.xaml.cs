@@ -130,27 +130,27 @@ namespace Main.View.Music
             Grid musicGrid = new Grid();
             musicGrid.Style = Resources["musicoperGrid"] as Style;
 
-            //image1
-            Image image1 = new Image();
-            image1.ToolTip = "彩铃";
-            image1.Style = Resources["musiccailingImage"] as Style;
-            image1.MouseEnter += new System.Windows.Input.MouseEventHandler(musiccailing_MouseEnter);
-            image1.MouseLeave += new System.Windows.Input.MouseEventHandler(musiccailing_MouseLeave);
-            image1.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicCailing_MouseLeftButtonDown);
-            musicGrid.Children.Add(image1);
-            //image2
+            //ringImage
+            Image ringImage = new Image();
+            ringImage.ToolTip = "彩铃";
+            ringImage.Style = Resources["musiccailingImage"] as Style;
+            ringImage.MouseEnter += new System.Windows.Input.MouseEventHandler(musiccailing_MouseEnter);
+            ringImage.MouseLeave += new System.Windows.Input.MouseEventHandler(musiccailing_MouseLeave);
+            ringImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicCailing_MouseLeftButtonDown);
+            musicGrid.Children.Add(ringImage);
+            //deleteImage
             if (isLocal)
             {
-                Image image2 = new Image();
-                image2.ToolTip = "删除";
-                image2.Style = Resources["musicdeleteImage"] as Style;
-                image2.MouseEnter += new System.Windows.Input.MouseEventHandler(musicdelete_MouseEnter);
-                image2.MouseLeave += new System.Windows.Input.MouseEventHandler(musicdelete_MouseLeave);
-                image2.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicDelete_MouseLeftButtonDown);
+                Image deleteImage = new Image();
+                deleteImage.ToolTip = "删除";
+                deleteImage.Style = Resources["musicdeleteImage"] as Style;
+                deleteImage.MouseEnter += new System.Windows.Input.MouseEventHandler(musicdelete_MouseEnter);
+                deleteImage.MouseLeave += new System.Windows.Input.MouseEventHandler(musicdelete_MouseLeave);
+                deleteImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicDelete_MouseLeftButtonDown);
                 // Only local rows have this second image, so web rows have a single child in
                 // musicGrid.
-                image2.Visibility = Visibility.Hidden;
-                musicGrid.Children.Add(image2);
+                deleteImage.Visibility = Visibility.Hidden;
+                musicGrid.Children.Add(deleteImage);
             }
 
             //border
@@ -217,22 +217,22 @@ namespace Main.View.Music
             Grid musicGrid = new Grid();
             musicGrid.Style = Resources["musicoperGrid"] as Style;
 
-            //image1
+            //geCaiImage
             if (songInfo.ringtype == RingType.GE_CAI)
             {
                 // For GE_CAI rows this badge comes first, which moves the set-ring image to index
                 // 1 of musicGrid.
-                Image image1 = new Image();
-                image1.ToolTip = "个彩";
-                image1.Style = Resources["musicCaiLingGeCaiImage"] as Style;
-                musicGrid.Children.Add(image1);
+                Image geCaiImage = new Image();
+                geCaiImage.ToolTip = "个彩";
+                geCaiImage.Style = Resources["musicCaiLingGeCaiImage"] as Style;
+                musicGrid.Children.Add(geCaiImage);
             }
-            //image2
-            Image image2 = new Image();
-            image2.ToolTip = "设置彩铃";
-            image2.Style = Resources["musicCaiNextImage"] as Style;
-            image2.MouseLeftButtonDown += new MouseButtonEventHandler(musicCaiNextImage_MouseLeftButtonDown);
-            musicGrid.Children.Add(image2);
+            //setRingImage
+            Image setRingImage = new Image();
+            setRingImage.ToolTip = "设置彩铃";
+            setRingImage.Style = Resources["musicCaiNextImage"] as Style;
+            setRingImage.MouseLeftButtonDown += new MouseButtonEventHandler(musicCaiNextImage_MouseLeftButtonDown);
+            musicGrid.Children.Add(setRingImage);
             
             //border
             Border border = new Border();
