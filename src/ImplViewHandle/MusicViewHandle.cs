@@ -88,7 +88,7 @@ namespace Main.ImplViewHandle
         public string optStr = string.Empty;
         public string opts = string.Empty;
 
-        public bool ff = true;
+        public bool isMouseMoved = true;
 
         //主窗体操作接口
         private MainViewHandle mainViewHandle;
@@ -688,7 +688,7 @@ namespace Main.ImplViewHandle
             secondTimerByHiddenMusic.Interval = TimeSpan.FromSeconds(1);
             secondTimerByHiddenMusic.Tick += new EventHandler(secondTimerByHiddenMusic_Tick);
             startByHiddenMusic = DateTime.Now;
-            ff = true;
+            isMouseMoved = true;
             firstTimerByHiddenMusic.Start();
             secondTimerByHiddenMusic.Start();
         }
@@ -705,21 +705,21 @@ namespace Main.ImplViewHandle
             Point point = Mouse.GetPosition(musicWindow);
             int x1 = (int)point.X;
             int y1 = (int)Mouse.GetPosition(musicWindow).Y;
-            if (x == x1 && y == y1 && ff)
+            if (x == x1 && y == y1 && isMouseMoved)
             {
-                // While ff is true, the still period has no start time yet. The first tick with an
-                // unchanged position sets it and clears ff, so later still ticks do not restart
-                // the count.
+                // While isMouseMoved is true, the still period has no start time yet. The first
+                // tick with an unchanged position sets it and clears isMouseMoved, so later still
+                // ticks do not restart the count.
                 startByHiddenMusic = DateTime.Now;
-                ff = false;
+                isMouseMoved = false;
             }
-            // Any movement restarts the count from now and re-arms ff.
+            // Any movement restarts the count from now and re-arms isMouseMoved.
             if (x != x1 || y != y1)
             {
                 x = x1;
                 y = y1;
                 startByHiddenMusic = DateTime.Now;
-                ff = true;// 鼠标移动，清空开始时间
+                isMouseMoved = true;// 鼠标移动，清空开始时间
             }
 
             TimeSpan endByHiddenMusic = DateTime.Now.Subtract(startByHiddenMusic);
