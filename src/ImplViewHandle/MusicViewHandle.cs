@@ -1525,7 +1525,7 @@ namespace Main.ImplViewHandle
             // surePersonCailingGrid first.
             if (ringStatus.diyringstatus == "1")
             {
-                OpenRing();
+                SetRing();
                 return;
             }
             //1开通彩铃
@@ -1538,8 +1538,8 @@ namespace Main.ImplViewHandle
             BaseResp baseResp = iDiyRingService.OpenRingBusiness(Registertype.Person);
             if (baseResp.IsSucess())
             {
-                // The shared OpenRing() picks the result panel from currentRing.ringtype.
-                OpenRing();//开通完成后，判断是哪个类型在调起开通彩铃
+                // The shared SetRing() picks the result panel from currentRing.ringtype.
+                SetRing();//开通完成后，判断是哪个类型在调起开通彩铃
                 return;
             }
             //失败
@@ -1559,7 +1559,7 @@ namespace Main.ImplViewHandle
                 // failed query also goes to OpenOptBussiness.
                 if (ringStatus.IsSucess() && ringStatus.ringstatus == "1")
                 {
-                    OpenRing();
+                    SetRing();
                 }
                 else
                 {
@@ -1605,7 +1605,7 @@ namespace Main.ImplViewHandle
 
             if (baseResp.IsSucess())
             {
-                OpenRing();
+                SetRing();
                 return;
             }
             //失败
@@ -1615,7 +1615,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// 设置彩铃
         /// </summary>
-        private void OpenRing()
+        private void SetRing()
         {
             try
             {
