@@ -37,7 +37,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
         /// True only while playback is paused because of a tip, so that only such a pause is
         /// resumed after the tip.
         /// </summary>
-        private static bool MusicByTip = false;
+        private static bool MusicPauseByTip = false;
         public MediaMusicService()
         {
             // The fields stay null until this queued delegate runs. Commands queue on the same
@@ -65,7 +65,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
             {
                 Const.Patcher.BeginInvoke((Action)(delegate
                 {
-                    if (MainViewHandle.ISMusicOpen && MusicByTip == true && MusicPauseByOrder == false)
+                    if (MainViewHandle.ISMusicOpen && MusicPauseByTip == true && MusicPauseByOrder == false)
                     {
                         MediaElement mediaElement = musicPage.mediaElement;
                         if (mediaElement != null && !MainViewHandle.PlayOrSuspend)
@@ -73,7 +73,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
                             musicPage.mediaPlay.Source = new BitmapImage(new Uri("../../Images/media/zenvobex_start.png", UriKind.RelativeOrAbsolute));
 
                             mediaElement.Play();
-                            MusicByTip = false;
+                            MusicPauseByTip = false;
                             MainViewHandle.PlayOrSuspend = true;
                         }
                     }
@@ -81,7 +81,7 @@ namespace Main.ImplViewHandle.MediaViewHandle
                     // restart music the user stopped.
                     if (MusicPauseByOrder == true)
                     {
-                        MusicByTip = false;
+                        MusicPauseByTip = false;
                     }
                     // Always cleared, so an explicit pause blocks at most one tip resume.
                     MusicPauseByOrder = false;
@@ -95,8 +95,8 @@ namespace Main.ImplViewHandle.MediaViewHandle
 
 
         /// <summary>
-        /// If music is already paused, MusicByTip is cleared so the tip end does not start music
-        /// the user had paused.
+        /// If music is already paused, MusicPauseByTip is cleared so the tip end does not start
+        /// music the user had paused.
         /// </summary>
         public void PauseByTip()
         {
@@ -121,13 +121,13 @@ namespace Main.ImplViewHandle.MediaViewHandle
                                 mediaElement.Play();
                                 Thread.Sleep(100);
                                 mediaElement.Pause();
-                                MusicByTip = true;
+                                MusicPauseByTip = true;
                                 // 音乐在放，之前的命令暂停已被继续播放（语音、点击、换歌）取代
                                 MusicPauseByOrder = false;
                                 mediaElement.IsMuted = false;
                                 MainViewHandle.PlayOrSuspend = false;
                             }
-                            else { MusicByTip = false; }
+                            else { MusicPauseByTip = false; }
                         }
                     }
                 }));
