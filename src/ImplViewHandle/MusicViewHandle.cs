@@ -188,9 +188,9 @@ namespace Main.ImplViewHandle
             // change nothing.
             if (media.NaturalDuration.HasTimeSpan)
             {
-                TimeSpan resultPosition = (TimeSpan)media.Position;
+                TimeSpan resultPosition = media.Position;
 
-                TimeSpan resultNaturalDuration = (TimeSpan)media.NaturalDuration.TimeSpan;
+                TimeSpan resultNaturalDuration = media.NaturalDuration.TimeSpan;
 
                 // Shows only minutes and seconds, each padded to two digits: a position of 65
                 // seconds reads "01:05".
@@ -1214,8 +1214,7 @@ namespace Main.ImplViewHandle
                 // ID with a web result row. Find returns the first match, so a shared ID would
                 // pick the wrong entry.
                 SongInfo newInfo = new SongInfo();
-                Guid id = Guid.NewGuid();
-                newInfo.ID = id;
+                newInfo.ID = Guid.NewGuid();
                 newInfo.Artist = findInfo.Artist;
                 newInfo.Title = findInfo.Title;
                 newInfo.SongPath = findInfo.SongPath;
