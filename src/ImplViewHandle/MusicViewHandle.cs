@@ -1051,7 +1051,7 @@ namespace Main.ImplViewHandle
                 SongInfo songInfo = new SongInfo();
                 songInfo.SongPath = filename;
                 songInfo.ID = Guid.NewGuid();
-                songInfo.MusicType = 0;
+                songInfo.MusicType = MusicType.GENERAL;
                 musicList.Add(songInfo);
             }
             return musicList;
@@ -1154,7 +1154,7 @@ namespace Main.ImplViewHandle
             // When a local file is missing, the web result's path is used only if its title
             // matches the local song's title. Otherwise the alert shows and nothing else changes,
             // including isPlayMusic.
-            if (musicType == 0 && !File.Exists(musicSongPath))
+            if (musicType == MusicType.GENERAL && !File.Exists(musicSongPath))
             {
                 if (null == currentPlayWebSong || currentPlayLocalSong.Title != currentPlayWebSong.Title)
                 {
@@ -1340,7 +1340,7 @@ namespace Main.ImplViewHandle
                                 // MusicType 0 marks a file on disk. A missing file only raises the
                                 // alert, and result still turns false, so the search stops on that
                                 // song without playing it.
-                                if (musicType == 0 && !File.Exists(musicSongPath))
+                                if (musicType == MusicType.GENERAL && !File.Exists(musicSongPath))
                                 {
                                     new AlertMsgBox("提示", "本地不存在该歌曲", Music.GetInstance());
                                 }

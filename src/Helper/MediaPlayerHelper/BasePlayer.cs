@@ -87,7 +87,7 @@ namespace Helper.MediaPlayerHelper
             songInfo.Title = title;
             songInfo.SongPath = file;
             songInfo.filePath = file;
-            songInfo.MusicType = 0;
+            songInfo.MusicType = MusicType.GENERAL;
             return songInfo;
         }
 

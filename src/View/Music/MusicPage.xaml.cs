@@ -111,7 +111,7 @@ namespace Main.View.Music
                         // Local songs (type 0) must exist on disk. Type 1, or any path containing
                         // "//", goes to the MediaElement unchecked. The same test is used when
                         // picking from the list.
-                        if ((songInfo.MusicType == 0 && File.Exists(songInfo.SongPath)) || songInfo.MusicType == 1 || songInfo.SongPath.Contains("//"))
+                        if ((songInfo.MusicType == MusicType.GENERAL && File.Exists(songInfo.SongPath)) || songInfo.MusicType == 1 || songInfo.SongPath.Contains("//"))
                         {
                             mediaElement.Source = new Uri(songInfo.SongPath);
                             mediaElement.Play();
@@ -446,7 +446,7 @@ namespace Main.View.Music
                     // songNum ends at the last match.
                     if (Main.ImplViewHandle.MainViewHandle.songInfoList[i].SongPath == selectItemMusicInfo.SongPath)
                     {
-                        if ((selectItemMusicInfo.MusicType == 0 && File.Exists(selectItemMusicInfo.SongPath)) || selectItemMusicInfo.MusicType == 1 || selectItemMusicInfo.SongPath.Contains("//"))
+                        if ((selectItemMusicInfo.MusicType == MusicType.GENERAL && File.Exists(selectItemMusicInfo.SongPath)) || selectItemMusicInfo.MusicType == 1 || selectItemMusicInfo.SongPath.Contains("//"))
                         {
                             Main.ImplViewHandle.MainViewHandle.songNum = i;
                             selectItemMusicInfo.BImgList = Main.ImplViewHandle.MainViewHandle.songInfoList[i].BImgList;
