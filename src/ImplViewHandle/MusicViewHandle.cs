@@ -88,7 +88,7 @@ namespace Main.ImplViewHandle
         public string optStr = string.Empty;
         public string opts = string.Empty;
 
-        public bool ff = true;
+        public bool isMouseMoved = true;
 
         //主窗体操作接口
         private MainViewHandle mainViewHandle;
@@ -188,9 +188,9 @@ namespace Main.ImplViewHandle
             // change nothing.
             if (media.NaturalDuration.HasTimeSpan)
             {
-                TimeSpan resultPosition = (TimeSpan)media.Position;
+                TimeSpan resultPosition = media.Position;
 
-                TimeSpan resultNaturalDuration = (TimeSpan)media.NaturalDuration.TimeSpan;
+                TimeSpan resultNaturalDuration = media.NaturalDuration.TimeSpan;
 
                 // Shows only minutes and seconds, each padded to two digits: a position of 65
                 // seconds reads "01:05".
@@ -688,7 +688,7 @@ namespace Main.ImplViewHandle
             secondTimerByHiddenMusic.Interval = TimeSpan.FromSeconds(1);
             secondTimerByHiddenMusic.Tick += new EventHandler(secondTimerByHiddenMusic_Tick);
             startByHiddenMusic = DateTime.Now;
-            ff = true;
+            isMouseMoved = true;
             firstTimerByHiddenMusic.Start();
             secondTimerByHiddenMusic.Start();
         }
@@ -705,21 +705,21 @@ namespace Main.ImplViewHandle
             Point point = Mouse.GetPosition(musicWindow);
             int x1 = (int)point.X;
             int y1 = (int)Mouse.GetPosition(musicWindow).Y;
-            if (x == x1 && y == y1 && ff)
+            if (x == x1 && y == y1 && isMouseMoved)
             {
-                // While ff is true, the still period has no start time yet. The first tick with an
-                // unchanged position sets it and clears ff, so later still ticks do not restart
-                // the count.
+                // While isMouseMoved is true, the still period has no start time yet. The first
+                // tick with an unchanged position sets it and clears isMouseMoved, so later still
+                // ticks do not restart the count.
                 startByHiddenMusic = DateTime.Now;
-                ff = false;
+                isMouseMoved = false;
             }
-            // Any movement restarts the count from now and re-arms ff.
+            // Any movement restarts the count from now and re-arms isMouseMoved.
             if (x != x1 || y != y1)
             {
                 x = x1;
                 y = y1;
                 startByHiddenMusic = DateTime.Now;
-                ff = true;// 鼠标移动，清空开始时间
+                isMouseMoved = true;// 鼠标移动，清空开始时间
             }
 
             TimeSpan endByHiddenMusic = DateTime.Now.Subtract(startByHiddenMusic);
@@ -1051,7 +1051,7 @@ namespace Main.ImplViewHandle
                 SongInfo songInfo = new SongInfo();
                 songInfo.SongPath = filename;
                 songInfo.ID = Guid.NewGuid();
-                songInfo.MusicType = 0;
+                songInfo.MusicType = MusicType.GENERAL;
                 musicList.Add(songInfo);
             }
             return musicList;
@@ -1154,7 +1154,7 @@ namespace Main.ImplViewHandle
             // When a local file is missing, the web result's path is used only if its title
             // matches the local song's title. Otherwise the alert shows and nothing else changes,
             // including isPlayMusic.
-            if (musicType == 0 && !File.Exists(musicSongPath))
+            if (musicType == MusicType.GENERAL && !File.Exists(musicSongPath))
             {
                 if (null == currentPlayWebSong || currentPlayLocalSong.Title != currentPlayWebSong.Title)
                 {
@@ -1214,8 +1214,7 @@ namespace Main.ImplViewHandle
                 // ID with a web result row. Find returns the first match, so a shared ID would
                 // pick the wrong entry.
                 SongInfo newInfo = new SongInfo();
-                Guid id = Guid.NewGuid();
-                newInfo.ID = id;
+                newInfo.ID = Guid.NewGuid();
                 newInfo.Artist = findInfo.Artist;
                 newInfo.Title = findInfo.Title;
                 newInfo.SongPath = findInfo.SongPath;
@@ -1341,7 +1340,7 @@ namespace Main.ImplViewHandle
                                 // MusicType 0 marks a file on disk. A missing file only raises the
                                 // alert, and result still turns false, so the search stops on that
                                 // song without playing it.
-                                if (musicType == 0 && !File.Exists(musicSongPath))
+                                if (musicType == MusicType.GENERAL && !File.Exists(musicSongPath))
                                 {
                                     new AlertMsgBox("提示", "本地不存在该歌曲", Music.GetInstance());
                                 }
@@ -1525,7 +1524,7 @@ namespace Main.ImplViewHandle
             // surePersonCailingGrid first.
             if (ringStatus.diyringstatus == "1")
             {
-                OpenRing();
+                SetRing();
                 return;
             }
             //1开通彩铃
@@ -1538,8 +1537,8 @@ namespace Main.ImplViewHandle
             BaseResp baseResp = iDiyRingService.OpenRingBusiness(Registertype.Person);
             if (baseResp.IsSucess())
             {
-                // The shared OpenRing() picks the result panel from currentRing.ringtype.
-                OpenRing();//开通完成后，判断是哪个类型在调起开通彩铃
+                // The shared SetRing() picks the result panel from currentRing.ringtype.
+                SetRing();//开通完成后，判断是哪个类型在调起开通彩铃
                 return;
             }
             //失败
@@ -1559,7 +1558,7 @@ namespace Main.ImplViewHandle
                 // failed query also goes to OpenOptBussiness.
                 if (ringStatus.IsSucess() && ringStatus.ringstatus == "1")
                 {
-                    OpenRing();
+                    SetRing();
                 }
                 else
                 {
@@ -1605,7 +1604,7 @@ namespace Main.ImplViewHandle
 
             if (baseResp.IsSucess())
             {
-                OpenRing();
+                SetRing();
                 return;
             }
             //失败
@@ -1615,7 +1614,7 @@ namespace Main.ImplViewHandle
         /// <summary>
         /// 设置彩铃
         /// </summary>
-        private void OpenRing()
+        private void SetRing()
         {
             try
             {

@@ -130,27 +130,27 @@ namespace Main.View.Music
             Grid musicGrid = new Grid();
             musicGrid.Style = Resources["musicoperGrid"] as Style;
 
-            //image1
-            Image image1 = new Image();
-            image1.ToolTip = "彩铃";
-            image1.Style = Resources["musiccailingImage"] as Style;
-            image1.MouseEnter += new System.Windows.Input.MouseEventHandler(musiccailing_MouseEnter);
-            image1.MouseLeave += new System.Windows.Input.MouseEventHandler(musiccailing_MouseLeave);
-            image1.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicCailing_MouseLeftButtonDown);
-            musicGrid.Children.Add(image1);
-            //image2
+            //ringImage
+            Image ringImage = new Image();
+            ringImage.ToolTip = "彩铃";
+            ringImage.Style = Resources["musiccailingImage"] as Style;
+            ringImage.MouseEnter += new System.Windows.Input.MouseEventHandler(musiccailing_MouseEnter);
+            ringImage.MouseLeave += new System.Windows.Input.MouseEventHandler(musiccailing_MouseLeave);
+            ringImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicCailing_MouseLeftButtonDown);
+            musicGrid.Children.Add(ringImage);
+            //deleteImage
             if (isLocal)
             {
-                Image image2 = new Image();
-                image2.ToolTip = "删除";
-                image2.Style = Resources["musicdeleteImage"] as Style;
-                image2.MouseEnter += new System.Windows.Input.MouseEventHandler(musicdelete_MouseEnter);
-                image2.MouseLeave += new System.Windows.Input.MouseEventHandler(musicdelete_MouseLeave);
-                image2.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicDelete_MouseLeftButtonDown);
+                Image deleteImage = new Image();
+                deleteImage.ToolTip = "删除";
+                deleteImage.Style = Resources["musicdeleteImage"] as Style;
+                deleteImage.MouseEnter += new System.Windows.Input.MouseEventHandler(musicdelete_MouseEnter);
+                deleteImage.MouseLeave += new System.Windows.Input.MouseEventHandler(musicdelete_MouseLeave);
+                deleteImage.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(musicDelete_MouseLeftButtonDown);
                 // Only local rows have this second image, so web rows have a single child in
                 // musicGrid.
-                image2.Visibility = Visibility.Hidden;
-                musicGrid.Children.Add(image2);
+                deleteImage.Visibility = Visibility.Hidden;
+                musicGrid.Children.Add(deleteImage);
             }
 
             //border
@@ -217,22 +217,22 @@ namespace Main.View.Music
             Grid musicGrid = new Grid();
             musicGrid.Style = Resources["musicoperGrid"] as Style;
 
-            //image1
+            //geCaiImage
             if (songInfo.ringtype == RingType.GE_CAI)
             {
                 // For GE_CAI rows this badge comes first, which moves the set-ring image to index
                 // 1 of musicGrid.
-                Image image1 = new Image();
-                image1.ToolTip = "个彩";
-                image1.Style = Resources["musicCaiLingGeCaiImage"] as Style;
-                musicGrid.Children.Add(image1);
+                Image geCaiImage = new Image();
+                geCaiImage.ToolTip = "个彩";
+                geCaiImage.Style = Resources["musicCaiLingGeCaiImage"] as Style;
+                musicGrid.Children.Add(geCaiImage);
             }
-            //image2
-            Image image2 = new Image();
-            image2.ToolTip = "设置彩铃";
-            image2.Style = Resources["musicCaiNextImage"] as Style;
-            image2.MouseLeftButtonDown += new MouseButtonEventHandler(musicCaiNextImage_MouseLeftButtonDown);
-            musicGrid.Children.Add(image2);
+            //setRingImage
+            Image setRingImage = new Image();
+            setRingImage.ToolTip = "设置彩铃";
+            setRingImage.Style = Resources["musicCaiNextImage"] as Style;
+            setRingImage.MouseLeftButtonDown += new MouseButtonEventHandler(musicCaiNextImage_MouseLeftButtonDown);
+            musicGrid.Children.Add(setRingImage);
             
             //border
             Border border = new Border();
@@ -386,7 +386,7 @@ namespace Main.View.Music
         public List<Guid> ClearAllMusicUIButCurrentPlay(out String currentPlayId)
         {
             // Left empty when no row carries the play icon.
-            String hehe = String.Empty;
+            String playingId = String.Empty;
             List<Guid> idList = new List<Guid>();
             UIElementCollection objList = localMusicList.Children;
             // Rows are collected first and removed afterwards so the collection is not changed
@@ -406,14 +406,14 @@ namespace Main.View.Music
                 }
                 else
                 {
-                    hehe = grid.Tag.ToString();
+                    playingId = grid.Tag.ToString();
                 }
             }
             foreach (UIElement ut in list)
             {
                 localMusicList.Children.Remove(ut);
             }
-            currentPlayId = hehe;
+            currentPlayId = playingId;
             return idList;
         }
         /// <summary>
@@ -1030,9 +1030,9 @@ namespace Main.View.Music
             // If ClearMusicUIByID returns false, the song is either the one playing or not in the
             // UI. In both cases nothing else happens, and the database and the list are left as
             // they are.
-            bool isZeroSetNextSong = false;
+            bool isAllowSetNextMusic = false;
             //删除对应行的UI显示
-            if (ClearMusicUIByID(guid, out isZeroSetNextSong))
+            if (ClearMusicUIByID(guid, out isAllowSetNextMusic))
             {
                 //删除数据库
                 musicViewHandle.DeleteById(guid.ToString());
@@ -1042,7 +1042,7 @@ namespace Main.View.Music
                 // a new current song must be chosen. The index is read before RemoveAt. With [A,
                 // B, C]: deleting B (index 1) leaves [A, C], and list[1] makes C current. Deleting
                 // C (index 2, the last) leaves [A, B] and wraps to A.
-                if (isZeroSetNextSong)
+                if (isAllowSetNextMusic)
                 {
                     //是否删除列表的是最后一个歌曲
                     if ((index == MusicViewHandle.localSongList.Count - 1) && (MusicViewHandle.localSongList.Count == 1))
