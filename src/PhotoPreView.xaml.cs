@@ -18,7 +18,7 @@ namespace Main
 {
     public partial class PhotoPreView : Window
     {
-        private List<string> bitmapImage;
+        private List<string> photoPaths;
         private DispatcherTimer timer;
         private int current;
         private string photoPath;
@@ -59,7 +59,7 @@ namespace Main
             isClickPrePhoto = false;
             // Past the last picture, wrap to the first. The cache is cleared and rebuilt from
             // index 0.
-            if (current > bitmapImage.Count-2)
+            if (current > photoPaths.Count-2)
             {
                 images.Clear();
                 current = -1;
@@ -68,7 +68,7 @@ namespace Main
             current++;
             // An entry whose Width is 1 is not used; that picture goes through the preview path
             // instead.
-            if (images.Keys.Contains(bitmapImage[current])&& images[bitmapImage[current]].Width!=1)
+            if (images.Keys.Contains(photoPaths[current])&& images[photoPaths[current]].Width!=1)
             {
                 ShowImageInCache();
             }
@@ -84,7 +84,7 @@ namespace Main
             Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ClearImageSource();
-                BitmapSource ImageFileName = BingImage(bitmapImage[current]);
+                BitmapSource ImageFileName = BingImage(photoPaths[current]);
                 ShowImagePreView(ImageFileName);
             }));
         }
@@ -94,7 +94,7 @@ namespace Main
             // Before the first picture, wrap to the last.
             if (current <= 0)
             {
-                current = bitmapImage.Count;
+                current = photoPaths.Count;
             }
             current--;
             isClickPrePhoto = true;
@@ -127,12 +127,12 @@ namespace Main
         {
             // The slideshow wraps the same way but loads the full picture directly, with no
             // low-detail preview.
-            if (current > bitmapImage.Count-2)
+            if (current > photoPaths.Count-2)
             {
                 current = -1;
             }
             current++;
-            ShowImage(bitmapImage[current]);
+            ShowImage(photoPaths[current]);
         }
 
         //左旋
@@ -213,7 +213,7 @@ namespace Main
         #region Image操作
         private void ImageTrunning(bool isUp)
         {
-            BitmapImage bitmapImre = new BitmapImage(new Uri(bitmapImage[current]));
+            BitmapImage bitmapImre = new BitmapImage(new Uri(photoPaths[current]));
             double width = bitmapImre.Width;
             double height = bitmapImre.Height;
             if (isUp)
@@ -278,7 +278,7 @@ namespace Main
             hiddenColckTimer.Interval = intValue;
             hiddenColckTimer.Elapsed += new ElapsedEventHandler(HiddenColock);
             hiddenColckTimer.AutoReset = false;
-            ShowDimImage(bitmapImage[current]);//停顿300毫秒后显示真正的图片
+            ShowDimImage(photoPaths[current]);//停顿300毫秒后显示真正的图片
             hiddenColckTimer.Enabled = true;
             hiddenColckTimer.Start();
         }
@@ -293,10 +293,10 @@ namespace Main
             }
             ClearImageSource();
             centerImag.StretchDirection = StretchDirection.Both;
-            centerImag.Source = images[bitmapImage[current]];
+            centerImag.Source = images[photoPaths[current]];
             // Pictures shorter than the screen are never enlarged; taller ones may scale either
             // way.
-            if (images[bitmapImage[current]].PixelHeight<screenHeight)
+            if (images[photoPaths[current]].PixelHeight<screenHeight)
             {
                 centerImag.StretchDirection = StretchDirection.DownOnly;
             }
@@ -309,7 +309,7 @@ namespace Main
             }
             // Each cached picture is shown once and then dropped, so the dictionary only holds
             // pictures still ahead.
-            images.TryRemove(bitmapImage[current], out _);
+            images.TryRemove(photoPaths[current], out _);
         }
         private void ShowCommonImage()
         {
@@ -401,7 +401,7 @@ namespace Main
         {
             current = index;
             photoPath = path;
-            bitmapImage = photos;
+            photoPaths = photos;
         }
 
         private void CacheImageList(int index, int count)
@@ -414,14 +414,14 @@ namespace Main
                 nextCacheIndex = index + count;
                 for (int i = index; i < index + count+1; i++)
                 {
-                    byte[] bytes = photoView.GetImageByMemoryStream(bitmapImage[i]);
-                    string ImageExtension = Path.GetExtension(bitmapImage[i]);
+                    byte[] bytes = photoView.GetImageByMemoryStream(photoPaths[i]);
+                    string ImageExtension = Path.GetExtension(photoPaths[i]);
                     // Only files larger than 300 KB and smaller than 6 MB without the animated
                     // extension are cached. A 200 KB or 7 MB file is always loaded on demand.
                     // ContainsKey skips a picture another batch has already cached.
                     if (bytes.Length < ImageMaxLength&& bytes.Length > ImageMinLength
                         && !ImageExtension.ToLower().Contains(Const.ImageExtensionPath)
-                        && !images.ContainsKey(bitmapImage[i]))
+                        && !images.ContainsKey(photoPaths[i]))
                     {
                         CacheImage(i);
                     }
@@ -437,7 +437,7 @@ namespace Main
         {
             BitmapImage bitmowsavescx = new BitmapImage();
             bitmowsavescx.BeginInit();
-            bitmowsavescx.UriSource = new Uri(bitmapImage[index]);
+            bitmowsavescx.UriSource = new Uri(photoPaths[index]);
             // OnLoad decodes fully inside EndInit, so the file is not held open. Freezing lets a
             // bitmap built on the worker thread be used as a source on the UI thread.
             bitmowsavescx.CacheOption = BitmapCacheOption.OnLoad;
@@ -446,7 +446,7 @@ namespace Main
             bitmowsavescx.EndInit();
             // 先冻结再放入字典，界面线程取到的总是可跨线程使用的图片
             bitmowsavescx.Freeze();
-            images.TryAdd(bitmapImage[index], bitmowsavescx);
+            images.TryAdd(photoPaths[index], bitmowsavescx);
         }
         #endregion
 
@@ -599,8 +599,8 @@ namespace Main
             try
             {
                 memory = photoView.GetImageUseStream(path);
-                BitmapDecoder bitmapImage = BitmapDecoder.Create(memory, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
-                BitmapFrame bitmapFrame = bitmapImage.Frames.FirstOrDefault();
+                BitmapDecoder decoder = BitmapDecoder.Create(memory, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+                BitmapFrame bitmapFrame = decoder.Frames.FirstOrDefault();
                 // Pixel size is used when DPI is reported as 1 or is below 96; otherwise size in
                 // device-independent units is used. A 4000x3000 file at 300 dpi gives 1280x960; at
                 // 72 dpi it gives 4000x3000.
