@@ -211,12 +211,12 @@ namespace Main
 
         #endregion
         #region Image操作
-        private void ImageTrunning(bool isUp)
+        private void ImageTrunning(bool isLeft)
         {
-            BitmapImage bitmapImre = new BitmapImage(new Uri(photoPaths[current]));
-            double width = bitmapImre.Width;
-            double height = bitmapImre.Height;
-            if (isUp)
+            BitmapImage bitmap = new BitmapImage(new Uri(photoPaths[current]));
+            double width = bitmap.Width;
+            double height = bitmap.Height;
+            if (isLeft)
             {
                 m_Angle += 90;
             }
@@ -435,18 +435,18 @@ namespace Main
 
         private void CacheImage(int index)
         {
-            BitmapImage bitmowsavescx = new BitmapImage();
-            bitmowsavescx.BeginInit();
-            bitmowsavescx.UriSource = new Uri(photoPaths[index]);
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri(photoPaths[index]);
             // OnLoad decodes fully inside EndInit, so the file is not held open. Freezing lets a
             // bitmap built on the worker thread be used as a source on the UI thread.
-            bitmowsavescx.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
             // Forces a fresh read from disk instead of WPF's cache keyed by URI.
-            bitmowsavescx.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-            bitmowsavescx.EndInit();
+            bitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            bitmap.EndInit();
             // 先冻结再放入字典，界面线程取到的总是可跨线程使用的图片
-            bitmowsavescx.Freeze();
-            images.TryAdd(photoPaths[index], bitmowsavescx);
+            bitmap.Freeze();
+            images.TryAdd(photoPaths[index], bitmap);
         }
         #endregion
 
