@@ -84,8 +84,8 @@ namespace Main
             Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ClearImageSource();
-                BitmapSource ImageFileName = BingImage(photoPaths[current]);
-                ShowImagePreView(ImageFileName);
+                BitmapSource imageSource = BingImage(photoPaths[current]);
+                ShowImagePreView(imageSource);
             }));
         }
         //播放上一张
@@ -179,7 +179,7 @@ namespace Main
         }
         #endregion
         #region 显示图片集
-        private void ShowImagePreView(BitmapSource ImageFileName)
+        private void ShowImagePreView(BitmapSource imageSource)
         {  
             if (isGifImage)
             {
@@ -187,11 +187,11 @@ namespace Main
                 // LoadImageSource sets this flag for each load, so it is cleared here before the
                 // next one.
                 isGifImage = false;
-                GetGifImage(ImageFileName);
+                GetGifImage(imageSource);
             }
             else
             {
-                GetCommonImage(ImageFileName);
+                GetCommonImage(imageSource);
             }
             // Stepping backward does not rebuild the cache; other paths restart preloading from
             // the current picture.
@@ -451,32 +451,32 @@ namespace Main
         #endregion
 
         #region 委托回调
-        public void CallBack(BitmapSource ImageFileName)
+        public void CallBack(BitmapSource imageSource)
         {
             // Posted to the dispatcher so this can be called from any thread.
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                ShowImagePreView(ImageFileName);
+                ShowImagePreView(imageSource);
             }));
         }
         #endregion
         #region 图片
-        private void GetCommonImage(BitmapSource ImageFileName)
+        private void GetCommonImage(BitmapSource imageSource)
         {
-            if (ImageFileName == null)
+            if (imageSource == null)
             {
                ShowBrokenImage();
                return;
             }
-            ShowCommomImage(ImageFileName);
+            ShowCommomImage(imageSource);
            ShowCommonImage();
          }
 
-        private void GetGifImage(BitmapSource ImageFileName)
+        private void GetGifImage(BitmapSource imageSource)
         {
             try
             {
-                if (ImageFileName == null)
+                if (imageSource == null)
                 {
                     ShowBrokenImage();
                 }
@@ -485,22 +485,22 @@ namespace Main
                     centerImag.Visibility = Visibility.Visible;
                     ImageGIF.Visibility = System.Windows.Visibility.Visible;
                     ImageLodingGIF.Visibility = System.Windows.Visibility.Visible;
-                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(ImageGIF, ImageFileName);
+                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(ImageGIF, imageSource);
                     ShowGifImage();
                 }
             }
             catch
             {
                 // If animation setup fails, the first frame is shown as a still picture.
-                ShowCommomImage(ImageFileName);
+                ShowCommomImage(imageSource);
             }
         }
-        private void ShowCommomImage(BitmapSource ImageFileName)
+        private void ShowCommomImage(BitmapSource imageSource)
         {
             ImageGIF.Visibility = Visibility.Collapsed;
             centerImag.StretchDirection = StretchDirection.Both;
-            centerImag.Source = ImageFileName;
-            if (ImageFileName.PixelHeight < screenHeight)
+            centerImag.Source = imageSource;
+            if (imageSource.PixelHeight < screenHeight)
             {
                 centerImag.StretchDirection = StretchDirection.DownOnly;
             }
@@ -637,15 +637,15 @@ namespace Main
                 {
                     images.Clear();
                     GetImageInfo(path);
-                    BitmapSource ImageFileName = BingImage(path);
+                    BitmapSource imageSource = BingImage(path);
                     if (isGifImage)
                     {
                         isGifImage = false;
-                        GetGifImage(ImageFileName);
+                        GetGifImage(imageSource);
                     }
                     else
                     {
-                        GetCommonImage(ImageFileName);
+                        GetCommonImage(imageSource);
                     }
                 }
                 catch

@@ -688,7 +688,7 @@ namespace Main.ImplViewHandle
 
         #region 查看图片缩放
 
-        public delegate void CallBackDelegate(BitmapSource ImageFileName);
+        public delegate void CallBackDelegate(BitmapSource imageSource);
 
         public void SetPhotoPreView(PhotoPreView photoPreView)
         {
@@ -730,18 +730,18 @@ namespace Main.ImplViewHandle
         public void Fun(object obj)
         {
             List<Object> infos = (List<Object>)obj;
-            BitmapSource ImageFileName;
+            BitmapSource imageSource;
             if ((bool)infos[2])
             {
-                ImageFileName = photoPage.GetImage(infos[0].ToString());
+                imageSource = photoPage.GetImage(infos[0].ToString());
             }
             else
             {
-                ImageFileName = photoPreView.BingImage(infos[0].ToString());
+                imageSource = photoPreView.BingImage(infos[0].ToString());
             }
             CallBackDelegate cal = infos[1] as CallBackDelegate;
             // The callback runs on the worker thread, not on the thread that called WorkedThread.
-            cal(ImageFileName);
+            cal(imageSource);
         }
         #endregion
     }

@@ -426,7 +426,7 @@ namespace Main.View.Photos
             photoCartoon.ImageGIF.Source = null;
         }
 
-        public void CallBack(BitmapSource ImageFileName)
+        public void CallBack(BitmapSource imageSource)
         {
             // A null picture shows unusual.png. isGifImage picks the animated path and is cleared
             // by LoadGifImage.
@@ -434,17 +434,17 @@ namespace Main.View.Photos
             {
                 if (isGifImage)
                 {
-                    LoadGifImage(ImageFileName);
+                    LoadGifImage(imageSource);
                 }
                 else
                 {
-                    if (ImageFileName == null)
+                    if (imageSource == null)
                     {
                         photoCartoon.ImagePhoto.Source = new BitmapImage(new Uri("../../Images/Photo/unusual.png", UriKind.Relative));
                     }
                     else
                     {
-                        photoCartoon.ImagePhoto.Source = ImageFileName;
+                        photoCartoon.ImagePhoto.Source = imageSource;
                     }
                     ShowCommonImage();
                 }
