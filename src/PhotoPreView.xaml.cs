@@ -468,7 +468,7 @@ namespace Main
                ShowBrokenImage();
                return;
             }
-            ShowCommomImage(imageSource);
+            ShowCenterImage(imageSource);
            ShowCommonImage();
          }
 
@@ -492,10 +492,10 @@ namespace Main
             catch
             {
                 // If animation setup fails, the first frame is shown as a still picture.
-                ShowCommomImage(imageSource);
+                ShowCenterImage(imageSource);
             }
         }
-        private void ShowCommomImage(BitmapSource imageSource)
+        private void ShowCenterImage(BitmapSource imageSource)
         {
             ImageGIF.Visibility = Visibility.Collapsed;
             centerImag.StretchDirection = StretchDirection.Both;
