@@ -111,13 +111,13 @@ namespace Main
                 // slideshow path does not feed the cache.
                 SatrtSaveImage(current, 5);
                 timer.Stop();
-                stop.Content = "自动预览";
+                autoPlayImg.Content = "自动预览";
                 IsShowButton(Visibility.Visible);
             }
             else
             {
                 timer.Start();
-                stop.Content = "暂停预览";
+                autoPlayImg.Content = "暂停预览";
                 // Manual controls are hidden while the slideshow runs.
                 IsShowButton(Visibility.Collapsed);
             }
