@@ -599,7 +599,7 @@ namespace Main.ImplViewHandle
                 PixelFormats.Default); // Default pixel format 
             resizedImage.Render(drawingVisual);
             // Freezing makes the bitmap usable from threads other than the one that rendered it.
-            // Fun produces images on a worker thread and hands them to a callback.
+            // LoadImageAndCallBack produces images on a worker thread and hands them to a callback.
             resizedImage.Freeze();
             return resizedImage;
         }
@@ -696,7 +696,7 @@ namespace Main.ImplViewHandle
         }
 
         //进行线程开启,默认为普通小图引用，为真时为大图的引用管理
-        public void WorkedThread(object path, object model)
+        public void WorkedThread(object path, object isPhotoPage)
         {
             // Aborting the previous worker means only the latest request normally reaches its
             // callback, unless the old worker is already past the point where it can be stopped.
@@ -706,9 +706,9 @@ namespace Main.ImplViewHandle
             }
 
             CallBackDelegate cal = null;
-            // model must be a boxed bool. True routes to photoPage and false to photoPreView. A
+            // isPhotoPage must be a boxed bool. True routes to photoPage and false to photoPreView. A
             // false call requires SetPhotoPreView to have been called first.
-            if ((bool)model)
+            if ((bool)isPhotoPage)
             {
                 cal = new CallBackDelegate(photoPage.CallBack);
             }
@@ -717,17 +717,18 @@ namespace Main.ImplViewHandle
                 cal = new CallBackDelegate(photoPreView.CallBack);
             }
 
-            // Fun unpacks this list by position, so the order must stay path, callback, model.
+            // LoadImageAndCallBack unpacks this list by position, so the order must stay path,
+            // callback, isPhotoPage.
             List<Object> info = new List<Object>();
             info.Add(path);
             info.Add(cal);
-            info.Add(model);
+            info.Add(isPhotoPage);
 
-            thread = new Thread(Fun);
+            thread = new Thread(LoadImageAndCallBack);
             thread.Start(info);
         }
 
-        public void Fun(object obj)
+        public void LoadImageAndCallBack(object obj)
         {
             List<Object> infos = (List<Object>)obj;
             BitmapSource imageSource;
