@@ -525,7 +525,7 @@ namespace Main.View.Photos
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void imgPhotoMenuGrid_TouchDown(object sender, TouchEventArgs e)
+        private void PreviewImage_TouchDown(object sender, TouchEventArgs e)
         {
             try
             {
@@ -547,7 +547,7 @@ namespace Main.View.Photos
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void imgPhotoMenuGrid_TouchUp(object sender, TouchEventArgs e)
+        private void PreviewImage_TouchUp(object sender, TouchEventArgs e)
         {
             try
             {
@@ -576,7 +576,7 @@ namespace Main.View.Photos
             }
             catch (Exception ex)
             {
-                Log.Error("PhotoCartoon || imgPhotoMenuGrid_TouchUp " + ex.Message);
+                Log.Error("PhotoCartoon || PreviewImage_TouchUp " + ex.Message);
             }
         }
 
