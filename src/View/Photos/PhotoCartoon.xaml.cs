@@ -120,7 +120,7 @@ namespace Main.View.Photos
 
         private int doubleClickImageCount;
 
-        private int count;
+        private int previewClickCount;
 
         /// <summary>
         /// 图片缩略图计数
@@ -208,7 +208,7 @@ namespace Main.View.Photos
             }
             // GetExtension keeps the leading dot, for example ".jpg", and gives an empty string
             // when the path has none.
-            string ss = System.IO.Path.GetExtension(imagePath.ToString());
+            string extension = System.IO.Path.GetExtension(imagePath.ToString());
             MySoapHeader mysoapHeader = new MySoapHeader();
             mysoapHeader.UserName = "VoiceAssistant";
             mysoapHeader.Password = "SHARE_SERVICE_PASSWORD_PLACEHOLDER";
@@ -216,7 +216,7 @@ namespace Main.View.Photos
             try
             {
 
-                sharePicUserControl.pic = client.GetShareNetworkPath(mysoapHeader, b, ss);
+                sharePicUserControl.pic = client.GetShareNetworkPath(mysoapHeader, b, extension);
             }
             catch (Exception e)
             {
@@ -426,9 +426,9 @@ namespace Main.View.Photos
             {
                 photoPre.Close();
             }
-            // A stylus first click opens nothing but still increments count, so the next click
-            // takes the branch that closes and reopens.
-            if (count == 0)
+            // A stylus first click opens nothing but still increments previewClickCount, so the next
+            // click takes the branch that closes and reopens.
+            if (previewClickCount == 0)
             {
                 if (e.StylusDevice == null)
                 {
@@ -453,7 +453,7 @@ namespace Main.View.Photos
             // Mark the event handled only for a real mouse, leaving touch-promoted events to route
             // on.
             e.Handled = e.StylusDevice == null;
-            count++;
+            previewClickCount++;
         }
 
         /// <summary>
@@ -558,11 +558,11 @@ namespace Main.View.Photos
                     endPoints[e.TouchDevice.Id] = e.GetTouchPoint(PreviewImage);
                     System.Windows.Point startPoint = startPoints[e.TouchDevice.Id].Position;
                     System.Windows.Point endPoint = endPoints[e.TouchDevice.Id].Position;
-                    double v = endPoint.X - startPoint.X;
-                    double tt = Math.Abs(v);
+                    double moveX = endPoint.X - startPoint.X;
+                    double moveXAbsolute = Math.Abs(moveX);
                     // Only horizontal travel is measured, so a start X of 10 and an end X of 11.5
                     // gives 1.5, which counts as a tap, while any vertical movement is ignored.
-                    if (tt < 2)  //防止滑动误点击
+                    if (moveXAbsolute < 2)  //防止滑动误点击
                     {
                         PhotoPage photoPage = PhotoPage.GetInstance();
                         //开启图片预览界面
