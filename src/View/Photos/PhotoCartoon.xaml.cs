@@ -93,16 +93,16 @@ namespace Main.View.Photos
         {
             // Both tracked previews are closed and set to null so that later null checks skip
             // them.
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
-                photoPre = null;
+                clickPreView.Close();
+                clickPreView = null;
             }
 
-            if (photoPreView != null)
+            if (iconPreView != null)
             {
-                photoPreView.Close();
-                photoPreView = null;
+                iconPreView.Close();
+                iconPreView = null;
             }
         }
 
@@ -116,7 +116,7 @@ namespace Main.View.Photos
 
         private int clickCount;
 
-        private PhotoPreView photoPre;
+        private PhotoPreView clickPreView;
 
         private int doubleClickImageCount;
 
@@ -125,7 +125,7 @@ namespace Main.View.Photos
         /// <summary>
         /// 图片缩略图计数
         /// </summary>
-        private PhotoPreView photoPreView;
+        private PhotoPreView iconPreView;
 
         /// <summary>
         /// 下次单击分享按钮是否展开分享面板（面板起初收起）
@@ -281,16 +281,16 @@ namespace Main.View.Photos
         /// <param name="photoPage"></param>
         private void ClickShowPreview(PhotoPage photoPage)
         {
-            // Only the window held in photoPre is closed here; windows opened by the touch
+            // Only the window held in clickPreView is closed here; windows opened by the touch
             // handlers are not tracked.
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
+                clickPreView.Close();
             }
             //开启图片预览界面
-            photoPre = new PhotoPreView();
-            photoPre.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-            photoPre.Show();
+            clickPreView = new PhotoPreView();
+            clickPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+            clickPreView.Show();
         }
 
         /// <summary>
@@ -304,9 +304,9 @@ namespace Main.View.Photos
             if (e.StylusDevice == null)
             {
                 //开启图片预览界面
-                photoPre = new PhotoPreView();
-                photoPre.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                photoPre.Show();
+                clickPreView = new PhotoPreView();
+                clickPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                clickPreView.Show();
                 e.Handled = e.StylusDevice == null;
             }
         }
@@ -318,11 +318,11 @@ namespace Main.View.Photos
         private void DoubleCkickShowPreview(MouseEventArgs e)
         {
             PhotoPage photoPage = PhotoPage.GetInstance();
-            if (photoPreView != null)
+            if (iconPreView != null)
             {
-                photoPreView.Close();
+                iconPreView.Close();
             }
-            // The first double-click opens a preview without closing an earlier photoPre, and
+            // The first double-click opens a preview without closing an earlier clickPreView, and
             // later double-clicks replace it.
             if (doubleClickImageCount == 0)
             {
@@ -422,9 +422,9 @@ namespace Main.View.Photos
         private void PreviewImage_MouseLeftButtonDown(object sender, MouseEventArgs e)
         {
             PhotoPage photoPage = PhotoPage.GetInstance();
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
+                clickPreView.Close();
             }
             // A stylus first click opens nothing but still increments previewClickCount, so the next
             // click takes the branch that closes and reopens.
@@ -433,22 +433,22 @@ namespace Main.View.Photos
                 if (e.StylusDevice == null)
                 {
                     //开启图片预览界面
-                    photoPreView = new PhotoPreView();
-                    photoPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                    photoPreView.Show();
+                    iconPreView = new PhotoPreView();
+                    iconPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                    iconPreView.Show();
                 }
 
             }
             else
             {
-                if (photoPreView != null)
+                if (iconPreView != null)
                 {
-                    photoPreView.Close();
+                    iconPreView.Close();
                 }
                 //开启图片预览界面
-                photoPreView = new PhotoPreView();
-                photoPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                photoPreView.Show();
+                iconPreView = new PhotoPreView();
+                iconPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                iconPreView.Show();
             }
             // Mark the event handled only for a real mouse, leaving touch-promoted events to route
             // on.
