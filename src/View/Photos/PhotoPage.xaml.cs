@@ -40,7 +40,7 @@ namespace Main.View.Photos
         private bool isLeftMouserDown = true;
         private int imageWidth = 425;
         private int imageHeight = 300;
-        private string isBroKenGifImage = "7173";
+        private string gifSignature = "7173";
         private object mySender;
         private SelectionChangedEventArgs myE;
         public bool isMoveByTouchPhotos = true;
@@ -548,13 +548,13 @@ namespace Main.View.Photos
         private BitmapFrame GetImageInfo(string fileName)
         {
             MemoryStream ms = photoView.GetImageUseStream(fileName);
-            BitmapDecoder d = BitmapDecoder.Create(ms, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+            BitmapDecoder decoder = BitmapDecoder.Create(ms, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
             // FirstOrDefault gives null for a file with no frames. SetImageStandard then throws,
             // GetImage returns null, and the caller shows unusual.png.
-            BitmapFrame a = d.Frames.FirstOrDefault();
+            BitmapFrame frame = decoder.Frames.FirstOrDefault();
             ms.Close();
             ms.Dispose();
-            return a;
+            return frame;
         }
 
         private BitmapImage GetGifImage(string fileName)
@@ -573,10 +573,10 @@ namespace Main.View.Photos
                 bi.Freeze();
 
                 // Joins the decimal text of the first two bytes and compares it with
-                // isBroKenGifImage. Any mismatch sets isGifImageBorken, which LoadGifImage reads
+                // gifSignature. Any mismatch sets isGifImageBorken, which LoadGifImage reads
                 // and clears, so this call must come right before that one. A file shorter than
                 // two bytes throws here and yields null.
-                if (bytes[0].ToString() + bytes[1].ToString() != this.isBroKenGifImage)
+                if (bytes[0].ToString() + bytes[1].ToString() != this.gifSignature)
                 {
                     this.isGifImageBorken = true;
                 }
@@ -590,17 +590,17 @@ namespace Main.View.Photos
 
         }
 
-        public void StartHelpAnimation(System.Windows.Controls.Image grid, double fromX, double toX, double time, double fromOpacity, double toOpacity)
+        public void StartHelpAnimation(System.Windows.Controls.Image image, double fromX, double toX, double time, double fromOpacity, double toOpacity)
         {
             Storyboard storyboard = new Storyboard();
             DoubleAnimation opacityAnimation = new DoubleAnimation();
             opacityAnimation.From = fromOpacity;
             opacityAnimation.To = toOpacity;
             opacityAnimation.Duration = new Duration(TimeSpan.FromSeconds(time));
-            Storyboard.SetTargetName(opacityAnimation, grid.Name);
+            Storyboard.SetTargetName(opacityAnimation, image.Name);
             Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath(System.Windows.Controls.Image.OpacityProperty));
 
-            grid.RenderTransform = new TranslateTransform();
+            image.RenderTransform = new TranslateTransform();
             DependencyProperty[] propertyChain = new DependencyProperty[]
             {
                 UIElement.RenderTransformProperty,
@@ -610,7 +610,7 @@ namespace Main.View.Photos
             translateAnimation.From = fromX;
             translateAnimation.To = toX;
             translateAnimation.Duration = new Duration(TimeSpan.FromSeconds(time));
-            Storyboard.SetTargetName(translateAnimation, grid.Name);
+            Storyboard.SetTargetName(translateAnimation, image.Name);
             Storyboard.SetTargetProperty(translateAnimation, new PropertyPath("(0).(1)", propertyChain));
 
             storyboard.Children.Add(opacityAnimation);
@@ -711,11 +711,11 @@ namespace Main.View.Photos
         {
             List<string> delFileNameList = new List<string>();
 
-            int deleteImageIndex = 0;
+            int deleteIndex = 0;
             foreach (var item in Lbx_Pictures.SelectedItems)
             {
                 string deleteFileName = (item as ListBoxItem).Tag as string;
-                deleteImageIndex = GetDeleteImageIndex(deleteImageIndex, deleteFileName);
+                deleteIndex = GetDeleteImageIndex(deleteIndex, deleteFileName);
                 if (!string.IsNullOrEmpty(deleteFileName))
                 {
                     delFileNameList.Add(deleteFileName);
