@@ -37,7 +37,7 @@ namespace Main.View.Video
         /// <summary>
         /// 是否全屏(单击后显示控制条)
         /// </summary>
-        private static bool ISFullScreen = true;
+        private static bool isDoubleClickEnabled = true;
         /// <summary>
         /// 是否处于计数状态中
         /// </summary>
@@ -152,7 +152,7 @@ namespace Main.View.Video
             {
                 sliderFullScreenMedia.Minimum = 0;
                 sliderFullScreenMedia.Maximum = fullScreenMediaElement.NaturalDuration.TimeSpan.TotalSeconds;
-                ISFullScreen = true;
+                isDoubleClickEnabled = true;
                 VideoFullPlayState();
                 // Runs after VideoFullPlayState, which may have unmuted the element, so the user's
                 // mute choice wins.
@@ -241,7 +241,7 @@ namespace Main.View.Video
             {
                 vp.VideoPause();
             }
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         private void imgVideoVolume_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -258,7 +258,7 @@ namespace Main.View.Video
                 fullScreenMediaElement.IsMuted = false;
                 IsMuted = false;
             }
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
         #endregion
         /// <summary>
@@ -360,13 +360,14 @@ namespace Main.View.Video
         /// <param name="e"></param>
         private void VideoFullScreen_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            // Control-bar actions clear ISFullScreen, so a double-click right after them only
-            // restores the flag instead of exiting. The one-second tick also sets it back to true.
-            if (ISFullScreen)
+            // Control-bar actions clear isDoubleClickEnabled, so a double-click right after them
+            // only restores the flag instead of exiting. The one-second tick also sets it back to
+            // true.
+            if (isDoubleClickEnabled)
             {
                 ExitScreen();
             }
-            ISFullScreen = true;
+            isDoubleClickEnabled = true;
         }
 
 
@@ -435,7 +436,7 @@ namespace Main.View.Video
             sliderFullScreenMedia.Value = 0;
             fullScreenMediaElement.Stop();
             videoPlay.Source = new BitmapImage(new Uri(@"../../Images/media/mu_play.png", UriKind.RelativeOrAbsolute));
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         #region 控制条按键停留背景

@@ -39,7 +39,7 @@ namespace Main.View.Video
         //静音播放
         public static bool VideoIsMuted = false;
         //根据单击播放进入全屏
-        private static Boolean ISFullScreen = true;
+        private static Boolean isDoubleClickEnabled = true;
 
         //音乐页面单例
         private MusicPage musicPage = MusicPage.GetInstance();
@@ -142,7 +142,7 @@ namespace Main.View.Video
                     sliderVideoMedia.Minimum = 0;
                     sliderVideoMedia.Maximum = videoElement.NaturalDuration.TimeSpan.TotalSeconds;
                     //允许双击播放后全屏
-                    ISFullScreen = true;
+                    isDoubleClickEnabled = true;
                     // VideoPlayState runs before the mute check because it unmutes while playing.
                     // Re-muting afterwards keeps the user's mute choice.
                     VideoPlayState();
@@ -291,7 +291,7 @@ namespace Main.View.Video
             }
 
             //设置为不可双击全屏
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         /*
@@ -305,9 +305,9 @@ namespace Main.View.Video
             // the full-screen one.
             videoElement.Stop();
             videoElement.Play();
-            // Clearing ISFullScreen stops a double click on this button from also opening full
-            // screen.
-            ISFullScreen = false;
+            // Clearing isDoubleClickEnabled stops a double click on this button from also opening
+            // full screen.
+            isDoubleClickEnabled = false;
         }
 
         /*
@@ -319,7 +319,7 @@ namespace Main.View.Video
         {
             videoElement.Stop();
             videoElement.Play();
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         //视频音量控制函数
@@ -339,7 +339,7 @@ namespace Main.View.Video
             }
 
             //设置为不可双击全屏
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         //点击全屏按钮
@@ -354,11 +354,11 @@ namespace Main.View.Video
         {
             // The flag is used once. A double click right after a control click is ignored, and
             // the next one opens full screen.
-            if (ISFullScreen)
+            if (isDoubleClickEnabled)
             {
                 PlayFullScreen();
             }
-            ISFullScreen = true;
+            isDoubleClickEnabled = true;
         }
 
         /*
@@ -503,7 +503,7 @@ namespace Main.View.Video
             MainViewHandle.ISShowVideo = true;
 
             //设置为不可双击全屏
-            ISFullScreen = false;
+            isDoubleClickEnabled = false;
         }
 
         //视频全屏播放隐藏和暂停播放
