@@ -450,8 +450,8 @@ namespace Main.View.Video
             timerCoordinate.Tick += new EventHandler(timerCoordinate_Tick);
             timerCoordinate.Interval = TimeSpan.FromMilliseconds(100);
             timerCoordinate.IsEnabled = true;
-            timerCount.Tick -= new EventHandler(timer2_Tick);
-            timerCount.Tick += new EventHandler(timer2_Tick);
+            timerCount.Tick -= new EventHandler(timerCount_Tick);
+            timerCount.Tick += new EventHandler(timerCount_Tick);
             timerCount.Interval = TimeSpan.FromMilliseconds(200);
             timerCount.IsEnabled = true;
             timerCoordinate.Start();
@@ -464,21 +464,21 @@ namespace Main.View.Video
             y = (int)Mouse.GetPosition(this).Y;
         }
 
-        void timer2_Tick(object sender, EventArgs e)
+        void timerCount_Tick(object sender, EventArgs e)
         {
-            int m = (int)Mouse.GetPosition(this).X;
-            int n = (int)Mouse.GetPosition(this).Y;
+            int mouseX = (int)Mouse.GetPosition(this).X;
+            int mouseY = (int)Mouse.GetPosition(this).Y;
             // The pointer has stayed still since the last sample, so the idle clock starts once.
             // Any movement shows the bar again and resets the clock.
-            if (x == m && y == n && (!isCount))
+            if (x == mouseX && y == mouseY && (!isCount))
             {
                 start = DateTime.Now;
                 isCount = true;
             }
-            if (x != m || y != n)
+            if (x != mouseX || y != mouseY)
             {
-                x = m;
-                y = n;
+                x = mouseX;
+                y = mouseY;
                 isCount = false;
                 // Copies the window's visibility, so the bar shows only while the window itself is
                 // visible.

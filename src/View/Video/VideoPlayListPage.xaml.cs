@@ -89,8 +89,8 @@ namespace Main.View.Video
             // Captures the first src from a video tag on: <video src="a.mp4"> or
             // <video id="v" src="a.mp4"> gives a.mp4 even when later tags have a src of their own.
             Regex re = new Regex("<video\\b.*? src=\"([^\"]*)\"[^>]*>");
-            MatchCollection v1 = re.Matches(result);
-            if (v1.Count < 1) return;
+            MatchCollection matches = re.Matches(result);
+            if (matches.Count < 1) return;
             GroupCollection para = re.Matches(result)[0].Groups;
             //如果未正确提取则返回
             if (para.Count != 2) return;
