@@ -84,8 +84,7 @@ namespace Main
             Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ClearImageSource();
-                BitmapSource imageSource = BingImage(photoPaths[current]);
-                ShowImagePreView(imageSource);
+                ShowImagePreView(BingImage(photoPaths[current]));
             }));
         }
         //播放上一张
@@ -274,8 +273,7 @@ namespace Main
             // AutoReset is false. Any pending timer is dropped first so rapid clicks do not stack
             // loads.
             hiddenColckTimer = new System.Timers.Timer();
-            int intValue = 300;
-            hiddenColckTimer.Interval = intValue;
+            hiddenColckTimer.Interval = 300;
             hiddenColckTimer.Elapsed += new ElapsedEventHandler(HiddenColock);
             hiddenColckTimer.AutoReset = false;
             ShowDimImage(photoPaths[current]);//停顿300毫秒后显示真正的图片
@@ -586,8 +584,7 @@ namespace Main
             bi.CacheOption = BitmapCacheOption.OnLoad;
             bi.EndInit();
             bi.Freeze();
-            BitmapSource image = photoView.CreateResizedImage(bi, bi.PixelWidth, bi.PixelHeight);
-            return image;
+            return photoView.CreateResizedImage(bi, bi.PixelWidth, bi.PixelHeight);
         }
 
         /// <summary>

@@ -629,15 +629,13 @@ namespace Main.ImplViewHandle
                 {
                     width = destWidth;
                     height = (destWidth * maxHeight) / maxWidth;
-                    Bitmap img = new Bitmap(imgSource, width, height);
-                    return img;
+                    return new Bitmap(imgSource, width, height);
                 }
                 else
                 {
                     height = destHeight;
                     width = (maxWidth * destHeight) / maxHeight;
-                    Bitmap img = new Bitmap(imgSource, width, height);
-                    return img;
+                    return new Bitmap(imgSource, width, height);
                 }
             }
             else

@@ -55,8 +55,7 @@ namespace Main.ImplViewHandle
         public int GetWMPHandle()
         {
             // Matches the top-level window by class name and exact title; no match gives 0.
-            int result =(int)WinApiWrapper.FindWindow("WMPlayerApp", "Windows Media Player");
-            return result;
+            return (int)WinApiWrapper.FindWindow("WMPlayerApp", "Windows Media Player");
         }
         /// <summary>
         /// 获取所有视频播放列表

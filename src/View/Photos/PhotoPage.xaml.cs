@@ -135,10 +135,7 @@ namespace Main.View.Photos
                 var type = Path.GetExtension(path);
                 if (type.ToLower().Contains(Const.ImageExtensionPath))
                 {
-
-                    var bitmapImage = GetGifImage(totalPhotoNames[deleteImageIndex]);
-
-                    LoadGifImage(bitmapImage);
+                    LoadGifImage(GetGifImage(totalPhotoNames[deleteImageIndex]));
                 }
                 else
                 {
@@ -213,8 +210,7 @@ namespace Main.View.Photos
             string type = Path.GetExtension(path);
             if (type.ToLower().Contains(Const.ImageExtensionPath))
             {
-                BitmapImage bitmapImage = GetGifImage(path);
-                LoadGifImage(bitmapImage);
+                LoadGifImage(GetGifImage(path));
                 StartHelpAnimation(photoCartoon.ImageGIF, 0, 0, 2, 0, 1);
             }
             else
@@ -294,8 +290,7 @@ namespace Main.View.Photos
                 ListBoxItem item = new ListBoxItem();
                 // Tag holds the full path that copy, delete and preview read.
                 item.Tag = fileName;
-                StackPanel panel = SetPicListBoxItem(fileName);
-                item.Content = panel;
+                item.Content = SetPicListBoxItem(fileName);
                 Lbx_Pictures.Items.Add(item);
             }
             Log.Info(TAG + " | ShowPhotos |End");
@@ -471,9 +466,7 @@ namespace Main.View.Photos
 
                 int width, height;
                 SetImageSize(original, out width, out height);
-                BitmapSource zoomimage = photoView.CreateResizedImage(original, width, height);
-
-                return zoomimage;
+                return photoView.CreateResizedImage(original, width, height);
             }
             catch
             {
@@ -1043,8 +1036,7 @@ namespace Main.View.Photos
         //页码变化后激发此函数  
         private void DataPager_Photo_PageChanged(object sender, PagingControls.PageChangedEventArgs e)
         {
-            int pageIndex = e.CurrentPageIndex;
-            BindData(pageIndex, pageSize);
+            BindData(e.CurrentPageIndex, pageSize);
         }
 
         #region 图片查看触摸事件************
