@@ -240,7 +240,6 @@ namespace Main.View.Photos
 
         private void LoadGifImage(BitmapSource bitmapSource)
         {
-            BitmapSource bitmapSourceTemp = bitmapSource;
             if (isGifImageBorken)
             {
                 photoCartoon.ImagePhoto.Source = bitmapSource;
@@ -249,14 +248,14 @@ namespace Main.View.Photos
             }
             else
             {
-                if (bitmapSourceTemp == null)
+                if (bitmapSource == null)
                 {
                     photoCartoon.ImagePhoto.Source = new BitmapImage(new Uri("../../Images/Photo/unusual.png", UriKind.Relative));
                     ShowCommonImage();
                 }
                 else
                 {
-                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(photoCartoon.ImageGIF, bitmapSourceTemp);
+                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(photoCartoon.ImageGIF, bitmapSource);
                     ShowGifImage();
                 }
             }
@@ -526,14 +525,14 @@ namespace Main.View.Photos
             if (frame.Width > frame.Height)
             {
                 original.DecodePixelWidth = imageWidth;
-                double proportion = ((double)frame.Height / frame.Width) * imageWidth;
+                double proportion = (frame.Height / frame.Width) * imageWidth;
                 original.DecodePixelHeight = (int)proportion;
             }
 
             if (frame.Width < frame.Height)
             {
                 original.DecodePixelHeight = imageHeight;
-                double proportion = ((double)frame.Width / frame.Height) * imageHeight;
+                double proportion = (frame.Width / frame.Height) * imageHeight;
                 original.DecodePixelWidth = (int)proportion;
             }
         }
@@ -723,7 +722,7 @@ namespace Main.View.Photos
             if (delFileNameList.Count>0)
             {
                 AlertMessageBox delMessageBox = new AlertMessageBox("提示框", "", "确定删除 " + delFileNameList.Count + " 张图片？", null, "确定", "取消");
-                delMessageBox.Owner = (Window)MainView.GetInstance();
+                delMessageBox.Owner = MainView.GetInstance();
                 delMessageBox.btnYes.Click += (s, ev) =>
                 {
                     DelPics(delFileNameList,lastPicPathBeforeDel);
@@ -757,7 +756,7 @@ namespace Main.View.Photos
                 catch (Exception)
                 {
                     AlertMessageBox failMessageBox = new AlertMessageBox("提示框", "", "图片："+"''"+ item +"''"+" 被占用，无法删除", null, "确定", null);
-                    failMessageBox.Owner = (Window)MainView.GetInstance();
+                    failMessageBox.Owner = MainView.GetInstance();
                     failMessageBox.btnYes.Click += (s2, ev2) =>
                     {
                         failMessageBox.Close();
