@@ -18,7 +18,7 @@ namespace Main
 {
     public partial class PhotoPreView : Window
     {
-        private List<string> bitmapImage;
+        private List<string> photoPaths;
         private DispatcherTimer timer;
         private int current;
         private string photoPath;
@@ -59,7 +59,7 @@ namespace Main
             isClickPrePhoto = false;
             // Past the last picture, wrap to the first. The cache is cleared and rebuilt from
             // index 0.
-            if (current > bitmapImage.Count-2)
+            if (current > photoPaths.Count-2)
             {
                 images.Clear();
                 current = -1;
@@ -68,7 +68,7 @@ namespace Main
             current++;
             // An entry whose Width is 1 is not used; that picture goes through the preview path
             // instead.
-            if (images.Keys.Contains(bitmapImage[current])&& images[bitmapImage[current]].Width!=1)
+            if (images.Keys.Contains(photoPaths[current])&& images[photoPaths[current]].Width!=1)
             {
                 ShowImageInCache();
             }
@@ -84,8 +84,7 @@ namespace Main
             Const.Patcher.BeginInvoke(new Action(() =>
             {
                 ClearImageSource();
-                BitmapSource ImageFileName = BingImage(bitmapImage[current]);
-                ShowImagePreView(ImageFileName);
+                ShowImagePreView(BingImage(photoPaths[current]));
             }));
         }
         //播放上一张
@@ -94,7 +93,7 @@ namespace Main
             // Before the first picture, wrap to the last.
             if (current <= 0)
             {
-                current = bitmapImage.Count;
+                current = photoPaths.Count;
             }
             current--;
             isClickPrePhoto = true;
@@ -111,13 +110,13 @@ namespace Main
                 // slideshow path does not feed the cache.
                 SatrtSaveImage(current, 5);
                 timer.Stop();
-                stop.Content = "自动预览";
+                autoPlayImg.Content = "自动预览";
                 IsShowButton(Visibility.Visible);
             }
             else
             {
                 timer.Start();
-                stop.Content = "暂停预览";
+                autoPlayImg.Content = "暂停预览";
                 // Manual controls are hidden while the slideshow runs.
                 IsShowButton(Visibility.Collapsed);
             }
@@ -127,12 +126,12 @@ namespace Main
         {
             // The slideshow wraps the same way but loads the full picture directly, with no
             // low-detail preview.
-            if (current > bitmapImage.Count-2)
+            if (current > photoPaths.Count-2)
             {
                 current = -1;
             }
             current++;
-            ShowImage(bitmapImage[current]);
+            ShowImage(photoPaths[current]);
         }
 
         //左旋
@@ -179,7 +178,7 @@ namespace Main
         }
         #endregion
         #region 显示图片集
-        private void ShowImagePreView(BitmapSource ImageFileName)
+        private void ShowImagePreView(BitmapSource imageSource)
         {  
             if (isGifImage)
             {
@@ -187,11 +186,11 @@ namespace Main
                 // LoadImageSource sets this flag for each load, so it is cleared here before the
                 // next one.
                 isGifImage = false;
-                GetGifImage(ImageFileName);
+                GetGifImage(imageSource);
             }
             else
             {
-                GetCommonImage(ImageFileName);
+                GetCommonImage(imageSource);
             }
             // Stepping backward does not rebuild the cache; other paths restart preloading from
             // the current picture.
@@ -211,12 +210,12 @@ namespace Main
 
         #endregion
         #region Image操作
-        private void ImageTrunning(bool isUp)
+        private void ImageTrunning(bool isLeft)
         {
-            BitmapImage bitmapImre = new BitmapImage(new Uri(bitmapImage[current]));
-            double width = bitmapImre.Width;
-            double height = bitmapImre.Height;
-            if (isUp)
+            BitmapImage bitmap = new BitmapImage(new Uri(photoPaths[current]));
+            double width = bitmap.Width;
+            double height = bitmap.Height;
+            if (isLeft)
             {
                 m_Angle += 90;
             }
@@ -274,11 +273,10 @@ namespace Main
             // AutoReset is false. Any pending timer is dropped first so rapid clicks do not stack
             // loads.
             hiddenColckTimer = new System.Timers.Timer();
-            int intValue = 300;
-            hiddenColckTimer.Interval = intValue;
+            hiddenColckTimer.Interval = 300;
             hiddenColckTimer.Elapsed += new ElapsedEventHandler(HiddenColock);
             hiddenColckTimer.AutoReset = false;
-            ShowDimImage(bitmapImage[current]);//停顿300毫秒后显示真正的图片
+            ShowDimImage(photoPaths[current]);//停顿300毫秒后显示真正的图片
             hiddenColckTimer.Enabled = true;
             hiddenColckTimer.Start();
         }
@@ -293,10 +291,10 @@ namespace Main
             }
             ClearImageSource();
             centerImag.StretchDirection = StretchDirection.Both;
-            centerImag.Source = images[bitmapImage[current]];
+            centerImag.Source = images[photoPaths[current]];
             // Pictures shorter than the screen are never enlarged; taller ones may scale either
             // way.
-            if (images[bitmapImage[current]].PixelHeight<screenHeight)
+            if (images[photoPaths[current]].PixelHeight<screenHeight)
             {
                 centerImag.StretchDirection = StretchDirection.DownOnly;
             }
@@ -309,7 +307,7 @@ namespace Main
             }
             // Each cached picture is shown once and then dropped, so the dictionary only holds
             // pictures still ahead.
-            images.TryRemove(bitmapImage[current], out _);
+            images.TryRemove(photoPaths[current], out _);
         }
         private void ShowCommonImage()
         {
@@ -401,7 +399,7 @@ namespace Main
         {
             current = index;
             photoPath = path;
-            bitmapImage = photos;
+            photoPaths = photos;
         }
 
         private void CacheImageList(int index, int count)
@@ -414,14 +412,14 @@ namespace Main
                 nextCacheIndex = index + count;
                 for (int i = index; i < index + count+1; i++)
                 {
-                    byte[] bytes = photoView.GetImageByMemoryStream(bitmapImage[i]);
-                    string ImageExtension = Path.GetExtension(bitmapImage[i]);
+                    byte[] bytes = photoView.GetImageByMemoryStream(photoPaths[i]);
+                    string ImageExtension = Path.GetExtension(photoPaths[i]);
                     // Only files larger than 300 KB and smaller than 6 MB without the animated
                     // extension are cached. A 200 KB or 7 MB file is always loaded on demand.
                     // ContainsKey skips a picture another batch has already cached.
                     if (bytes.Length < ImageMaxLength&& bytes.Length > ImageMinLength
                         && !ImageExtension.ToLower().Contains(Const.ImageExtensionPath)
-                        && !images.ContainsKey(bitmapImage[i]))
+                        && !images.ContainsKey(photoPaths[i]))
                     {
                         CacheImage(i);
                     }
@@ -435,48 +433,48 @@ namespace Main
 
         private void CacheImage(int index)
         {
-            BitmapImage bitmowsavescx = new BitmapImage();
-            bitmowsavescx.BeginInit();
-            bitmowsavescx.UriSource = new Uri(bitmapImage[index]);
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri(photoPaths[index]);
             // OnLoad decodes fully inside EndInit, so the file is not held open. Freezing lets a
             // bitmap built on the worker thread be used as a source on the UI thread.
-            bitmowsavescx.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
             // Forces a fresh read from disk instead of WPF's cache keyed by URI.
-            bitmowsavescx.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-            bitmowsavescx.EndInit();
+            bitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            bitmap.EndInit();
             // 先冻结再放入字典，界面线程取到的总是可跨线程使用的图片
-            bitmowsavescx.Freeze();
-            images.TryAdd(bitmapImage[index], bitmowsavescx);
+            bitmap.Freeze();
+            images.TryAdd(photoPaths[index], bitmap);
         }
         #endregion
 
         #region 委托回调
-        public void CallBack(BitmapSource ImageFileName)
+        public void CallBack(BitmapSource imageSource)
         {
             // Posted to the dispatcher so this can be called from any thread.
             Const.Patcher.BeginInvoke(new Action(() =>
             {
-                ShowImagePreView(ImageFileName);
+                ShowImagePreView(imageSource);
             }));
         }
         #endregion
         #region 图片
-        private void GetCommonImage(BitmapSource ImageFileName)
+        private void GetCommonImage(BitmapSource imageSource)
         {
-            if (ImageFileName == null)
+            if (imageSource == null)
             {
                ShowBrokenImage();
                return;
             }
-            ShowCommomImage(ImageFileName);
+            ShowCenterImage(imageSource);
            ShowCommonImage();
          }
 
-        private void GetGifImage(BitmapSource ImageFileName)
+        private void GetGifImage(BitmapSource imageSource)
         {
             try
             {
-                if (ImageFileName == null)
+                if (imageSource == null)
                 {
                     ShowBrokenImage();
                 }
@@ -485,22 +483,22 @@ namespace Main
                     centerImag.Visibility = Visibility.Visible;
                     ImageGIF.Visibility = System.Windows.Visibility.Visible;
                     ImageLodingGIF.Visibility = System.Windows.Visibility.Visible;
-                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(ImageGIF, ImageFileName);
+                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(ImageGIF, imageSource);
                     ShowGifImage();
                 }
             }
             catch
             {
                 // If animation setup fails, the first frame is shown as a still picture.
-                ShowCommomImage(ImageFileName);
+                ShowCenterImage(imageSource);
             }
         }
-        private void ShowCommomImage(BitmapSource ImageFileName)
+        private void ShowCenterImage(BitmapSource imageSource)
         {
             ImageGIF.Visibility = Visibility.Collapsed;
             centerImag.StretchDirection = StretchDirection.Both;
-            centerImag.Source = ImageFileName;
-            if (ImageFileName.PixelHeight < screenHeight)
+            centerImag.Source = imageSource;
+            if (imageSource.PixelHeight < screenHeight)
             {
                 centerImag.StretchDirection = StretchDirection.DownOnly;
             }
@@ -586,8 +584,7 @@ namespace Main
             bi.CacheOption = BitmapCacheOption.OnLoad;
             bi.EndInit();
             bi.Freeze();
-            BitmapSource image = photoView.CreateResizedImage(bi, bi.PixelWidth, bi.PixelHeight);
-            return image;
+            return photoView.CreateResizedImage(bi, bi.PixelWidth, bi.PixelHeight);
         }
 
         /// <summary>
@@ -599,8 +596,8 @@ namespace Main
             try
             {
                 memory = photoView.GetImageUseStream(path);
-                BitmapDecoder bitmapImage = BitmapDecoder.Create(memory, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
-                BitmapFrame bitmapFrame = bitmapImage.Frames.FirstOrDefault();
+                BitmapDecoder decoder = BitmapDecoder.Create(memory, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+                BitmapFrame bitmapFrame = decoder.Frames.FirstOrDefault();
                 // Pixel size is used when DPI is reported as 1 or is below 96; otherwise size in
                 // device-independent units is used. A 4000x3000 file at 300 dpi gives 1280x960; at
                 // 72 dpi it gives 4000x3000.
@@ -637,15 +634,15 @@ namespace Main
                 {
                     images.Clear();
                     GetImageInfo(path);
-                    BitmapSource ImageFileName = BingImage(path);
+                    BitmapSource imageSource = BingImage(path);
                     if (isGifImage)
                     {
                         isGifImage = false;
-                        GetGifImage(ImageFileName);
+                        GetGifImage(imageSource);
                     }
                     else
                     {
-                        GetCommonImage(ImageFileName);
+                        GetCommonImage(imageSource);
                     }
                 }
                 catch

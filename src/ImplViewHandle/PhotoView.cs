@@ -599,7 +599,7 @@ namespace Main.ImplViewHandle
                 PixelFormats.Default); // Default pixel format 
             resizedImage.Render(drawingVisual);
             // Freezing makes the bitmap usable from threads other than the one that rendered it.
-            // Fun produces images on a worker thread and hands them to a callback.
+            // LoadImageAndCallBack produces images on a worker thread and hands them to a callback.
             resizedImage.Freeze();
             return resizedImage;
         }
@@ -629,15 +629,13 @@ namespace Main.ImplViewHandle
                 {
                     width = destWidth;
                     height = (destWidth * maxHeight) / maxWidth;
-                    Bitmap img = new Bitmap(imgSource, width, height);
-                    return img;
+                    return new Bitmap(imgSource, width, height);
                 }
                 else
                 {
                     height = destHeight;
                     width = (maxWidth * destHeight) / maxHeight;
-                    Bitmap img = new Bitmap(imgSource, width, height);
-                    return img;
+                    return new Bitmap(imgSource, width, height);
                 }
             }
             else
@@ -688,7 +686,7 @@ namespace Main.ImplViewHandle
 
         #region 查看图片缩放
 
-        public delegate void CallBackDelegate(BitmapSource ImageFileName);
+        public delegate void CallBackDelegate(BitmapSource imageSource);
 
         public void SetPhotoPreView(PhotoPreView photoPreView)
         {
@@ -696,7 +694,7 @@ namespace Main.ImplViewHandle
         }
 
         //进行线程开启,默认为普通小图引用，为真时为大图的引用管理
-        public void WorkedThread(object path, object model)
+        public void WorkedThread(object path, object isPhotoPage)
         {
             // Aborting the previous worker means only the latest request normally reaches its
             // callback, unless the old worker is already past the point where it can be stopped.
@@ -706,9 +704,9 @@ namespace Main.ImplViewHandle
             }
 
             CallBackDelegate cal = null;
-            // model must be a boxed bool. True routes to photoPage and false to photoPreView. A
+            // isPhotoPage must be a boxed bool. True routes to photoPage and false to photoPreView. A
             // false call requires SetPhotoPreView to have been called first.
-            if ((bool)model)
+            if ((bool)isPhotoPage)
             {
                 cal = new CallBackDelegate(photoPage.CallBack);
             }
@@ -717,31 +715,32 @@ namespace Main.ImplViewHandle
                 cal = new CallBackDelegate(photoPreView.CallBack);
             }
 
-            // Fun unpacks this list by position, so the order must stay path, callback, model.
+            // LoadImageAndCallBack unpacks this list by position, so the order must stay path,
+            // callback, isPhotoPage.
             List<Object> info = new List<Object>();
             info.Add(path);
             info.Add(cal);
-            info.Add(model);
+            info.Add(isPhotoPage);
 
-            thread = new Thread(Fun);
+            thread = new Thread(LoadImageAndCallBack);
             thread.Start(info);
         }
 
-        public void Fun(object obj)
+        public void LoadImageAndCallBack(object obj)
         {
             List<Object> infos = (List<Object>)obj;
-            BitmapSource ImageFileName;
+            BitmapSource imageSource;
             if ((bool)infos[2])
             {
-                ImageFileName = photoPage.GetImage(infos[0].ToString());
+                imageSource = photoPage.GetImage(infos[0].ToString());
             }
             else
             {
-                ImageFileName = photoPreView.BingImage(infos[0].ToString());
+                imageSource = photoPreView.BingImage(infos[0].ToString());
             }
             CallBackDelegate cal = infos[1] as CallBackDelegate;
             // The callback runs on the worker thread, not on the thread that called WorkedThread.
-            cal(ImageFileName);
+            cal(imageSource);
         }
         #endregion
     }

@@ -93,16 +93,16 @@ namespace Main.View.Photos
         {
             // Both tracked previews are closed and set to null so that later null checks skip
             // them.
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
-                photoPre = null;
+                clickPreView.Close();
+                clickPreView = null;
             }
 
-            if (photoPreView != null)
+            if (iconPreView != null)
             {
-                photoPreView.Close();
-                photoPreView = null;
+                iconPreView.Close();
+                iconPreView = null;
             }
         }
 
@@ -116,16 +116,16 @@ namespace Main.View.Photos
 
         private int clickCount;
 
-        private PhotoPreView photoPre;
+        private PhotoPreView clickPreView;
 
         private int doubleClickImageCount;
 
-        private int count;
+        private int previewClickCount;
 
         /// <summary>
         /// 图片缩略图计数
         /// </summary>
-        private PhotoPreView photoPreView;
+        private PhotoPreView iconPreView;
 
         /// <summary>
         /// 下次单击分享按钮是否展开分享面板（面板起初收起）
@@ -208,7 +208,7 @@ namespace Main.View.Photos
             }
             // GetExtension keeps the leading dot, for example ".jpg", and gives an empty string
             // when the path has none.
-            string ss = System.IO.Path.GetExtension(imagePath.ToString());
+            string extension = System.IO.Path.GetExtension(imagePath.ToString());
             MySoapHeader mysoapHeader = new MySoapHeader();
             mysoapHeader.UserName = "VoiceAssistant";
             mysoapHeader.Password = "SHARE_SERVICE_PASSWORD_PLACEHOLDER";
@@ -216,7 +216,7 @@ namespace Main.View.Photos
             try
             {
 
-                sharePicUserControl.pic = client.GetShareNetworkPath(mysoapHeader, b, ss);
+                sharePicUserControl.pic = client.GetShareNetworkPath(mysoapHeader, b, extension);
             }
             catch (Exception e)
             {
@@ -281,16 +281,16 @@ namespace Main.View.Photos
         /// <param name="photoPage"></param>
         private void ClickShowPreview(PhotoPage photoPage)
         {
-            // Only the window held in photoPre is closed here; windows opened by the touch
+            // Only the window held in clickPreView is closed here; windows opened by the touch
             // handlers are not tracked.
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
+                clickPreView.Close();
             }
             //开启图片预览界面
-            photoPre = new PhotoPreView();
-            photoPre.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-            photoPre.Show();
+            clickPreView = new PhotoPreView();
+            clickPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+            clickPreView.Show();
         }
 
         /// <summary>
@@ -304,9 +304,9 @@ namespace Main.View.Photos
             if (e.StylusDevice == null)
             {
                 //开启图片预览界面
-                photoPre = new PhotoPreView();
-                photoPre.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                photoPre.Show();
+                clickPreView = new PhotoPreView();
+                clickPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                clickPreView.Show();
                 e.Handled = e.StylusDevice == null;
             }
         }
@@ -318,11 +318,11 @@ namespace Main.View.Photos
         private void DoubleCkickShowPreview(MouseEventArgs e)
         {
             PhotoPage photoPage = PhotoPage.GetInstance();
-            if (photoPreView != null)
+            if (iconPreView != null)
             {
-                photoPreView.Close();
+                iconPreView.Close();
             }
-            // The first double-click opens a preview without closing an earlier photoPre, and
+            // The first double-click opens a preview without closing an earlier clickPreView, and
             // later double-clicks replace it.
             if (doubleClickImageCount == 0)
             {
@@ -422,38 +422,38 @@ namespace Main.View.Photos
         private void PreviewImage_MouseLeftButtonDown(object sender, MouseEventArgs e)
         {
             PhotoPage photoPage = PhotoPage.GetInstance();
-            if (photoPre != null)
+            if (clickPreView != null)
             {
-                photoPre.Close();
+                clickPreView.Close();
             }
-            // A stylus first click opens nothing but still increments count, so the next click
-            // takes the branch that closes and reopens.
-            if (count == 0)
+            // A stylus first click opens nothing but still increments previewClickCount, so the next
+            // click takes the branch that closes and reopens.
+            if (previewClickCount == 0)
             {
                 if (e.StylusDevice == null)
                 {
                     //开启图片预览界面
-                    photoPreView = new PhotoPreView();
-                    photoPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                    photoPreView.Show();
+                    iconPreView = new PhotoPreView();
+                    iconPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                    iconPreView.Show();
                 }
 
             }
             else
             {
-                if (photoPreView != null)
+                if (iconPreView != null)
                 {
-                    photoPreView.Close();
+                    iconPreView.Close();
                 }
                 //开启图片预览界面
-                photoPreView = new PhotoPreView();
-                photoPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
-                photoPreView.Show();
+                iconPreView = new PhotoPreView();
+                iconPreView.PhotoPreViewLoad(photoPage.path, photoPage.index, photoPage.totalPhotoNames);
+                iconPreView.Show();
             }
             // Mark the event handled only for a real mouse, leaving touch-promoted events to route
             // on.
             e.Handled = e.StylusDevice == null;
-            count++;
+            previewClickCount++;
         }
 
         /// <summary>
@@ -525,7 +525,7 @@ namespace Main.View.Photos
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void imgPhotoMenuGrid_TouchDown(object sender, TouchEventArgs e)
+        private void PreviewImage_TouchDown(object sender, TouchEventArgs e)
         {
             try
             {
@@ -547,7 +547,7 @@ namespace Main.View.Photos
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void imgPhotoMenuGrid_TouchUp(object sender, TouchEventArgs e)
+        private void PreviewImage_TouchUp(object sender, TouchEventArgs e)
         {
             try
             {
@@ -558,11 +558,11 @@ namespace Main.View.Photos
                     endPoints[e.TouchDevice.Id] = e.GetTouchPoint(PreviewImage);
                     System.Windows.Point startPoint = startPoints[e.TouchDevice.Id].Position;
                     System.Windows.Point endPoint = endPoints[e.TouchDevice.Id].Position;
-                    double v = endPoint.X - startPoint.X;
-                    double tt = Math.Abs(v);
+                    double moveX = endPoint.X - startPoint.X;
+                    double moveXAbsolute = Math.Abs(moveX);
                     // Only horizontal travel is measured, so a start X of 10 and an end X of 11.5
                     // gives 1.5, which counts as a tap, while any vertical movement is ignored.
-                    if (tt < 2)  //防止滑动误点击
+                    if (moveXAbsolute < 2)  //防止滑动误点击
                     {
                         PhotoPage photoPage = PhotoPage.GetInstance();
                         //开启图片预览界面
@@ -576,7 +576,7 @@ namespace Main.View.Photos
             }
             catch (Exception ex)
             {
-                Log.Error("PhotoCartoon || imgPhotoMenuGrid_TouchUp " + ex.Message);
+                Log.Error("PhotoCartoon || PreviewImage_TouchUp " + ex.Message);
             }
         }
 

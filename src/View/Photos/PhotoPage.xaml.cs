@@ -40,7 +40,7 @@ namespace Main.View.Photos
         private bool isLeftMouserDown = true;
         private int imageWidth = 425;
         private int imageHeight = 300;
-        private string isBroKenGifImage = "7173";
+        private string gifSignature = "7173";
         private object mySender;
         private SelectionChangedEventArgs myE;
         public bool isMoveByTouchPhotos = true;
@@ -135,10 +135,7 @@ namespace Main.View.Photos
                 var type = Path.GetExtension(path);
                 if (type.ToLower().Contains(Const.ImageExtensionPath))
                 {
-
-                    var bitmapImage = GetGifImage(totalPhotoNames[deleteImageIndex]);
-
-                    LoadGifImage(bitmapImage);
+                    LoadGifImage(GetGifImage(totalPhotoNames[deleteImageIndex]));
                 }
                 else
                 {
@@ -213,8 +210,7 @@ namespace Main.View.Photos
             string type = Path.GetExtension(path);
             if (type.ToLower().Contains(Const.ImageExtensionPath))
             {
-                BitmapImage bitmapImage = GetGifImage(path);
-                LoadGifImage(bitmapImage);
+                LoadGifImage(GetGifImage(path));
                 StartHelpAnimation(photoCartoon.ImageGIF, 0, 0, 2, 0, 1);
             }
             else
@@ -244,7 +240,6 @@ namespace Main.View.Photos
 
         private void LoadGifImage(BitmapSource bitmapSource)
         {
-            BitmapSource bitmapSourceTemp = bitmapSource;
             if (isGifImageBorken)
             {
                 photoCartoon.ImagePhoto.Source = bitmapSource;
@@ -253,14 +248,14 @@ namespace Main.View.Photos
             }
             else
             {
-                if (bitmapSourceTemp == null)
+                if (bitmapSource == null)
                 {
                     photoCartoon.ImagePhoto.Source = new BitmapImage(new Uri("../../Images/Photo/unusual.png", UriKind.Relative));
                     ShowCommonImage();
                 }
                 else
                 {
-                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(photoCartoon.ImageGIF, bitmapSourceTemp);
+                    WpfAnimatedGif.ImageBehavior.SetAnimatedSource(photoCartoon.ImageGIF, bitmapSource);
                     ShowGifImage();
                 }
             }
@@ -294,8 +289,7 @@ namespace Main.View.Photos
                 ListBoxItem item = new ListBoxItem();
                 // Tag holds the full path that copy, delete and preview read.
                 item.Tag = fileName;
-                StackPanel panel = SetPicListBoxItem(fileName);
-                item.Content = panel;
+                item.Content = SetPicListBoxItem(fileName);
                 Lbx_Pictures.Items.Add(item);
             }
             Log.Info(TAG + " | ShowPhotos |End");
@@ -426,7 +420,7 @@ namespace Main.View.Photos
             photoCartoon.ImageGIF.Source = null;
         }
 
-        public void CallBack(BitmapSource ImageFileName)
+        public void CallBack(BitmapSource imageSource)
         {
             // A null picture shows unusual.png. isGifImage picks the animated path and is cleared
             // by LoadGifImage.
@@ -434,17 +428,17 @@ namespace Main.View.Photos
             {
                 if (isGifImage)
                 {
-                    LoadGifImage(ImageFileName);
+                    LoadGifImage(imageSource);
                 }
                 else
                 {
-                    if (ImageFileName == null)
+                    if (imageSource == null)
                     {
                         photoCartoon.ImagePhoto.Source = new BitmapImage(new Uri("../../Images/Photo/unusual.png", UriKind.Relative));
                     }
                     else
                     {
-                        photoCartoon.ImagePhoto.Source = ImageFileName;
+                        photoCartoon.ImagePhoto.Source = imageSource;
                     }
                     ShowCommonImage();
                 }
@@ -471,9 +465,7 @@ namespace Main.View.Photos
 
                 int width, height;
                 SetImageSize(original, out width, out height);
-                BitmapSource zoomimage = photoView.CreateResizedImage(original, width, height);
-
-                return zoomimage;
+                return photoView.CreateResizedImage(original, width, height);
             }
             catch
             {
@@ -533,14 +525,14 @@ namespace Main.View.Photos
             if (frame.Width > frame.Height)
             {
                 original.DecodePixelWidth = imageWidth;
-                double proportion = ((double)frame.Height / frame.Width) * imageWidth;
+                double proportion = (frame.Height / frame.Width) * imageWidth;
                 original.DecodePixelHeight = (int)proportion;
             }
 
             if (frame.Width < frame.Height)
             {
                 original.DecodePixelHeight = imageHeight;
-                double proportion = ((double)frame.Width / frame.Height) * imageHeight;
+                double proportion = (frame.Width / frame.Height) * imageHeight;
                 original.DecodePixelWidth = (int)proportion;
             }
         }
@@ -548,13 +540,13 @@ namespace Main.View.Photos
         private BitmapFrame GetImageInfo(string fileName)
         {
             MemoryStream ms = photoView.GetImageUseStream(fileName);
-            BitmapDecoder d = BitmapDecoder.Create(ms, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+            BitmapDecoder decoder = BitmapDecoder.Create(ms, BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
             // FirstOrDefault gives null for a file with no frames. SetImageStandard then throws,
             // GetImage returns null, and the caller shows unusual.png.
-            BitmapFrame a = d.Frames.FirstOrDefault();
+            BitmapFrame frame = decoder.Frames.FirstOrDefault();
             ms.Close();
             ms.Dispose();
-            return a;
+            return frame;
         }
 
         private BitmapImage GetGifImage(string fileName)
@@ -573,10 +565,10 @@ namespace Main.View.Photos
                 bi.Freeze();
 
                 // Joins the decimal text of the first two bytes and compares it with
-                // isBroKenGifImage. Any mismatch sets isGifImageBorken, which LoadGifImage reads
+                // gifSignature. Any mismatch sets isGifImageBorken, which LoadGifImage reads
                 // and clears, so this call must come right before that one. A file shorter than
                 // two bytes throws here and yields null.
-                if (bytes[0].ToString() + bytes[1].ToString() != this.isBroKenGifImage)
+                if (bytes[0].ToString() + bytes[1].ToString() != this.gifSignature)
                 {
                     this.isGifImageBorken = true;
                 }
@@ -590,17 +582,17 @@ namespace Main.View.Photos
 
         }
 
-        public void StartHelpAnimation(System.Windows.Controls.Image grid, double fromX, double toX, double time, double fromOpacity, double toOpacity)
+        public void StartHelpAnimation(System.Windows.Controls.Image image, double fromX, double toX, double time, double fromOpacity, double toOpacity)
         {
             Storyboard storyboard = new Storyboard();
             DoubleAnimation opacityAnimation = new DoubleAnimation();
             opacityAnimation.From = fromOpacity;
             opacityAnimation.To = toOpacity;
             opacityAnimation.Duration = new Duration(TimeSpan.FromSeconds(time));
-            Storyboard.SetTargetName(opacityAnimation, grid.Name);
+            Storyboard.SetTargetName(opacityAnimation, image.Name);
             Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath(System.Windows.Controls.Image.OpacityProperty));
 
-            grid.RenderTransform = new TranslateTransform();
+            image.RenderTransform = new TranslateTransform();
             DependencyProperty[] propertyChain = new DependencyProperty[]
             {
                 UIElement.RenderTransformProperty,
@@ -610,7 +602,7 @@ namespace Main.View.Photos
             translateAnimation.From = fromX;
             translateAnimation.To = toX;
             translateAnimation.Duration = new Duration(TimeSpan.FromSeconds(time));
-            Storyboard.SetTargetName(translateAnimation, grid.Name);
+            Storyboard.SetTargetName(translateAnimation, image.Name);
             Storyboard.SetTargetProperty(translateAnimation, new PropertyPath("(0).(1)", propertyChain));
 
             storyboard.Children.Add(opacityAnimation);
@@ -711,11 +703,11 @@ namespace Main.View.Photos
         {
             List<string> delFileNameList = new List<string>();
 
-            int deleteImageIndex = 0;
+            int deleteIndex = 0;
             foreach (var item in Lbx_Pictures.SelectedItems)
             {
                 string deleteFileName = (item as ListBoxItem).Tag as string;
-                deleteImageIndex = GetDeleteImageIndex(deleteImageIndex, deleteFileName);
+                deleteIndex = GetDeleteImageIndex(deleteIndex, deleteFileName);
                 if (!string.IsNullOrEmpty(deleteFileName))
                 {
                     delFileNameList.Add(deleteFileName);
@@ -730,7 +722,7 @@ namespace Main.View.Photos
             if (delFileNameList.Count>0)
             {
                 AlertMessageBox delMessageBox = new AlertMessageBox("提示框", "", "确定删除 " + delFileNameList.Count + " 张图片？", null, "确定", "取消");
-                delMessageBox.Owner = (Window)MainView.GetInstance();
+                delMessageBox.Owner = MainView.GetInstance();
                 delMessageBox.btnYes.Click += (s, ev) =>
                 {
                     DelPics(delFileNameList,lastPicPathBeforeDel);
@@ -764,7 +756,7 @@ namespace Main.View.Photos
                 catch (Exception)
                 {
                     AlertMessageBox failMessageBox = new AlertMessageBox("提示框", "", "图片："+"''"+ item +"''"+" 被占用，无法删除", null, "确定", null);
-                    failMessageBox.Owner = (Window)MainView.GetInstance();
+                    failMessageBox.Owner = MainView.GetInstance();
                     failMessageBox.btnYes.Click += (s2, ev2) =>
                     {
                         failMessageBox.Close();
@@ -1043,8 +1035,7 @@ namespace Main.View.Photos
         //页码变化后激发此函数  
         private void DataPager_Photo_PageChanged(object sender, PagingControls.PageChangedEventArgs e)
         {
-            int pageIndex = e.CurrentPageIndex;
-            BindData(pageIndex, pageSize);
+            BindData(e.CurrentPageIndex, pageSize);
         }
 
         #region 图片查看触摸事件************
