@@ -79,18 +79,18 @@ namespace Main.View.Helper
                 // Panels toggle: a 200-wide panel grows to 408 (6 + 69 + 333) and its row
                 // neighbour shrinks to 0. Otherwise the panel goes back from 408 to 200 and the
                 // neighbour from 0 to 200.
-                double to = 6 + 69 + 333;
-                double to1 = 200;
-                double to11 = 0;
-                double to22 = 200;
+                double panelFrom = 6 + 69 + 333;
+                double panelTo = 200;
+                double neighbourFrom = 0;
+                double neighbourTo = 200;
                 // Width reads the held value of the last animation, so this tells which state the
                 // panel is in.
                 if (canvas.Width == 200)
                 {
-                    to = 200;
-                    to1 = 6 + 69 + 333;
-                    to11 = 200;
-                    to22 = 0;
+                    panelFrom = 200;
+                    panelTo = 6 + 69 + 333;
+                    neighbourFrom = 200;
+                    neighbourTo = 0;
 
                 }
                 SetCanvasHelps();
@@ -102,18 +102,18 @@ namespace Main.View.Helper
                     Canvas c = canvasHelps[i] as Canvas;
                     if (c.Name == canvas.Name)
                     {
-                        StartAnimation(canvas, to, to1);
+                        StartAnimation(canvas, panelFrom, panelTo);
                         // Each row's panels are adjacent children, left at even index and right at
                         // odd, so the neighbour is i+1 or i-1. This depends on the child order in
                         // the XAML.
                         if (i % 2 == 0)
                         {
-                            StartAnimation(canvasHelps[i + 1] as Canvas, to11, to22);
+                            StartAnimation(canvasHelps[i + 1] as Canvas, neighbourFrom, neighbourTo);
                             preLeftCanvas = canvas;
                         }
                         else
                         {
-                            StartAnimation(canvasHelps[i - 1] as Canvas, to11, to22);
+                            StartAnimation(canvasHelps[i - 1] as Canvas, neighbourFrom, neighbourTo);
                             preRightCanvas = canvas;
                         }
                         break;
