@@ -120,14 +120,14 @@ namespace Main.View.Helper
 
         private void ImageLogo_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Image i = sender as Image;
-            string s = i.Name;
+            Image image = sender as Image;
+            string imageName = image.Name;
 
             ShowIndexHelper(false);
 
             // The file name comes from the clicked image's x:Name, so each topic image needs a
             // matching png, e.g. musicHelp gives musicHelp.png.
-            string path = " ../../Skin/defaultSkin/help/" + s + ".png";
+            string path = " ../../Skin/defaultSkin/help/" + imageName + ".png";
             singleHelperImage.Source = new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute));
             
            
