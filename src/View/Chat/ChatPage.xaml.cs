@@ -126,9 +126,9 @@ namespace Main.View.Chat
         {
             isMyWindowPress = false;
             Image image = e.Source as Image;
-            bool isMove = false;
+            bool isMax = false;
             // The icon shown records the state. The restore icon means the chat is maximised, so
-            // this click restores it and swaps back to the maximise icon. isMove true asks the
+            // this click restores it and swaps back to the maximise icon. isMax true asks the
             // main view to maximise.
             if (image.Source.ToString().Contains("huanyuan.png"))
             {
@@ -139,9 +139,9 @@ namespace Main.View.Chat
             {
                 this.maxChat.ToolTip = "向下还原";
                 image.Source = new BitmapImage(new Uri(@"../../Skin/defaultSkin/Chat/huanyuan.png", UriKind.RelativeOrAbsolute));
-                isMove = true;
+                isMax = true;
             }
-            this.mainViewHandle.maxorminChat(isMove);
+            this.mainViewHandle.maxorminChat(isMax);
         }
 
         /// <summary>
