@@ -42,7 +42,7 @@ namespace Main.View.Guide
 
         public System.Timers.Timer aTimer;
         //计时即将关闭（初始10s）
-        private int index = 10;
+        private int secondsLeft = 10;
         public GuidTipPage()
         {
             InitializeComponent();
@@ -65,8 +65,8 @@ namespace Main.View.Guide
             {
                 // Each start resets the count to 10 and shows it. Elapsed runs on a thread-pool
                 // thread, so the handler touches controls only inside the BeginInvoke callbacks.
-                index = 10;
-                this.timeRun.Text = index.ToString();
+                secondsLeft = 10;
+                this.timeRun.Text = secondsLeft.ToString();
                 aTimer = new System.Timers.Timer();
                 //每次计时到达时执行OnTimedEvent方法
                 aTimer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
@@ -88,16 +88,16 @@ namespace Main.View.Guide
         /// </summary>
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
-            if (index > 0)
+            if (secondsLeft > 0)
             {
 
                 Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
                 {
                     // 界面忙时几次计时可能先后排队，执行时再看一次，不减到零以下
-                    if (index > 0)
+                    if (secondsLeft > 0)
                     {
-                        index--;
-                        this.timeRun.Text = index.ToString();
+                        secondsLeft--;
+                        this.timeRun.Text = secondsLeft.ToString();
                     }
 
                 }));
@@ -107,7 +107,7 @@ namespace Main.View.Guide
                 return;
             }
 
-            if (index == 0)
+            if (secondsLeft == 0)
             {
                 Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
                 {
@@ -128,7 +128,7 @@ namespace Main.View.Guide
         public void StopTimer()
         {
             // -1 matches neither branch, so ticks already queued do nothing.
-            index = -1;
+            secondsLeft = -1;
             if (aTimer != null)
             {
                 aTimer.Stop();
