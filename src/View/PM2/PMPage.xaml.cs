@@ -101,7 +101,7 @@ namespace Main.View.PM2
 
         private void ChangeGuid(double angle)
         {
-            guidiRotate.Angle = angle;
+            needleRotate.Angle = angle;
         }
 
         public void ShowPM25(string city, string quality, string strAqi, string content)
@@ -109,7 +109,7 @@ namespace Main.View.PM2
             Com.Milefen.Common.Const.Patcher.BeginInvoke(new Action(() =>
             {
                 this.CityLocationTextBlock.Text = city;
-                txtApi.Text = strAqi;
+                txtAqi.Text = strAqi;
                 txtquality.Text = quality;
                 
                 this.PMDescription.Text = content;
