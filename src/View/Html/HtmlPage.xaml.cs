@@ -62,7 +62,7 @@ namespace Main.View.Html
             }
         }
 
-        private void closePM_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void closeHtml_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.HideHtml();
         }
