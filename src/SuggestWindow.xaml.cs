@@ -71,8 +71,7 @@ namespace Main {
             string sourceType = e.Source.GetType().Name;
             if (sourceType == "Image") {
                 Image img = e.Source as Image;
-                string csImageName = img.Name;
-                suggestType = csImageName.Substring(3);
+                suggestType = img.Name.Substring(3);
                 switch (suggestType) {
                     case "CanNotRecognize":
                         suggestContentTip = "\n请您详细的描述不能识别的相关信息，以便我们快速解决问题。比如:\n1、是文本不能识别还是语音不能识别？\n2、不能识别的语句有哪些？\n3、不能识别后是否有提示信息？";

@@ -132,8 +132,7 @@ namespace Main.View.Helper
             Image image = e.Source as Image;
 
             image.Source = new BitmapImage(new Uri("../../Images/Main/help_whiteicon.png", UriKind.RelativeOrAbsolute));
-            string imageName = image.Name;
-            PageOver(imageName);
+            PageOver(image.Name);
         }
 
         private List<int> touchDeviceIds = new List<int>();

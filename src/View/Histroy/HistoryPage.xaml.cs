@@ -235,8 +235,7 @@ namespace Main.View.Histroy
 
         private void datePage_PageChanged(object sender, PageChangedEventArgs e)
         {
-            int index = e.CurrentPageIndex;
-            this.BindData(index, this.pageSize);
+            this.BindData(e.CurrentPageIndex, this.pageSize);
         }
 
         public void ChangeAll()

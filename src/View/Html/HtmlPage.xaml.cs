@@ -118,11 +118,10 @@ namespace Main.View.Html
                 }
 
            
-                System.Windows.Forms.WebBrowser wb = wbo.WebBrowser;
               
                 // The url must be absolute and well formed. Otherwise the Uri constructor throws
                 // and the window is not shown.
-                wb.Navigate(new Uri(url));
+                wbo.WebBrowser.Navigate(new Uri(url));
 		this.mainViewHandle.ShowWindow(WindowType.HTMLPAGE_TYPE);
             }));
 
