@@ -62,7 +62,7 @@ namespace Main.View.Html
             }
         }
 
-        private void closePM_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void closeHtml_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.HideHtml();
         }
@@ -118,11 +118,10 @@ namespace Main.View.Html
                 }
 
            
-                System.Windows.Forms.WebBrowser wb = wbo.WebBrowser;
               
                 // The url must be absolute and well formed. Otherwise the Uri constructor throws
                 // and the window is not shown.
-                wb.Navigate(new Uri(url));
+                wbo.WebBrowser.Navigate(new Uri(url));
 		this.mainViewHandle.ShowWindow(WindowType.HTMLPAGE_TYPE);
             }));
 
