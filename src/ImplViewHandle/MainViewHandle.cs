@@ -1305,7 +1305,7 @@ namespace Main.ImplViewHandle
         {
             // Clears the conversation before typed input and before the listed Pc notices (network
             // failure, friendly tip, no speech input, network error), so these appear on a fresh
-            // page; AddPCUserGrid then leaves the two empty rows that SetChartView fills.
+            // page; AddPCUserGrid then leaves the two empty rows that SetChatView fills.
             Const.Patcher.BeginInvoke(new Action(delegate
             {
                 if (chatType == ChatType.Txt)
@@ -1322,7 +1322,7 @@ namespace Main.ImplViewHandle
                         AddPCUserGrid();
                     }
                 }
-                SetChartView(message, chatType, chatShowType, isSaveChatMessage, isplay);
+                SetChatView(message, chatType, chatShowType, isSaveChatMessage, isplay);
             }));
         }
 
@@ -1334,7 +1334,7 @@ namespace Main.ImplViewHandle
         /// <param name="chatShowType"></param>
         /// <param name="isSaveChatMessage"></param>
         /// <param name="isplay"></param>
-        private void SetChartView(string message, ChatType chatType, ChatShowType chatShowType,
+        private void SetChatView(string message, ChatType chatType, ChatShowType chatShowType,
             bool isSaveChatMessage, bool isplay)
         {
             // ShowWindow(WindowType.Chat) queues the panel layout, which runs after this action,
@@ -1348,7 +1348,7 @@ namespace Main.ImplViewHandle
             {
                 case ChatType.Pc:
                     GetPCMessage(message, chatShowType);
-                    Log.Error(TAG + " | SetChartView | Start | isplay");
+                    Log.Error(TAG + " | SetChatView | Start | isplay");
                     StopHiddenDialogTimer();
                     isPlayBack = false;
                     break;
@@ -1453,15 +1453,15 @@ namespace Main.ImplViewHandle
                 case ChatType.Txt:
                     // Reconciles music and video playback before the layout changes.
                     ChangeMediaUI();
-                    Grid.SetRow(chatpage.ShowChartGrid, 0);
-                    Grid.SetRowSpan(chatpage.ShowChartGrid, 2);
-                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
+                    Grid.SetRow(chatpage.ShowChatGrid, 0);
+                    Grid.SetRowSpan(chatpage.ShowChatGrid, 2);
+                    chatpage.ShowChatGrid.Margin = new Thickness() {Left = 1, Top = 5, Right = -1, Bottom = 8};
                     chatpage.chatDialogScroll.Height = 320;
                     break;
                 case ChatType.PcNews:
-                    Grid.SetRow(chatpage.ShowChartGrid, 1);
-                    Grid.SetRowSpan(chatpage.ShowChartGrid, 1);
-                    chatpage.ShowChartGrid.Margin = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
+                    Grid.SetRow(chatpage.ShowChatGrid, 1);
+                    Grid.SetRowSpan(chatpage.ShowChatGrid, 1);
+                    chatpage.ShowChatGrid.Margin = new Thickness() {Left = 0, Top = 0, Right = 0, Bottom = 0};
                     chatpage.chatDialogScroll.Height = 85;
                     break;
                 default:
@@ -4004,7 +4004,7 @@ namespace Main.ImplViewHandle
                 {
                     if (windowType == WindowType.Chat)
                     {
-                        chatpage.ChartLayerGrid.Visibility = Visibility.Visible;
+                        chatpage.ChatLayerGrid.Visibility = Visibility.Visible;
                     }
                     if (windowType == WindowType.Music)
                     {
@@ -5732,7 +5732,7 @@ namespace Main.ImplViewHandle
                 if (chatpage.Height + blankHeight > chatViewMinHeight)
                 {
                     chatpage.Height = chatpage.Height + blankHeight;
-                    chatpage.ShowChartGrid.Height = chatpage.ShowChartGrid.Height + blankHeight;
+                    chatpage.ShowChatGrid.Height = chatpage.ShowChatGrid.Height + blankHeight;
                     chatWin.height = chatpage.Height;
                 }
                 else
@@ -5744,7 +5744,7 @@ namespace Main.ImplViewHandle
             {
                 blankHeight = chatViewMinHeight + chatShowAreaHeight - chatWin.height;
                 chatpage.Height = chatViewMinHeight + chatShowAreaHeight;
-                chatpage.ShowChartGrid.Height = 190 + chatShowAreaHeight;
+                chatpage.ShowChatGrid.Height = 190 + chatShowAreaHeight;
                 chatWin.height = chatpage.Height;
             }
             Window thisWindow;
@@ -5776,7 +5776,7 @@ namespace Main.ImplViewHandle
                 return;
             }
             chatpage.Height = chatViewMinHeight + addHeight;
-            chatpage.ShowChartGrid.Height = 190 + addHeight;
+            chatpage.ShowChatGrid.Height = 190 + addHeight;
         }
 
         /// <summary>
