@@ -372,7 +372,7 @@ namespace Main
             string ImageExtension = Path.GetExtension(path);
             // For animated files the loading indicator stays up until the real load replaces this
             // frame.
-            if (!ImageExtension.ToLower().Contains(Const.ImageExtensionPath))
+            if (!ImageExtension.ToLower().Contains(Const.GifExtension))
             {
                 ImageLodingGIF.Visibility = System.Windows.Visibility.Collapsed;
             }
@@ -418,7 +418,7 @@ namespace Main
                     // extension are cached. A 200 KB or 7 MB file is always loaded on demand.
                     // ContainsKey skips a picture another batch has already cached.
                     if (bytes.Length < ImageMaxLength&& bytes.Length > ImageMinLength
-                        && !ImageExtension.ToLower().Contains(Const.ImageExtensionPath)
+                        && !ImageExtension.ToLower().Contains(Const.GifExtension)
                         && !images.ContainsKey(photoPaths[i]))
                     {
                         CacheImage(i);
@@ -541,7 +541,7 @@ namespace Main
         }
         private BitmapSource LoadImageSource(string path,string ImageExtension)
         {
-            if (ImageExtension.ToLower().Contains(Const.ImageExtensionPath))
+            if (ImageExtension.ToLower().Contains(Const.GifExtension))
             {
                 isGifImage = true;
                 return GetGifImageSource(path);

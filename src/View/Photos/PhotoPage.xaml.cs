@@ -133,7 +133,7 @@ namespace Main.View.Photos
                 path = totalPhotoNames[deleteImageIndex];
                 index = deleteImageIndex;
                 var type = Path.GetExtension(path);
-                if (type.ToLower().Contains(Const.ImageExtensionPath))
+                if (type.ToLower().Contains(Const.GifExtension))
                 {
                     LoadGifImage(GetGifImage(totalPhotoNames[deleteImageIndex]));
                 }
@@ -208,7 +208,7 @@ namespace Main.View.Photos
             // Requires totalPhotoNames to hold at least one name.
             path = totalPhotoNames[index];
             string type = Path.GetExtension(path);
-            if (type.ToLower().Contains(Const.ImageExtensionPath))
+            if (type.ToLower().Contains(Const.GifExtension))
             {
                 LoadGifImage(GetGifImage(path));
                 StartHelpAnimation(photoCartoon.ImageGIF, 0, 0, 2, 0, 1);
@@ -453,9 +453,9 @@ namespace Main.View.Photos
             try
             {
                 string ext = Path.GetExtension(fileName);
-                // Extensions containing Const.ImageExtensionPath go through GetGifImage without
+                // Extensions containing Const.GifExtension go through GetGifImage without
                 // resizing. The rest are decoded small and then resized. Any failure returns null.
-                if (ext.ToLower().Contains(Const.ImageExtensionPath))
+                if (ext.ToLower().Contains(Const.GifExtension))
                 {
                     return GetGifImage(fileName);
                 }
@@ -960,7 +960,7 @@ namespace Main.View.Photos
                 path = (Lbx_Pictures.SelectedItem as ListBoxItem).Tag as string;
                 index = pageChangedIndex + Lbx_Pictures.SelectedIndex;
                 string type = Path.GetExtension(path);
-                if (type.ToLower().Contains(Const.ImageExtensionPath))
+                if (type.ToLower().Contains(Const.GifExtension))
                 {
                     isGifImage = true;
                 }

@@ -57,7 +57,7 @@ namespace Com.Milefen.Common
         /// <summary>
         /// 动态图片扩展名（不缩放，按帧显示）
         /// </summary>
-        public const string ImageExtensionPath = ".gif";
+        public const string GifExtension = ".gif";
 
         /// <summary>
         /// 分享图片缩略图尺寸
